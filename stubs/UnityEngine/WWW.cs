@@ -1,0 +1,167 @@
+// Stand-in for UnityEngine's WWW and WWWForm, doing real HTTP with System.Net.Http (Unity is not available here).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public sealed class WWWForm
+    {
+        readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
+        readonly List<(string field, byte[] data, string file, string mime)> m_Files = new List<(string, byte[], string, string)>();
+        readonly string m_Boundary = "----UnityBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
+
+        public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+        public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, fieldName + ".dat", "application/octet-stream"); }
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { m_Files.Add((fieldName, contents ?? new byte[0], fileName, mimeType)); }
+
+        public Hashtable headers
+        {
+            get
+            {
+                var h = new Hashtable();
+                h["Content-Type"] = m_Files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + m_Boundary + "\"";
+                return h;
+            }
+        }
+
+        /// <summary>url-encoded fields, or multipart/form-data when binary data was added.</summary>
+        public byte[] data
+        {
+            get
+            {
+                if (m_Files.Count == 0)
+                    return Encoding.UTF8.GetBytes(string.Join("&", m_Fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value))));
+                var ms = new MemoryStream();
+                void W(string s) { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
+                foreach (var f in m_Fields)
+                    W("--" + m_Boundary + "\r\nContent-Type: text/plain; charset=\"utf-8\"\r\nContent-disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
+                foreach (var f in m_Files)
+                {
+                    W("--" + m_Boundary + "\r\nContent-Type: " + f.mime + "\r\nContent-disposition: form-data; name=\"" + f.field + "\"; filename=\"" + f.file + "\"\r\n\r\n");
+                    ms.Write(f.data, 0, f.data.Length);
+                    W("\r\n");
+                }
+                W("--" + m_Boundary + "--\r\n");
+                return ms.ToArray();
+            }
+        }
+    }
+
+    /// <summary>GET, or POST when there is post data (file:// URLs read the file); the request runs on a background task and isDone turns true when it ends.</summary>
+    public sealed class WWW : IDisposable
+    {
+        static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        internal static int s_Pending;
+        static readonly List<Task> s_Tasks = new List<Task>();
+
+        readonly string m_Url;
+        readonly Task m_Task;
+        readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
+        volatile bool m_Done;
+        byte[] m_Bytes = new byte[0];
+        string m_Error;
+        Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
+
+        public WWW(string url) : this(url, null, (IEnumerable<KeyValuePair<string, string>>)null) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, ToPairs(form.headers)) { }
+        public WWW(string url, byte[] postData) : this(url, postData, (IEnumerable<KeyValuePair<string, string>>)null) { }
+        public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, ToPairs(headers)) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, (IEnumerable<KeyValuePair<string, string>>)headers) { }
+
+        WWW(string url, byte[] postData, IEnumerable<KeyValuePair<string, string>> headers)
+        {
+            m_Url = url;
+            Interlocked.Increment(ref s_Pending);
+            m_Task = Task.Run(() => Fetch(postData, headers?.ToList()));
+            lock (s_Tasks) s_Tasks.Add(m_Task);
+        }
+
+        static IEnumerable<KeyValuePair<string, string>> ToPairs(Hashtable h)
+        {
+            return h?.Cast<DictionaryEntry>().Select(e => new KeyValuePair<string, string>(e.Key.ToString(), e.Value?.ToString() ?? ""));
+        }
+
+        async Task Fetch(byte[] postData, List<KeyValuePair<string, string>> headers)
+        {
+            try
+            {
+                if (m_Url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                {
+                    string path = new Uri(m_Url).LocalPath;
+                    if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path); else m_Error = "Couldn't open file " + path;
+                    return;
+                }
+                var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, m_Url);
+                if (postData != null)
+                {
+                    req.Content = new ByteArrayContent(postData);
+                    req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                }
+                if (headers != null)
+                    foreach (var h in headers)
+                    {
+                        if (req.Content != null && h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                        { req.Content.Headers.Remove(h.Key); req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value); }
+                        else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    }
+                using (HttpResponseMessage resp = await s_Client.SendAsync(req, m_Cancel.Token).ConfigureAwait(false))
+                {
+                    m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    var rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    rh["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
+                    foreach (var h in resp.Headers.Concat(resp.Content.Headers)) rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+                    m_ResponseHeaders = rh;
+                    if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
+                }
+            }
+            catch (OperationCanceledException) when (m_Cancel.IsCancellationRequested) { m_Error = "Aborted"; }
+            catch (Exception e) { m_Error = (e.InnerException ?? e).Message; }
+            finally
+            {
+                m_Done = true;
+                Interlocked.Decrement(ref s_Pending);
+            }
+        }
+
+        internal static bool WaitAll(int millisecondsTimeout)
+        {
+            Task[] tasks;
+            lock (s_Tasks) { s_Tasks.RemoveAll(t => t.IsCompleted); tasks = s_Tasks.ToArray(); }
+            try { Task.WaitAll(tasks, millisecondsTimeout); } catch (AggregateException) { }
+            return s_Pending == 0;
+        }
+
+        public string url { get { return m_Url; } }
+        public bool isDone { get { return m_Done; } }
+        public float progress { get { return m_Done ? 1f : 0f; } }
+        public float uploadProgress { get { return m_Done ? 1f : 0f; } }
+        public string error { get { return m_Done ? m_Error : null; } }
+        public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
+        public int size { get { return bytes.Length; } }
+        public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
+        public Dictionary<string, string> responseHeaders { get { return m_Done ? m_ResponseHeaders : new Dictionary<string, string>(); } }
+        public Texture2D texture { get { return new Texture2D(2, 2) { name = m_Url }; } }
+        public AudioClip audioClip { get { return new AudioClip { name = m_Url }; } }
+        public AudioClip GetAudioClip(bool threeD) { return audioClip; }
+        public void LoadImageIntoTexture(Texture2D tex) { }
+        public ThreadPriority threadPriority { get; set; }
+
+        public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
+
+        public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
+        public static string EscapeURL(string s, Encoding e) { return EscapeURL(s); }
+        public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace("+", " ")); }
+        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+    }
+}
