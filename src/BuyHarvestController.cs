@@ -90,7 +90,7 @@ public class BuyHarvestController : ChargeSceneBaseController
 			// On success the player data is replaced with the owner data returned with the
 			// building, then the selected structure's gather counter is reset.
 			NvPlayerManager.getInstance ().CurrentPlayer.SetBaseData (m_SceneController.m_Model.m_HarvestCD.building.owner);
-			NvPlayerDataXChange pdxc = NvPlayerManager.getInstance ().CurrentPlayer.GetProxy ((int)PLAYER_PROXYS.PROXY_OBJECT) as NvPlayerDataXChange;
+			NvPlayerDataXChange pdxc = NvPlayerManager.getInstance ().CurrentPlayer.GetProxy ((int)NvProxy.EProxyType.ePT_PlayerDataXChange) as NvPlayerDataXChange;
 			pdxc.LastSelectedStructure.ClearGatherCounter ();
 		}
 	}

@@ -93,7 +93,7 @@ public class BuyTrapController : ChargeSceneBaseController
 	{
 		(Singlton.getInstance ("NvSoundController") as NvSoundController).PlaySe ("se_click");
 		NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;
-		NvInventoryProxy inventory = player.GetProxy((int)PLAYER_PROXYS.PROXY_INVENTORY) as NvInventoryProxy;
+		NvInventoryProxy inventory = player.GetProxy((int)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
 		
 		
 		++TrapNum;
@@ -107,7 +107,7 @@ public class BuyTrapController : ChargeSceneBaseController
 	{
 		(Singlton.getInstance ("NvSoundController") as NvSoundController).PlaySe ("se_click");
 		NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;
-		NvInventoryProxy inventory = player.GetProxy((int)PLAYER_PROXYS.PROXY_INVENTORY) as NvInventoryProxy;
+		NvInventoryProxy inventory = player.GetProxy((int)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
 		
 		TrapNum += 10;
 		TrapPrice = m_TrapUnitPrice * TrapNum;
@@ -173,7 +173,7 @@ public class BuyTrapController : ChargeSceneBaseController
 	private void OnPressConfirmBuyTrap()
 	{
 		NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;
-		NvInventoryProxy inventory = player.GetProxy((int)PLAYER_PROXYS.PROXY_INVENTORY) as NvInventoryProxy;
+		NvInventoryProxy inventory = player.GetProxy((int)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
 		NvLocalizationManager MsgInstance = Singlton.getInstance("NvLocalizationManager") as NvLocalizationManager;
 
 		// The check uses the coin total read when the dialog loaded, not a fresh value.

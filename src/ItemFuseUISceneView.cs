@@ -285,27 +285,27 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	{
 		if (mCurrentPlayer != null && mCharaScrollListProxy == null) 
         {
-            mCharaScrollListProxy = mCurrentPlayer.GetProxy(NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_LIST) as NvCharaScrollListProxy;
+            mCharaScrollListProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaScrollList) as NvCharaScrollListProxy;
         }
 		if (mCurrentPlayer != null && mCharaScrollUseProxy == null) 
         {
-            mCharaScrollUseProxy = mCurrentPlayer.GetProxy(NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE) as NvCharaScrollUseProxy;
+            mCharaScrollUseProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaScrollUse) as NvCharaScrollUseProxy;
         }
 		
 		if (mCurrentPlayer != null && mInventoryProxy == null) 
         {
-            mInventoryProxy = mCurrentPlayer.GetProxy(NetworkUtils.ENetworkCmd.eNC_MSG_INVENTORY) as NvInventoryProxy;
+            mInventoryProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
         }
 		// material depot
 		if (mCurrentPlayer != null && mDungeonAvailProxy == null) 
         {
-            mDungeonAvailProxy = mCurrentPlayer.GetProxy(NetworkUtils.ENetworkCmd.eNC_MSG_DUNGEON_AVAIL) as NvDungeonAvailProxy;
+            mDungeonAvailProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_DungeonAvail) as NvDungeonAvailProxy;
         }
 		// material depot
 		
 		if (mCurrentPlayer != null && mShopProxy == null) 
         {
-            mShopProxy = mCurrentPlayer.GetProxy(NetworkUtils.ENetworkCmd.eNC_MSG_SHOP_SELL) as NvShopProxy;
+            mShopProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Shop) as NvShopProxy;
         }
 		
 		mScrollBagList.resetListPosition();
@@ -1228,7 +1228,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				break;
 			}
 		}
-		(mCurrentPlayer.GetProxy(NetworkUtils.ENetworkCmd.eNC_MSG_BUILDING_LIST) as NvPlayerBuildingProxy).SetConsDetailDirty();
+		(mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy).SetConsDetailDirty();
 	}
 
 	//************Scroll Using Animation Functions************//	
@@ -1319,7 +1319,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	{
 		int buildLv = -1;
 		List<NvPlayerBuildingProxy.NvBuildingInstance> buildingList=null;
-		NvPlayerBuildingProxy proxy = mCurrentPlayer.GetProxy(NetworkUtils.ENetworkCmd.eNC_MSG_BUILDING_LIST) as NvPlayerBuildingProxy;
+		NvPlayerBuildingProxy proxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
 		// Takes the level of the first workshop instance found; no list gives 0, an empty list
 		// gives -1, so any required level of 0 or more then fails.
 		proxy.GetAllBuildingInstance(600003,out buildingList);

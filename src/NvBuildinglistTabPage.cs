@@ -266,17 +266,17 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
     {
         if (mCurrentPlayer != null && m_PlayerBuildingProxy == null)
         {
-            m_PlayerBuildingProxy = mCurrentPlayer.GetProxy((ushort)NvPlayer.NvProxyType.BUILDING) as NvPlayerBuildingProxy;
+            m_PlayerBuildingProxy = mCurrentPlayer.GetProxy((ushort)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
         }
 
         if (mCurrentPlayer != null && m_PlayerDataXChangeProxy == null)
         {
-            m_PlayerDataXChangeProxy = mCurrentPlayer.GetProxy((ushort)NvPlayer.NvProxyType.DATAXCHANGE) as NvPlayerDataXChange;
+            m_PlayerDataXChangeProxy = mCurrentPlayer.GetProxy((ushort)NvProxy.EProxyType.ePT_PlayerDataXChange) as NvPlayerDataXChange;
         }
 
         if (mCurrentPlayer != null && m_InventoryProxy == null)
         {
-            m_InventoryProxy = mCurrentPlayer.GetProxy((ushort)NvPlayer.NvProxyType.INVENTORY) as NvInventoryProxy;
+            m_InventoryProxy = mCurrentPlayer.GetProxy((ushort)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
         }
 
         if (m_InventoryProxy != null)

@@ -386,23 +386,23 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     {
         if (mCurrentPlayer != null && mCharaScrollListProxy == null)
         {
-            mCharaScrollListProxy = mCurrentPlayer.GetProxy((uint)NvPlayer.PROXY_ID.CHARA_SCROLL_LIST_PROXY) as NvCharaScrollListProxy;
+            mCharaScrollListProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaScrollList) as NvCharaScrollListProxy;
         }
         if (mCurrentPlayer != null && mCharaScrollUseProxy == null)
         {
-            mCharaScrollUseProxy = mCurrentPlayer.GetProxy((uint)NvPlayer.PROXY_ID.CHARA_SCROLL_USE_PROXY) as NvCharaScrollUseProxy;
+            mCharaScrollUseProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaScrollUse) as NvCharaScrollUseProxy;
         }
         if (mCurrentPlayer != null && mInventoryProxy == null)
         {
-            mInventoryProxy = mCurrentPlayer.GetProxy((uint)NvPlayer.PROXY_ID.INVENTORY_PROXY) as NvInventoryProxy;
+            mInventoryProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
         }
         if (mCurrentPlayer != null && mDungeonAvailProxy == null)
         {
-            mDungeonAvailProxy = mCurrentPlayer.GetProxy((uint)NvPlayer.PROXY_ID.DUNGEON_AVAIL_PROXY) as NvDungeonAvailProxy;
+            mDungeonAvailProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_DungeonAvail) as NvDungeonAvailProxy;
         }
         if (mCurrentPlayer != null && mShopProxy == null)
         {
-            mShopProxy = mCurrentPlayer.GetProxy((uint)NvPlayer.PROXY_ID.SHOP_PROXY) as NvShopProxy;
+            mShopProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Shop) as NvShopProxy;
         }
         mScrollBagList.resetListPosition();
         registerProxy();
@@ -1436,7 +1436,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     break;
             }
         }
-        (mCurrentPlayer.GetProxy((uint)NvPlayer.PROXY_ID.PLAYER_BUILDING_PROXY) as NvPlayerBuildingProxy).SetConsDetailDirty();
+        (mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy).SetConsDetailDirty();
     }
 
     private void ScrollUseAniInit()
@@ -1530,7 +1530,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     {
         int maxLv = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> buidlingList = null;
-        NvPlayerBuildingProxy BuildingProxy = mCurrentPlayer.GetProxy((uint)NvPlayer.PROXY_ID.PLAYER_BUILDING_PROXY) as NvPlayerBuildingProxy;
+        NvPlayerBuildingProxy BuildingProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
         BuildingProxy.GetAllBuildingInstance(600008, out buidlingList);
 
         if (buidlingList == null)

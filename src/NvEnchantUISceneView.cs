@@ -328,23 +328,23 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
     {
         if (mCurrentPlayer != null && mCharaScrollListProxy == null)
         {
-            mCharaScrollListProxy = mCurrentPlayer.GetProxy((int)EPlayerProxyType.PPT_CHARASCROLLLIST) as NvCharaScrollListProxy;
+            mCharaScrollListProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaScrollList) as NvCharaScrollListProxy;
         }
         if (mCurrentPlayer != null && mCharaScrollUseProxy == null)
         {
-            mCharaScrollUseProxy = mCurrentPlayer.GetProxy((int)EPlayerProxyType.PPT_CHARASCROLLUSE) as NvCharaScrollUseProxy;
+            mCharaScrollUseProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaScrollUse) as NvCharaScrollUseProxy;
         }
         if (mCurrentPlayer != null && mInventoryProxy == null)
         {
-            mInventoryProxy = mCurrentPlayer.GetProxy((int)EPlayerProxyType.PPT_INVENTORY) as NvInventoryProxy;
+            mInventoryProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
         }
         if (mCurrentPlayer != null && mDungeonAvailProxy == null)
         {
-            mDungeonAvailProxy = mCurrentPlayer.GetProxy((int)EPlayerProxyType.PPT_DUNGEONAVAIL) as NvDungeonAvailProxy;
+            mDungeonAvailProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_DungeonAvail) as NvDungeonAvailProxy;
         }
         if (mCurrentPlayer != null && mShopProxy == null)
         {
-            mShopProxy = mCurrentPlayer.GetProxy((int)EPlayerProxyType.PPT_SHOPPING) as NvShopProxy;
+            mShopProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Shop) as NvShopProxy;
         }
         mScrollBagList.resetListPosition();
         registerProxy();
@@ -1326,7 +1326,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                     break;
             }
         }
-        ((mCurrentPlayer.GetProxy((int)EPlayerProxyType.PPT_BUILDING)) as NvPlayerBuildingProxy).SetConsDetailDirty();
+        ((mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building)) as NvPlayerBuildingProxy).SetConsDetailDirty();
     }
     #endregion
     #region animation
@@ -1416,7 +1416,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
     {
         int buildingLv = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> list = null;
-        NvPlayerBuildingProxy m_BuildingProxy = mCurrentPlayer.GetProxy((int)EPlayerProxyType.PPT_BUILDING) as NvPlayerBuildingProxy;
+        NvPlayerBuildingProxy m_BuildingProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
 
         // The level comes from the first instance in the returned list. A null list gives 0; an
         // empty list gives -1, which is below any non-negative required level.

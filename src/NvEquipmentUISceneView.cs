@@ -1283,27 +1283,27 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     {
         if (mCurrentPlayer != null && mCharaListDataProxy == null)
         {
-            mCharaListDataProxy = mCurrentPlayer.GetProxy(NvPlayer.NvAttrType.eChara_List) as NvCharaListDataProxy;
+            mCharaListDataProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaListData) as NvCharaListDataProxy;
         }
 
         if (mCurrentPlayer != null && mCharaListDataProxy != null && mCharaEquipPutOnProxy == null)
         {
-            mCharaEquipPutOnProxy = mCurrentPlayer.GetProxy(NvPlayer.NvAttrType.eChara_Equip_PutOn) as NvCharaEquipPutOnProxy;
+            mCharaEquipPutOnProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaEquipPutOn) as NvCharaEquipPutOnProxy;
         }
 
         if (mCurrentPlayer != null && mCharaListDataProxy != null && mCharaEquipTakeOffProxy == null)
         {
-            mCharaEquipTakeOffProxy = mCurrentPlayer.GetProxy(NvPlayer.NvAttrType.eChara_Equip_TakeOff) as NvCharaEquipTakeOffProxy;
+            mCharaEquipTakeOffProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaEquipTakeOff) as NvCharaEquipTakeOffProxy;
         }
 
         if (mCurrentPlayer != null && mCharaListDataProxy != null && mShopProxy == null)
         {
-            mShopProxy = mCurrentPlayer.GetProxy(NvPlayer.NvAttrType.eShop) as NvShopProxy;
+            mShopProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Shop) as NvShopProxy;
         }
 
         if (mCurrentPlayer != null && mCharaListDataProxy != null && mCharaEquipStrengthenProxy == null)
         {
-            mCharaEquipStrengthenProxy = mCurrentPlayer.GetProxy(NvPlayer.NvAttrType.eChara_Equip_Strengthen) as NvCharaEquipStrengthenProxy;
+            mCharaEquipStrengthenProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaEquipStrengthen) as NvCharaEquipStrengthenProxy;
         }
 
         registerProxy();
@@ -2036,7 +2036,7 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     {
         int ret = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> inst = null;
-        NvPlayerBuildingProxy m_buildProxy = mCurrentPlayer.GetProxy(NvPlayer.NvAttrType.eBuildingList) as NvPlayerBuildingProxy;
+        NvPlayerBuildingProxy m_buildProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
         m_buildProxy.GetAllBuildingInstance(600003, out inst); // smith
         if (null == inst)
         {

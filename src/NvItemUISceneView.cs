@@ -269,16 +269,16 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
 	{
         if(null != mCurrentPlayer && null == mInventoryProxy)
         {
-			mInventoryProxy = mCurrentPlayer.GetProxy(PlayerProxyType.PPT_Inventory) as NvInventoryProxy;
+			mInventoryProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Inventory) as NvInventoryProxy;
 		}
 
         if(null != mCurrentPlayer && null == mShopProxy)
         {
-			mShopProxy = mCurrentPlayer.GetProxy(PlayerProxyType.PPT_Shop) as NvShopProxy;
+			mShopProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Shop) as NvShopProxy;
 		}
 
         if(null != mCurrentPlayer && null == mGetRewardProxy) {
-            mGetRewardProxy = mCurrentPlayer.GetProxy(PlayerProxyType.PPT_GetReward) as NvGetRewardProxy;
+            mGetRewardProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_GetReward) as NvGetRewardProxy;
         }
         mItemBagList.resetListPosition();
         registerProxy();
@@ -408,7 +408,7 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
                 // shared inventory matches what the server removed.
                 atom.amount = -mItemSellNum;
                 mInventoryProxy.AddOrUpdateOverlappedItem(atom, string.Empty, string.Empty, string.Empty);
-                (mCurrentPlayer.GetProxy(PlayerProxyType.PPT_Building) as NvPlayerBuildingProxy).SetConsDetailDirty();
+                (mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy).SetConsDetailDirty();
                 // A stack that is gone after the sale has its slot cleared, and the whole bag is
                 // requested again. The list indices would otherwise point at a removed entry.
                 if(mInventoryGroup[mSelectItem.index].overlappedCount > 1)

@@ -1588,7 +1588,7 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
         {
             if (mCharaListDataProxy == null)
             {
-                mCharaListDataProxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_CharaListData) 
+                mCharaListDataProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaListData) 
                     as NvCharaListDataProxy;
             }
 
@@ -1596,37 +1596,37 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
             {
                 if (mCharaCraftPutOnProxy == null)
                 {
-                    mCharaCraftPutOnProxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_CharaCraftPutOn)
+                    mCharaCraftPutOnProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaCraftPutOn)
                         as NvCharaCraftPutOnProxy;
                 }
 
                 if (mCharaCraftTakeOffProxy == null)
                 {
-                    mCharaCraftTakeOffProxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_CharaCraftTakeOff)
+                    mCharaCraftTakeOffProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaCraftTakeOff)
                         as NvCharaCraftTakeOffProxy;
                 }
 
                 if (mShopProxy == null)
                 {
-                    mShopProxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_Shop)
+                    mShopProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Shop)
                         as NvShopProxy;
                 }
 
                 if (mCharaCraftStrengthenProxy == null)
                 {
-                    mCharaCraftStrengthenProxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_CharaCraftStrengthen)
+                    mCharaCraftStrengthenProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaCraftStrengthen)
                         as NvCharaCraftStrengthenProxy;
                 }
 
                 if (mCharaCraftExchangeProxy == null)
                 {
-                    mCharaCraftExchangeProxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_CharaCraftExchange)
+                    mCharaCraftExchangeProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaCraftExchange)
                         as NvCharaCraftExchangeProxy;
                 }
 
                 if (mCharaCraftChangeSlotProxy == null)
                 {
-                    mCharaCraftChangeSlotProxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_CharaCraftChangeSlot)
+                    mCharaCraftChangeSlotProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaCraftChangeSlot)
                         as NvCharaCraftChangeSlotProxy;
                 }
             }
@@ -2200,7 +2200,7 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
         int level = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> buildings = null;
 
-        NvPlayerBuildingProxy proxy = mCurrentPlayer.GetProxy((int)NvPlayer.EDataProxyType.eDPT_Building) as NvPlayerBuildingProxy;
+        NvPlayerBuildingProxy proxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
         proxy.GetAllBuildingInstance(600008, out buildings);
         if (buildings == null)//no 600008 building
         {

@@ -153,7 +153,7 @@ public class NvRivalSceneDialog : NvUIDialogBase, IPlayerDataListener
 		// The proxy is looked up only once; later calls reuse it.
 		if (mCurrentPlayer != null && mCharaListDataProxy == null )
 		{
-	        mCharaListDataProxy = (mCurrentPlayer.GetProxy((uint)NvPlayer.EDataProxyType.edt_CharaList)) as NvCharaListDataProxy;
+	        mCharaListDataProxy = (mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_CharaListData)) as NvCharaListDataProxy;
 		}
 		
 		// Each call sends a new request and locks again, so a second InternalInit means a second

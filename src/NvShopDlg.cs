@@ -305,7 +305,7 @@ public class NvShopDlg : MonoBehaviour, IPlayerDataListener
 		// The proxy is fetched and the list requested only once per dialog instance.
 		if(mCurrentPlayer != null && m_ShopProxy == null)
 		{
-			m_ShopProxy = mCurrentPlayer.GetProxy(NvPlayer.PROXY_ID.SHOP_ID) as NvShopProxy;
+			m_ShopProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Shop) as NvShopProxy;
 			registerProxy();
 		}
 		

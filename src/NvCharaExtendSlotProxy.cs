@@ -1,0 +1,6 @@
+/// <summary>
+/// A player proxy slot; its data members come with the screens that use it.
+/// </summary>
+public class NvCharaExtendSlotProxy : NvProxy
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// What an item box shows of one item.
+/// </summary>
+public class NvItemInfo
+{
+    public string itemName;
+    public string iconName;
+    public int itemPrice;
+    public int itemMaxNum;
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using NetworkUtils;
+
+/// <summary>
+/// Posts commands to the game server as forms and maps each JSON reply onto the command's reply
+/// class. The server address is the "ServerUrl" setting.
+/// </summary>
+public class NvNetworkHandler : Singlton
+{
+    public const string DEFAULT_SERVER_URL = "http://127.0.0.1:8090/";
+
+    private static NvNetworkHandler mInstance = null;
+
+    private Dictionary<uint, NetworkCommand> mCommands = new Dictionary<uint, NetworkCommand>();
+
+    private List<uint> mPending = new List<uint>();
+
+    public static NvNetworkHandler getInstance()
+    {
+        if (mInstance == null)
+        {
+            mInstance = getInstance("NvNetworkHandler") as NvNetworkHandler;
+        }
+        return mInstance;
+    }
+
+    void Awake()
+    {
+        mInstance = this;
+        addCommand(ENetworkCmd.eNC_MSG_CREATE_SESSION, "MsgWorldSession", "user_id", "token", "gamertag", "token_secret");
+        addCommand(ENetworkCmd.eNC_MSG_AUTHORIZE, "MsgWorldAuth");
+        addCommand(ENetworkCmd.eNC_MSG_PROD_CHK, "MsgWorldProdChk");
+        addCommand(ENetworkCmd.eNC_MSG_SESSION, "MsgWorldSession");
+        addCommand(ENetworkCmd.eNC_MSG_WORLD_LIST, "MsgWorldList");
+        addCommand(ENetworkCmd.eNC_MSG_PLAYER_LOGIN, "MsgWorldPlayerLogin", "world_id");
+        addCommand(ENetworkCmd.eNC_MSG_USER_STATUS, "MsgUserStatus");
+        addCommand(ENetworkCmd.eNC_MSG_USER_MATERIAL_INVENTORY, "MsgUserInventory");
+        addCommand(ENetworkCmd.eNC_MSG_GET_WORLD_MAP, "MsgWorldMap");
+        addCommand(ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON, "MsgBase", "dungeon_id");
+        addCommand(ENetworkCmd.eNC_MSG_SIGNDATA, "MsgSignData");
+        addCommand(ENetworkCmd.eNC_MSG_SIGNDAILY, "MsgBase");
+        addCommand(ENetworkCmd.eNC_MSG_SIGNAGAIN, "MsgBase");
+        addCommand(ENetworkCmd.eNC_MSG_SIGNGIFT, "MsgSignGift");
+        addCommand(ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, "MsgSignGift");
+    }
+
+    private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)
+    {
+        NetworkCommand cmd = new NetworkCommand();
+        cmd.m_id = (uint)id;
+        cmd.m_url = ((uint)id).ToString();
+        cmd.m_runtimeClass = runtimeClass;
+        cmd.m_arg = new NetworkArgument();
+        foreach (string field in fields)
+        {
+            cmd.m_arg.addField(field, string.Empty);
+        }
+        mCommands[cmd.m_id] = cmd;
+    }
+
+    /// <summary>
+    /// A copy of the command's preset fields, for the caller to fill in.
+    /// </summary>
+    public NetworkArgument queryNetworkArgument(uint msgId)
+    {
+        NetworkCommand cmd;
+        if (mCommands.TryGetValue(msgId, out cmd))
+        {
+            return cmd.m_arg.clone();
+        }
+        return new NetworkArgument();
+    }
+
+    public void postCommand(uint msgId, NetworkGenericCallback okCallback, NetworkGenericErrorCallback failCallback)
+    {
+        postCommand(msgId, queryNetworkArgument(msgId), okCallback, failCallback);
+    }
+
+    public void postCommand(uint msgId, NetworkArgument arg, NetworkGenericCallback okCallback, NetworkGenericErrorCallback failCallback)
+    {
+        mPending.Add(msgId);
+        StartCoroutine(post(msgId, arg, okCallback, failCallback));
+    }
+
+    /// <summary>
+    /// Like postCommand, but a command that is still waiting for its reply is not sent again.
+    /// </summary>
+    public void postCommandSafe(uint msgId, NetworkArgument arg, NetworkGenericCallback okCallback, NetworkGenericErrorCallback failCallback)
+    {
+        if (mPending.Contains(msgId))
+        {
+            Utility.DebugLogWarning("NvNetworkHandler: command " + msgId + " is still pending");
+            return;
+        }
+        postCommand(msgId, arg, okCallback, failCallback);
+    }
+
+    private IEnumerator post(uint msgId, NetworkArgument arg, NetworkGenericCallback okCallback, NetworkGenericErrorCallback failCallback)
+    {
+        NetworkCommand cmd;
+        string url = msgId.ToString();
+        Type replyType = typeof(MsgBase);
+        if (mCommands.TryGetValue(msgId, out cmd))
+        {
+            url = cmd.m_url;
+            replyType = typeof(MsgBase).Assembly.GetType(cmd.m_runtimeClass);
+        }
+
+        WWW www = new WWW(PlayerPrefs.GetString("ServerUrl", DEFAULT_SERVER_URL) + url, arg.toWWWForm());
+        yield return www;
+        mPending.Remove(msgId);
+
+        object reply = null;
+        string error = www.error;
+        if (error == null)
+        {
+            try
+            {
+                reply = JsonMapperExtend.ToObject(replyType, www.text);
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+        }
+
+        if (error != null)
+        {
+            Utility.DebugLogError("NvNetworkHandler: command " + msgId + " failed: " + error);
+            if (failCallback != null)
+                failCallback(msgId, error, arg.userObj);
+        }
+        else if (okCallback != null)
+        {
+            okCallback(msgId, reply, arg.userObj);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// An image element over the NGUI sprite on its object.
+/// </summary>
+public class NvUIImage : NvUIBase
+{
+    public string spriteName
+    {
+        get { return GetComponent<UISprite>().spriteName; }
+        set { GetComponent<UISprite>().spriteName = value; }
+    }
+}

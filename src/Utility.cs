@@ -1,0 +1,71 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Static helpers shared by the game's scripts: logging, instantiation, widget walks and time.
+/// </summary>
+public class Utility
+{
+    public delegate bool widgetCallback(Transform tr, object args);
+
+    public delegate void InstantiateCallback(UnityEngine.Object realobj);
+
+    public static void DebugLog(string msg)
+    {
+        Debug.Log(msg);
+    }
+
+    public static void DebugLog(string msg, object context)
+    {
+        Debug.Log(msg);
+    }
+
+    public static void DebugLogWarning(string msg)
+    {
+        Debug.LogWarning(msg);
+    }
+
+    public static void DebugLogError(string msg)
+    {
+        Debug.LogError(msg);
+    }
+
+    public static UnityEngine.Object Instantiate(UnityEngine.Object prefab)
+    {
+        if (prefab == null)
+            return null;
+        return UnityEngine.Object.Instantiate(prefab);
+    }
+
+    /// <summary>
+    /// Hands the new object to the callback once it exists.
+    /// </summary>
+    public static void InstantiateAsyn(UnityEngine.Object prefab, InstantiateCallback callback)
+    {
+        UnityEngine.Object realobj = Instantiate(prefab);
+        if (realobj != null && callback != null)
+            callback(realobj);
+    }
+
+    /// <summary>
+    /// Visits every child below tr, depth first; a callback that returns true stops the walk into
+    /// that child's own children.
+    /// </summary>
+    public static void enumWidgets(Transform tr, widgetCallback callback, object args)
+    {
+        for (int i = 0; i < tr.childCount; i++)
+        {
+            Transform child = tr.GetChild(i);
+            if (!callback(child, args))
+                enumWidgets(child, callback, args);
+        }
+    }
+
+    /// <summary>
+    /// Whole seconds since 1970-01-01 UTC.
+    /// </summary>
+    public static double ConvertToUnixTimestamp(DateTime date)
+    {
+        return Math.Floor((date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+    }
+}
