@@ -31,7 +31,7 @@ namespace LitJson
 
     public class JsonMapper : Pkg.JsonMapper
     {
-        private class Box<T> { public T v; }
+        private class Box<T> { public T v = default(T); }
 
         private static List<string> m_Errors = new List<string>();
 
