@@ -109,6 +109,23 @@ public class SignTests
     }
 
     [Fact]
+    public void AFullWeekGivesTheWeeklyGift()
+    {
+        using (GameRun run = OpenSign(seed => seed["sign"]["days"] = new JsonArray(1, 1, 1, 0, 1, 1, 1)))
+        {
+            run.Click(Dlg + "WeekGiftButton");
+            Assert.Null(run.Find("MessageBox"));
+
+            run.Click(Dlg + "SignButton");
+            run.RunUntil(() => DartOn(run, "Thu"));
+            run.Click(Dlg + "WeekGiftButton");
+            run.RunUntil(() => run.Find("MessageBox/Message") != null);
+
+            Assert.Equal("You got Sakura Chest x1", run.Text("MessageBox/Message"));
+        }
+    }
+
+    [Fact]
     public void ABonusTileShowsItsGiftInTheItemBox()
     {
         using (GameRun run = OpenSign())
