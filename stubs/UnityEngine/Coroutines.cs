@@ -13,7 +13,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
         internal Scheduler.Routine m_Routine;
@@ -23,9 +22,6 @@ namespace UnityEngine
     {
         internal bool m_Done;
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     internal static class Scheduler
@@ -140,34 +136,14 @@ namespace UnityEngine
                 if (Runnable(r) && r.Kind == Wait.EndOfFrame && (r.Frame < Time.frameCount || r.YieldPhase < PhaseEndOfFrame)) Step(r);
         }
 
-        internal static void Stop(MonoBehaviour owner, string method)
-        {
-            foreach (Routine r in s_Routines.ToArray()) if (r.Owner == owner && r.Method == method) Finish(r);
-        }
-        internal static void Stop(MonoBehaviour owner, IEnumerator e)
-        {
-            foreach (Routine r in s_Routines.ToArray()) if (r.Owner == owner && r.Root == e) Finish(r);
-        }
-        internal static void Stop(MonoBehaviour owner, Coroutine c)
-        {
-            if (c?.m_Routine != null && c.m_Routine.Owner == owner) Finish(c.m_Routine);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Routine r in s_Routines.ToArray()) if (ReferenceEquals(r.Owner, owner)) Finish(r);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_Invokes.Add(new InvokeItem { Owner = owner, Method = method, Due = Time.time + time, Repeat = repeat });
-        }
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             s_Invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Any(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
         }
         internal static void RunInvokes()
         {

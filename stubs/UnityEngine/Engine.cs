@@ -79,12 +79,6 @@ namespace UnityEngine
             return m == null ? null : Invoke(b, m, arg);
         }
 
-        internal static void CallPlain(object o, string name)
-        {
-            MethodInfo m = FindMethod(o.GetType(), name, null);
-            if (m != null) Invoke(o, m, null);
-        }
-
         /// <summary>SendMessage: every MonoBehaviour on an active object that has the method gets it.</summary>
         internal static bool Deliver(GameObject go, string name, object arg)
         {
@@ -316,12 +310,5 @@ namespace UnityEngine
         public static bool WaitForRequests(int millisecondsTimeout) { return WWW.WaitAll(millisecondsTimeout); }
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get { return Application.s_QuitRequested; } }
-        /// <summary>Sends OnApplicationPause(paused) to every behaviour, as the player does when the app goes to the background.</summary>
-        public static void Pause(bool paused)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-                foreach (Component c in go.m_Components.ToArray())
-                    if (c is MonoBehaviour b && b.m_Awoken && !b.m_Destroyed) Engine.CallMessage(b, "OnApplicationPause", paused);
-        }
     }
 }

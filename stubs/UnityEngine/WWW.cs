@@ -18,11 +18,6 @@ namespace UnityEngine
         readonly string m_Boundary = "----UnityBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, fieldName + ".dat", "application/octet-stream"); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { m_Files.Add((fieldName, contents ?? new byte[0], fileName, mimeType)); }
 
         public Hashtable headers
         {
@@ -72,11 +67,7 @@ namespace UnityEngine
         string m_Error;
         Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 
-        public WWW(string url) : this(url, null, (IEnumerable<KeyValuePair<string, string>>)null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, ToPairs(form.headers)) { }
-        public WWW(string url, byte[] postData) : this(url, postData, (IEnumerable<KeyValuePair<string, string>>)null) { }
-        public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, ToPairs(headers)) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, (IEnumerable<KeyValuePair<string, string>>)headers) { }
 
         WWW(string url, byte[] postData, IEnumerable<KeyValuePair<string, string>> headers)
         {
@@ -141,27 +132,12 @@ namespace UnityEngine
             return s_Pending == 0;
         }
 
-        public string url { get { return m_Url; } }
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
-        public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public string error { get { return m_Done ? m_Error : null; } }
-        public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-        public int size { get { return bytes.Length; } }
         public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return m_Done ? m_ResponseHeaders : new Dictionary<string, string>(); } }
-        public Texture2D texture { get { return new Texture2D(2, 2) { name = m_Url }; } }
-        public AudioClip audioClip { get { return new AudioClip { name = m_Url }; } }
-        public AudioClip GetAudioClip(bool threeD) { return audioClip; }
-        public void LoadImageIntoTexture(Texture2D tex) { }
-        public ThreadPriority threadPriority { get; set; }
 
         public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
 
         public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
-        public static string EscapeURL(string s, Encoding e) { return EscapeURL(s); }
-        public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace("+", " ")); }
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
     }
 }

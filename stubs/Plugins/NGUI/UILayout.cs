@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x layout: UIGrid, UITable, UIDraggablePanel, UIDragPanelContents, NGUIMath (NGUI is not available here).
+// Stand-in for NGUI 2.x layout: UIGrid, UITable, UIDraggablePanel, NGUIMath (NGUI is not available here).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -124,29 +124,13 @@ public class UITable : MonoBehaviour
 /// <summary>Scrolls its content by moving its transform against the panel's clip range.</summary>
 public class UIDraggablePanel : MonoBehaviour
 {
-    public enum DragEffect { None, Momentum, MomentumAndSpring }
-    public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
-    public delegate void OnDragFinished();
-
-    public bool restrictWithinPanel = true;
-    public bool disableDragIfFits = false;
-    public DragEffect dragEffect = DragEffect.MomentumAndSpring;
-    public bool smoothDragStart = true;
     public Vector3 scale = Vector3.one;
-    public float scrollWheelFactor = 0f;
-    public float momentumAmount = 35f;
     public Vector2 relativePositionOnReset = Vector2.zero;
-    public bool repositionClipping = false;
-    public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
-    public OnDragFinished onDragFinished;
 
     UIPanel mPanel;
-    bool mPressed;
 
     public UIPanel panel { get { if (mPanel == null) mPanel = GetComponent<UIPanel>(); return mPanel; } }
     public Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); } }
-    public bool shouldMoveHorizontally { get { return scale.x != 0f; } }
-    public bool shouldMoveVertically { get { return scale.y != 0f; } }
 
     void Awake() { mPanel = GetComponent<UIPanel>(); }
 
@@ -184,60 +168,6 @@ public class UIDraggablePanel : MonoBehaviour
     }
 
     public void UpdateScrollbars(bool recalculateBounds) { }
-    public bool RestrictWithinBounds(bool instant) { return false; }
-    public void DisableSpring() { SpringPanel sp = GetComponent<SpringPanel>(); if (sp != null) sp.enabled = false; }
-    public void MoveRelative(Vector3 relative)
-    {
-        transform.localPosition += relative;
-        Vector4 cr = panel.clipRange;
-        cr.x -= relative.x; cr.y -= relative.y;
-        panel.clipRange = cr;
-    }
-    public void MoveAbsolute(Vector3 absolute)
-    {
-        MoveRelative(transform.InverseTransformPoint(absolute) - transform.InverseTransformPoint(Vector3.zero));
-    }
-    public void Press(bool pressed)
-    {
-        mPressed = pressed;
-        if (!pressed && onDragFinished != null) onDragFinished();
-    }
-    public void Drag(Vector2 delta)
-    {
-        if (mPressed) MoveRelative(Vector3.Scale(new Vector3(delta.x, delta.y, 0f), scale));
-    }
-    public void Scroll(float delta) { }
-}
-
-/// <summary>Pressing or dragging the contents drags the panel.</summary>
-public class UIDragPanelContents : MonoBehaviour
-{
-    public UIDraggablePanel draggablePanel;
-
-    void Awake() { if (draggablePanel == null) draggablePanel = NGUITools.FindInParents<UIDraggablePanel>(gameObject); }
-    void OnPress(bool pressed) { if (enabled && draggablePanel != null) draggablePanel.Press(pressed); }
-    void OnDrag(Vector2 delta) { if (enabled && draggablePanel != null) draggablePanel.Drag(delta); }
-    void OnScroll(float delta) { if (enabled && draggablePanel != null) draggablePanel.Scroll(delta); }
-}
-
-public class SpringPanel : MonoBehaviour
-{
-    public Vector3 target = Vector3.zero;
-    public float strength = 10f;
-    void Update()
-    {
-        Vector3 before = transform.localPosition;
-        transform.localPosition = Vector3.Lerp(before, target, Mathf.Clamp01(strength * Time.deltaTime));
-        UIPanel p = GetComponent<UIPanel>();
-        if (p != null) { Vector4 cr = p.clipRange; Vector3 d = transform.localPosition - before; cr.x -= d.x; cr.y -= d.y; p.clipRange = cr; }
-        if ((target - transform.localPosition).sqrMagnitude < 0.0001f) { transform.localPosition = target; enabled = false; }
-    }
-    public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
-    {
-        SpringPanel sp = go.GetComponent<SpringPanel>() ?? go.AddComponent<SpringPanel>();
-        sp.target = pos; sp.strength = strength; sp.enabled = true;
-        return sp;
-    }
 }
 
 public static class NGUIMath
@@ -264,33 +194,5 @@ public static class NGUIMath
         var b = new Bounds(vMin, Vector3.zero);
         b.Encapsulate(vMax);
         return b;
-    }
-    public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
-    {
-        Bounds local = CalculateRelativeWidgetBounds(trans, trans);
-        var b = new Bounds(trans.TransformPoint(local.min), Vector3.zero);
-        b.Encapsulate(trans.TransformPoint(local.max));
-        return b;
-    }
-    public static float Lerp(float from, float to, float factor) { return from * (1f - factor) + to * factor; }
-    public static int ClampIndex(int val, int max) { return val < 0 ? 0 : val < max ? val : max - 1; }
-    public static int RepeatIndex(int val, int max) { if (max < 1) return 0; while (val < 0) val += max; while (val >= max) val -= max; return val; }
-    public static int HexToDecimal(char ch)
-    {
-        if (ch >= '0' && ch <= '9') return ch - '0';
-        if (ch >= 'a' && ch <= 'f') return ch - 'a' + 10;
-        if (ch >= 'A' && ch <= 'F') return ch - 'A' + 10;
-        return 0xF;
-    }
-    public static char DecimalToHexChar(int num) { return num < 10 ? (char)('0' + num) : (char)('A' + num - 10); }
-    public static string DecimalToHex(int num) { return (num & 0xFFFFFF).ToString("X6"); }
-    public static int ColorToInt(Color c)
-    {
-        Color32 c32 = c;
-        return (c32.r << 24) | (c32.g << 16) | (c32.b << 8) | c32.a;
-    }
-    public static Color IntToColor(int val)
-    {
-        return new Color(((val >> 24) & 0xFF) / 255f, ((val >> 16) & 0xFF) / 255f, ((val >> 8) & 0xFF) / 255f, (val & 0xFF) / 255f);
     }
 }

@@ -1,14 +1,6 @@
 // Stand-in for NGUI 2.x tweens: UITweener, TweenPosition, TweenScale, TweenAlpha, TweenColor, TweenRotation (NGUI is not available here).
 using UnityEngine;
 
-namespace AnimationOrTween
-{
-    public enum Trigger { OnClick, OnHover, OnPress, OnHoverTrue, OnHoverFalse, OnPressTrue, OnPressFalse, OnActivate, OnActivateTrue, OnActivateFalse, OnDoubleClick, OnSelect }
-    public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
-    public enum EnableCondition { DoNothing = 0, EnableThenPlay, IgnoreDisabledState }
-    public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
-}
-
 /// <summary>Runs over duration in game time (ignoreTimeScale uses the unscaled frame time); when a Once tween ends it calls onFinished and sends callWhenFinished to eventReceiver with itself.</summary>
 public abstract class UITweener : MonoBehaviour
 {
@@ -22,7 +14,6 @@ public abstract class UITweener : MonoBehaviour
     public float delay = 0f;
     public float duration = 1f;
     public bool steeperCurves = false;
-    public int tweenGroup = 0;
     public OnFinished onFinished;
     public GameObject eventReceiver;
     public string callWhenFinished;
@@ -45,8 +36,6 @@ public abstract class UITweener : MonoBehaviour
             return mAmountPerDelta;
         }
     }
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-    public AnimationOrTween.Direction direction { get { return mAmountPerDelta < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; } }
 
     void Start() { Update(); }
 
@@ -104,23 +93,11 @@ public abstract class UITweener : MonoBehaviour
         return val;
     }
 
-    public void Play(bool forward)
-    {
-        mAmountPerDelta = Mathf.Abs(amountPerDelta);
-        if (!forward) mAmountPerDelta = -mAmountPerDelta;
-        enabled = true;
-    }
     public void Reset()
     {
         mStarted = false;
         mFactor = mAmountPerDelta < 0f ? 1f : 0f;
         Sample(mFactor, false);
-    }
-    public void Toggle()
-    {
-        if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-        else mAmountPerDelta = Mathf.Abs(amountPerDelta);
-        enabled = true;
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
@@ -191,14 +168,6 @@ public class TweenAlpha : UITweener
         set { UIWidget w = GetComponent<UIWidget>(); if (w != null) { w.alpha = value; return; } UIPanel p = GetComponent<UIPanel>(); if (p != null) p.alpha = value; }
     }
     protected override void OnUpdate(float factor, bool isFinished) { alpha = Mathf.Lerp(from, to, factor); }
-    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-    {
-        TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-        comp.from = comp.alpha;
-        comp.to = alpha;
-        if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-        return comp;
-    }
 }
 
 public class TweenColor : UITweener
@@ -237,12 +206,4 @@ public class TweenRotation : UITweener
     public Vector3 from, to;
     public Quaternion rotation { get { return transform.localRotation; } set { transform.localRotation = value; } }
     protected override void OnUpdate(float factor, bool isFinished) { rotation = Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), factor); }
-    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-    {
-        TweenRotation comp = Begin<TweenRotation>(go, duration);
-        comp.from = comp.rotation.eulerAngles;
-        comp.to = rot.eulerAngles;
-        if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-        return comp;
-    }
 }

@@ -13,15 +13,10 @@ public class PackedSprite : MonoBehaviour
     bool mHidden;
 
     public Camera RenderCamera { get { return renderCamera; } set { renderCamera = value; } }
-    public int CurAnimIndex { get { return mCurAnim; } }
 
     void Start() { if (hideAtStart) Hide(true); if (playAnimOnStart) PlayAnim(defaultAnim); }
     void Update() { if (mAnimLeft > 0f) { mAnimLeft -= Time.deltaTime; if (mAnimLeft <= 0f) mCurAnim = -1; } }
 
     public void PlayAnim(int index) { mCurAnim = index; mAnimLeft = 0.5f; }
-    public void PlayAnim(string name) { PlayAnim(0); }
-    public void StopAnim() { mCurAnim = -1; mAnimLeft = 0f; }
-    public bool IsAnimating() { return mAnimLeft > 0f; }
     public void Hide(bool tf) { mHidden = tf; }
-    public bool IsHidden() { return mHidden; }
 }

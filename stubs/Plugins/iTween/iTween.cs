@@ -36,35 +36,8 @@ public class iTween : MonoBehaviour
         return h;
     }
 
-    public static void MoveTo(GameObject target, Vector3 position, float time) { MoveTo(target, Hash("position", position, "time", time)); }
-    public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move", "to"); }
-    public static void MoveBy(GameObject target, Vector3 amount, float time) { MoveBy(target, Hash("amount", amount, "time", time)); }
-    public static void MoveBy(GameObject target, Hashtable args) { Launch(target, args, "move", "by"); }
-    public static void ScaleTo(GameObject target, Vector3 scale, float time) { ScaleTo(target, Hash("scale", scale, "time", time)); }
-    public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, "scale", "to"); }
-    public static void ScaleBy(GameObject target, Vector3 amount, float time) { ScaleBy(target, Hash("amount", amount, "time", time)); }
-    public static void ScaleBy(GameObject target, Hashtable args) { Launch(target, args, "scale", "by"); }
-    public static void RotateTo(GameObject target, Vector3 rotation, float time) { RotateTo(target, Hash("rotation", rotation, "time", time)); }
-    public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, "rotate", "to"); }
-    public static void RotateBy(GameObject target, Vector3 amount, float time) { RotateBy(target, Hash("amount", amount, "time", time)); }
-    public static void RotateBy(GameObject target, Hashtable args) { Launch(target, args, "rotate", "by"); }
-    public static void ShakePosition(GameObject target, Vector3 amount, float time) { ShakePosition(target, Hash("amount", amount, "time", time)); }
     public static void ShakePosition(GameObject target, Hashtable args) { Launch(target, args, "shake", "position"); }
     public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value", "to"); }
-
-    public static void Stop() { foreach (iTween t in (iTween[])FindObjectsOfType(typeof(iTween))) t.Dispose(); }
-    public static void Stop(GameObject target) { if (target != null) foreach (iTween t in target.GetComponents<iTween>()) t.Dispose(); }
-    public static void Stop(GameObject target, bool includechildren)
-    {
-        Stop(target);
-        if (includechildren && target != null) foreach (Transform child in target.transform) Stop(child.gameObject, true);
-    }
-    public static void Stop(GameObject target, string type)
-    {
-        if (target != null) foreach (iTween t in target.GetComponents<iTween>()) if ((t.type + t.method).StartsWith(type, StringComparison.OrdinalIgnoreCase)) t.Dispose();
-    }
-    public static void StopByName(string name) { foreach (iTween t in (iTween[])FindObjectsOfType(typeof(iTween))) if (t._name == name) t.Dispose(); }
-    public static int Count(GameObject target) { return target == null ? 0 : target.GetComponents<iTween>().Length; }
 
     static void Launch(GameObject target, Hashtable args, string type, string method)
     {
