@@ -40,14 +40,14 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Engine.FindMethod(GetType(), methodName, value);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             object r = Engine.Invoke(this, m, value);
-            return r is IEnumerator e ? Scheduler.Start(this, e, methodName) : null;
+            return r is IEnumerator e ? Scheduler.Start(this, e) : null;
         }
     }
 }

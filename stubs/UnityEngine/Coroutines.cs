@@ -1,8 +1,7 @@
-// Stand-in for Unity's coroutine and Invoke scheduling, and its yield instructions (Unity is not available here).
+// Stand-in for Unity's coroutine scheduling and its yield instructions (Unity is not available here).
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -34,8 +33,6 @@ namespace UnityEngine
         internal sealed class Routine
         {
             public MonoBehaviour Owner;
-            public string Method;
-            public IEnumerator Root;
             public readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
             public readonly Coroutine Handle = new Coroutine();
             public bool Done;
@@ -47,12 +44,9 @@ namespace UnityEngine
             public readonly List<Routine> Waiters = new List<Routine>();
         }
 
-        sealed class InvokeItem { public MonoBehaviour Owner; public string Method; public float Due, Repeat; }
-
         static readonly List<Routine> s_Routines = new List<Routine>();
-        static readonly List<InvokeItem> s_Invokes = new List<InvokeItem>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator e, string method)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator e)
         {
             if (e == null) return null;
             if (owner.m_GameObject != null && !owner.m_GameObject.activeInHierarchy)
@@ -60,7 +54,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var r = new Routine { Owner = owner, Method = method, Root = e };
+            var r = new Routine { Owner = owner };
             r.Handle.m_Routine = r;
             r.Stack.Push(e);
             s_Routines.Add(r);
@@ -141,21 +135,6 @@ namespace UnityEngine
             foreach (Routine r in s_Routines.ToArray()) if (ReferenceEquals(r.Owner, owner)) Finish(r);
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (method == null || i.Method == method));
-        }
-        internal static void RunInvokes()
-        {
-            foreach (InvokeItem i in s_Invokes.OrderBy(i => i.Due).ToArray())
-            {
-                if (!s_Invokes.Contains(i) || i.Due > Time.time) continue;
-                if (Object.IsNull(i.Owner)) { s_Invokes.Remove(i); continue; }
-                if (i.Repeat > 0f) i.Due += i.Repeat; else s_Invokes.Remove(i);
-                if (i.Owner.isActiveAndEnabled || i.Repeat <= 0f) Engine.CallMessage(i.Owner, i.Method);
-            }
-        }
-
-        internal static void Clear() { s_Routines.Clear(); s_Invokes.Clear(); }
+        internal static void Clear() { s_Routines.Clear(); }
     }
 }

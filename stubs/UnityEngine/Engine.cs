@@ -91,7 +91,7 @@ namespace UnityEngine
                 if (m == null) continue;
                 any = true;
                 object r = Invoke(mb, m, arg);
-                if (r is IEnumerator e && mb.isActiveAndEnabled) Scheduler.Start(mb, e, name);
+                if (r is IEnumerator e && mb.isActiveAndEnabled) Scheduler.Start(mb, e);
             }
             return any;
         }
@@ -156,7 +156,6 @@ namespace UnityEngine
         {
             if (c.m_Destroyed || !(c is MonoBehaviour b)) return;
             Scheduler.StopAll(b);
-            Scheduler.CancelInvoke(b, null);
             if (b.m_EnableNotified) { b.m_EnableNotified = false; CallMessage(b, "OnDisable"); }
             if (b.m_Awoken) CallMessage(b, "OnDestroy");
         }
@@ -207,7 +206,6 @@ namespace UnityEngine
                 Scheduler.Phase = Scheduler.PhaseUpdate;
                 ForEachBehaviour(b => CallMessage(b, "Update"));
                 Scheduler.Phase = Scheduler.PhaseCoroutines;
-                Scheduler.RunInvokes();
                 Scheduler.RunCoroutines();
                 foreach (GameObject go in LiveObjects())
                     if (go.activeInHierarchy) foreach (Component c in go.m_Components.ToArray()) (c as Animation)?.Tick(Time.deltaTime);
@@ -232,7 +230,7 @@ namespace UnityEngine
                 {
                     if (b.m_Started || b.m_Destroyed || !b.isActiveAndEnabled) continue;
                     b.m_Started = true;
-                    if (CallMessage(b, "Start") is IEnumerator e) Scheduler.Start(b, e, "Start");
+                    if (CallMessage(b, "Start") is IEnumerator e) Scheduler.Start(b, e);
                 }
             }
         }
@@ -268,7 +266,6 @@ namespace UnityEngine
                 foreach (GameObject root in Roots().ToArray())
                     if (!root.m_DontDestroy) DestroyNow(root);
                 Application.s_LoadedLevelName = name;
-                Time.s_LevelLoadTime = Time.time;
             }
             AssetStore.BuildScene(name);
             if (!additive)

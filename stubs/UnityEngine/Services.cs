@@ -10,7 +10,6 @@ namespace UnityEngine
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static float s_Time, s_Delta, s_Unscaled, s_UnscaledDelta;
         static int s_Frame;
-        internal static float s_LevelLoadTime;
 
         public static float time { get { return s_Time; } }
         public static float deltaTime { get { return s_Delta; } }
@@ -30,7 +29,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            s_Time = s_Delta = s_Unscaled = s_UnscaledDelta = s_LevelLoadTime = 0f;
+            s_Time = s_Delta = s_Unscaled = s_UnscaledDelta = 0f;
             s_Frame = 0;
             timeScale = 1f;
         }
@@ -55,16 +54,11 @@ namespace UnityEngine
         WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, NaCl = 12, LinuxPlayer = 13, FlashPlayer = 15,
         MetroPlayerX86 = 18, MetroPlayerX64 = 19, MetroPlayerARM = 20, WP8Player = 21, BB10Player = 22, TizenPlayer = 23
     }
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Application
     {
         internal static string s_LoadedLevelName = "";
         internal static bool s_QuitRequested;
-
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        static LogCallback s_LogCallback;
-        internal static void RaiseLog(string message, string stack, LogType type) { s_LogCallback?.Invoke(message, stack, type); }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static bool isEditor { get { return false; } }
@@ -93,20 +87,18 @@ namespace UnityEngine
 
     public static class Debug
     {
-        static void Write(string tag, object message, LogType type)
+        static void Write(string tag, object message)
         {
             string text = message == null ? "Null" : message.ToString();
             Console.Out.WriteLine("[" + tag + "] " + text);
-            Application.RaiseLog(text, "", type);
         }
-        public static void Log(object message) { Write("Log", message, LogType.Log); }
+        public static void Log(object message) { Write("Log", message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Write("Warning", message, LogType.Warning); }
-        public static void LogError(object message) { Write("Error", message, LogType.Error); }
+        public static void LogWarning(object message) { Write("Warning", message); }
+        public static void LogError(object message) { Write("Error", message); }
         public static void LogException(Exception exception)
         {
             Console.Out.WriteLine("[Error] " + exception);
-            Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
         }
     }
 }

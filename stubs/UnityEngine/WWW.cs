@@ -14,8 +14,6 @@ namespace UnityEngine
     public sealed class WWWForm
     {
         readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
-        readonly List<(string field, byte[] data, string file, string mime)> m_Files = new List<(string, byte[], string, string)>();
-        readonly string m_Boundary = "----UnityBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 
@@ -24,35 +22,22 @@ namespace UnityEngine
             get
             {
                 var h = new Hashtable();
-                h["Content-Type"] = m_Files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + m_Boundary + "\"";
+                h["Content-Type"] = "application/x-www-form-urlencoded";
                 return h;
             }
         }
 
-        /// <summary>url-encoded fields, or multipart/form-data when binary data was added.</summary>
+        /// <summary>url-encoded fields.</summary>
         public byte[] data
         {
             get
             {
-                if (m_Files.Count == 0)
-                    return Encoding.UTF8.GetBytes(string.Join("&", m_Fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value))));
-                var ms = new MemoryStream();
-                void W(string s) { byte[] b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
-                foreach (var f in m_Fields)
-                    W("--" + m_Boundary + "\r\nContent-Type: text/plain; charset=\"utf-8\"\r\nContent-disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
-                foreach (var f in m_Files)
-                {
-                    W("--" + m_Boundary + "\r\nContent-Type: " + f.mime + "\r\nContent-disposition: form-data; name=\"" + f.field + "\"; filename=\"" + f.file + "\"\r\n\r\n");
-                    ms.Write(f.data, 0, f.data.Length);
-                    W("\r\n");
-                }
-                W("--" + m_Boundary + "--\r\n");
-                return ms.ToArray();
+                return Encoding.UTF8.GetBytes(string.Join("&", m_Fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value))));
             }
         }
     }
 
-    /// <summary>GET, or POST when there is post data (file:// URLs read the file); the request runs on a background task and isDone turns true when it ends.</summary>
+    /// <summary>POSTs the form (file:// URLs read the file); the request runs on a background task and isDone turns true when it ends.</summary>
     public sealed class WWW : IDisposable
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
@@ -65,7 +50,6 @@ namespace UnityEngine
         volatile bool m_Done;
         byte[] m_Bytes = new byte[0];
         string m_Error;
-        Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 
         public WWW(string url, WWWForm form) : this(url, form.data, ToPairs(form.headers)) { }
 
@@ -73,13 +57,13 @@ namespace UnityEngine
         {
             m_Url = url;
             Interlocked.Increment(ref s_Pending);
-            m_Task = Task.Run(() => Fetch(postData, headers?.ToList()));
+            m_Task = Task.Run(() => Fetch(postData, headers.ToList()));
             lock (s_Tasks) s_Tasks.Add(m_Task);
         }
 
         static IEnumerable<KeyValuePair<string, string>> ToPairs(Hashtable h)
         {
-            return h?.Cast<DictionaryEntry>().Select(e => new KeyValuePair<string, string>(e.Key.ToString(), e.Value?.ToString() ?? ""));
+            return h.Cast<DictionaryEntry>().Select(e => new KeyValuePair<string, string>(e.Key.ToString(), e.Value?.ToString() ?? ""));
         }
 
         async Task Fetch(byte[] postData, List<KeyValuePair<string, string>> headers)
@@ -92,26 +76,18 @@ namespace UnityEngine
                     if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path); else m_Error = "Couldn't open file " + path;
                     return;
                 }
-                var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, m_Url);
-                if (postData != null)
+                var req = new HttpRequestMessage(HttpMethod.Post, m_Url);
+                req.Content = new ByteArrayContent(postData);
+                req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                foreach (var h in headers)
                 {
-                    req.Content = new ByteArrayContent(postData);
-                    req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+                    if (h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                    { req.Content.Headers.Remove(h.Key); req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value); }
+                    else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 }
-                if (headers != null)
-                    foreach (var h in headers)
-                    {
-                        if (req.Content != null && h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
-                        { req.Content.Headers.Remove(h.Key); req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value); }
-                        else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                    }
                 using (HttpResponseMessage resp = await s_Client.SendAsync(req, m_Cancel.Token).ConfigureAwait(false))
                 {
                     m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    var rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    rh["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                    foreach (var h in resp.Headers.Concat(resp.Content.Headers)) rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    m_ResponseHeaders = rh;
                     if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }

@@ -25,7 +25,7 @@ public class iTween : MonoBehaviour
     Hashtable mArgs;
     float mElapsed, mDelayLeft;
     bool mLocal, mStarted, mReverse, mUnscaled;
-    Vector3 mFrom3, mTo3, mShakeOrigin;
+    Vector3 mTo3, mShakeOrigin;
     object mFromValue, mToValue;
 
     public static Hashtable Hash(params object[] args)
@@ -70,19 +70,6 @@ public class iTween : MonoBehaviour
     static float ToFloat(object o) { return o is IConvertible ? System.Convert.ToSingle(o) : 0f; }
 
     Vector3 Position { get { return mLocal ? transform.localPosition : transform.position; } set { if (mLocal) transform.localPosition = value; else transform.position = value; } }
-    Vector3 Euler { get { return mLocal ? transform.localEulerAngles : transform.eulerAngles; } set { if (mLocal) transform.localEulerAngles = value; else transform.eulerAngles = value; } }
-
-    Vector3 Target(Vector3 current, string key)
-    {
-        Vector3 v = current;
-        object o = mArgs[key];
-        if (o is Vector3 v3) v = v3;
-        else if (o is Transform tr) v = key == "scale" ? tr.localScale : key == "rotation" ? tr.eulerAngles : tr.position;
-        if (mArgs.Contains("x")) v.x = ToFloat(mArgs["x"]);
-        if (mArgs.Contains("y")) v.y = ToFloat(mArgs["y"]);
-        if (mArgs.Contains("z")) v.z = ToFloat(mArgs["z"]);
-        return v;
-    }
 
     void Begin()
     {
@@ -90,9 +77,6 @@ public class iTween : MonoBehaviour
         Vector3 amount = mArgs["amount"] is Vector3 am ? am : Vector3.zero;
         switch (type)
         {
-            case "move": mFrom3 = Position; mTo3 = method == "by" ? mFrom3 + amount : Target(mFrom3, "position"); break;
-            case "scale": mFrom3 = transform.localScale; mTo3 = method == "by" ? Vector3.Scale(mFrom3, amount) : Target(mFrom3, "scale"); break;
-            case "rotate": mFrom3 = Euler; mTo3 = method == "by" ? mFrom3 + amount * 360f : Target(mFrom3, "rotation"); break;
             case "shake": mShakeOrigin = Position; mTo3 = amount; break;
             case "value": mFromValue = mArgs["from"]; mToValue = mArgs["to"]; break;
         }
@@ -127,9 +111,6 @@ public class iTween : MonoBehaviour
         float e = Ease(easeType, p);
         switch (type)
         {
-            case "move": Position = Vector3.LerpUnclamped(mFrom3, mTo3, e); break;
-            case "scale": transform.localScale = Vector3.LerpUnclamped(mFrom3, mTo3, e); break;
-            case "rotate": Euler = Vector3.LerpUnclamped(mFrom3, mTo3, e); break;
             case "shake":
                 if (end) Position = mShakeOrigin;
                 else
