@@ -12,24 +12,17 @@ public class NvNetworkHandler : Singlton
 {
     public const string DEFAULT_SERVER_URL = "http://127.0.0.1:8090/";
 
-    private static NvNetworkHandler mInstance = null;
-
     private Dictionary<uint, NetworkCommand> mCommands = new Dictionary<uint, NetworkCommand>();
 
     private List<uint> mPending = new List<uint>();
 
     public static NvNetworkHandler getInstance()
     {
-        if (mInstance == null)
-        {
-            mInstance = getInstance("NvNetworkHandler") as NvNetworkHandler;
-        }
-        return mInstance;
+        return getInstance("NvNetworkHandler") as NvNetworkHandler;
     }
 
     void Awake()
     {
-        mInstance = this;
         addCommand(ENetworkCmd.eNC_MSG_CREATE_SESSION, "MsgWorldSession", "user_id", "token", "gamertag", "token_secret");
         addCommand(ENetworkCmd.eNC_MSG_AUTHORIZE, "MsgWorldAuth");
         addCommand(ENetworkCmd.eNC_MSG_PROD_CHK, "MsgWorldProdChk");

@@ -7,22 +7,11 @@ using NetworkUtils;
 /// </summary>
 public class NvNetworkSchedular : Singlton
 {
-    private static NvNetworkSchedular mInstance = null;
-
     private Dictionary<string, INetworkListener> mTasks = new Dictionary<string, INetworkListener>();
 
     public static NvNetworkSchedular getInstance()
     {
-        if (mInstance == null)
-        {
-            mInstance = getInstance("NvNetworkSchedular") as NvNetworkSchedular;
-        }
-        return mInstance;
-    }
-
-    void Awake()
-    {
-        mInstance = this;
+        return getInstance("NvNetworkSchedular") as NvNetworkSchedular;
     }
 
     public bool removeTask(string name)
