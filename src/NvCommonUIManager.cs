@@ -8,6 +8,7 @@ public class NvCommonUIManager : Singlton
     public bool m_IsRequestingPlatform = false;
 
     private Transform mSystemUICamera;
+    protected Transform mNGUI2DDialogCameraTr;
     private GameObject mLoadingIndicator;
     private GameObject mBaffle;
 
@@ -23,6 +24,7 @@ public class NvCommonUIManager : Singlton
         cam.AddComponent<Camera>();
         cam.AddComponent<UICamera>();
         mSystemUICamera = cam.transform;
+        mNGUI2DDialogCameraTr = mSystemUICamera;
 
         mLoadingIndicator = new GameObject("LoadingIndicator");
         mLoadingIndicator.transform.parent = mSystemUICamera;
