@@ -38,6 +38,7 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_SIGNAGAIN, "MsgBase");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFT, "MsgSignGift");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, "MsgSignGift");
+        addCommand(ENetworkCmd.eNC_MSG_CHAT_GET_MSG, "MsgChatData", "channel");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

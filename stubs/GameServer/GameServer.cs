@@ -229,6 +229,16 @@ static class GameServer
                 break;
             }
 
+            // chat
+            case "130002": // one channel's messages: 0 private (those with this player), 1 world, 2 guild
+            {
+                string[] channels = { "player", "world", "union" };
+                int? ch = FormInt(form, "channel");
+                if (ch == null || ch < 0 || ch >= channels.Length) throw new Refused("unknown channel");
+                r["msgs"] = state["chat"][channels[ch.Value]].DeepClone();
+                break;
+            }
+
             default:
                 throw new Refused($"unknown command {id}");
         }
