@@ -68,4 +68,18 @@ public class Utility
     {
         return Math.Floor((date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
     }
+
+    /// <summary>
+    /// The game's Java class on Android, whose static m_pInstance takes the share calls; it is read
+    /// on Android only, and nothing on this desktop platform sets it.
+    /// </summary>
+    public static AndroidJavaClass m_JavaClass;
+
+    /// <summary>
+    /// Set while a forced re-authorization of that share service is due; a share that authorizes
+    /// again clears it.
+    /// </summary>
+    public static bool AuthSinaForce = false;
+    public static bool AuthTencentForce = false;
+    public static bool AuthFacebookForce = false;
 }
