@@ -38,6 +38,7 @@ public class CommonRewardItem
 		if(m_num != 0)
 		{
 			m_Coin.gameObject.active = true;
+			m_Lab.gameObject.active = true;
 			m_Coin.spriteName = m_SpriteName;
 			// The coin size is forced to 30 by 30 each time its sprite is assigned.
 			m_Coin.transform.localScale = new Vector3(30f, 30f, 0f);

@@ -38,6 +38,8 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_SIGNAGAIN, "MsgBase");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFT, "MsgSignGift");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, "MsgSignGift");
+        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_LIST, "MsgRewardList");
+        addCommand(ENetworkCmd.eNC_MSG_USE_REWARD, "MsgUseReward", "reward_id");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

@@ -11,7 +11,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Web;
 
-static class GameServer
+static partial class GameServer
 {
     /// <summary>The whole state: the seed's JSON, changed in place by the commands.</summary>
     static JsonObject state;
@@ -228,6 +228,15 @@ static class GameServer
                 Give(r, Int(Sign, "weekly_reward"), Int(Sign, "weekly_reward_num", 1));
                 break;
             }
+
+            // rewards
+            case "70004": // pending rewards
+                r["reward_list"] = RewardList();
+                break;
+
+            case "70005": // fetch a reward
+                UseReward(FormInt(form, "reward_id"), r);
+                break;
 
             default:
                 throw new Refused($"unknown command {id}");

@@ -182,3 +182,12 @@ public class UIButtonMessage : MonoBehaviour
         else target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }
+
+/// <summary>On click, activates (or with state false, deactivates) target and its children.</summary>
+public class UIButtonActivate : MonoBehaviour
+{
+    public GameObject target;
+    public bool state = true;
+
+    void OnClick() { if (target != null) target.SetActiveRecursively(state); }
+}
