@@ -183,11 +183,11 @@ public class UIButtonMessage : MonoBehaviour
     }
 }
 
-/// <summary>On click, activates (or with state false, deactivates) target and its children.</summary>
+/// <summary>Turns its target on (or off) when the button is clicked.</summary>
 public class UIButtonActivate : MonoBehaviour
 {
     public GameObject target;
     public bool state = true;
 
-    void OnClick() { if (target != null) target.SetActiveRecursively(state); }
+    void OnClick() { if (target != null) target.SetActive(state); }
 }
