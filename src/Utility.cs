@@ -62,6 +62,15 @@ public class Utility
     }
 
     /// <summary>
+    /// The NGUI colour tag a name of that rank (0..5) wears in battle; other ranks read as rank 0.
+    /// </summary>
+    public static string RankBattleColorCode(int rank)
+    {
+        string[] codes = { "[ffffff]", "[00ff00]", "[0096ff]", "[c040ff]", "[ff8000]", "[ff0000]" };
+        return codes[rank >= 0 && rank < codes.Length ? rank : 0];
+    }
+
+    /// <summary>
     /// Whole seconds since 1970-01-01 UTC.
     /// </summary>
     public static double ConvertToUnixTimestamp(DateTime date)
