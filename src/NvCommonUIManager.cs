@@ -56,4 +56,16 @@ public class NvCommonUIManager : Singlton
         box.Show(msg, title, style, callback, userContext);
         return box;
     }
+
+    /// <summary>
+    /// With withBaffle the baffle follows the indicator.
+    /// </summary>
+    public void ShowLoadingIndicator(bool show, bool withBaffle)
+    {
+        ShowLoadingIndicator(show);
+        if (withBaffle)
+        {
+            EnableBaffle(show);
+        }
+    }
 }

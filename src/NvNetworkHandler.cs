@@ -38,6 +38,10 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_SIGNAGAIN, "MsgBase");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFT, "MsgSignGift");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, "MsgSignGift");
+        // shop
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, "MsgShopItemList");
+        addCommand(ENetworkCmd.eNC_MSG_IN_SHOP_BUY, "MsgInShopBuy", "good_id", "num", "event_id");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

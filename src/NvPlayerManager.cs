@@ -65,4 +65,30 @@ public class NvPlayerManager : Singlton
             }
         }
     }
+
+    private ChargeSceneController mChargeController = null;
+    private bool mChargeLoading = false;
+
+    /// <summary>
+    /// The charge dialogs' controller. The first ask loads its scene, so it is null until the
+    /// scene is in.
+    /// </summary>
+    public ChargeSceneController ChargeController
+    {
+        get
+        {
+            if (mChargeController == null && !mChargeLoading)
+            {
+                mChargeLoading = true;
+                (getInstance("SceneManager") as SceneManager).AddScene("Scene_Charge", OnChargeSceneLoaded, true);
+            }
+            return mChargeController;
+        }
+    }
+
+    private void OnChargeSceneLoaded(string sceneName)
+    {
+        mChargeLoading = false;
+        mChargeController = FindObjectOfType(typeof(ChargeSceneController)) as ChargeSceneController;
+    }
 }

@@ -4,8 +4,6 @@ using System;
 using LitJson;
 using UnityEngine;
 using System.Security.Cryptography;
-using ChatMessageScriptsForLua;
-using Mono.Xml.Schema;
 
 
 /// <summary>

@@ -68,4 +68,37 @@ public class Utility
     {
         return Math.Floor((date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
     }
+
+    public static DateTime ConvertFromUnixTimestamp(double timestamp)
+    {
+        return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp);
+    }
+
+    /// <summary>
+    /// The screen's size against the 960x640 layout the UI was made for.
+    /// </summary>
+    public static Vector3 GetScreenRatio()
+    {
+        return new Vector3(Screen.width / 960f, Screen.height / 640f, 1f);
+    }
+
+    /// <summary>
+    /// Non-ASCII characters written as \uXXXX escapes.
+    /// </summary>
+    public static string EncodeNonAsciiCharacters(string value)
+    {
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        foreach (char c in value)
+        {
+            if (c > 127)
+            {
+                sb.Append("\\u" + ((int)c).ToString("x4"));
+            }
+            else
+            {
+                sb.Append(c);
+            }
+        }
+        return sb.ToString();
+    }
 }

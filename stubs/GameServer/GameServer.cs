@@ -11,7 +11,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Web;
 
-static class GameServer
+static partial class GameServer
 {
     /// <summary>The whole state: the seed's JSON, changed in place by the commands.</summary>
     static JsonObject state;
@@ -228,6 +228,10 @@ static class GameServer
                 Give(r, Int(Sign, "weekly_reward"), Int(Sign, "weekly_reward_num", 1));
                 break;
             }
+
+            // shop
+            case "70010": ShopList(r); break;
+            case "70011": ShopBuy(form, r); break;
 
             default:
                 throw new Refused($"unknown command {id}");

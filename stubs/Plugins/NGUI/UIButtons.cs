@@ -182,3 +182,12 @@ public class UIButtonMessage : MonoBehaviour
         else target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }
+
+/// <summary>Turns its target on (or off) when the button is clicked.</summary>
+public class UIButtonActivate : MonoBehaviour
+{
+    public GameObject target;
+    public bool state = true;
+
+    void OnClick() { if (target != null) target.SetActive(state); }
+}
