@@ -4,4 +4,7 @@
 public class ItemCommonData
 {
     public int amount;
+    public int price;
+    public int reg_date;
+    public int mcoin;
 }

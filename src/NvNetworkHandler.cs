@@ -42,6 +42,12 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, "MsgShopItemList");
         addCommand(ENetworkCmd.eNC_MSG_IN_SHOP_BUY, "MsgInShopBuy", "good_id", "num", "event_id");
         addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
+        // charge dialogs
+        addCommand(ENetworkCmd.eNC_MSG_RECOVER_ENERGY, "MsgRecoverEnergy", "type", "query");
+        addCommand(ENetworkCmd.eNC_MSG_HARVEST_CD, "MsgHarvestCD", "bldg_id", "location", "query");
+        addCommand(ENetworkCmd.eNC_MSG_BUY_TRAP, "MsgBuyTrap", "trap_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_BUY, "MsgShopBuy", "item_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EXTEND_SLOT, "MsgExtendSlot", "type", "query");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

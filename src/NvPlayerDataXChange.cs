@@ -1,6 +1,7 @@
 /// <summary>
-/// A player proxy slot; its data members come with the screens that use it.
+/// What the screens hand each other about the player: the construction plot last selected.
 /// </summary>
 public class NvPlayerDataXChange : NvProxy
 {
+    public NvStructure LastSelectedStructure;
 }

@@ -233,6 +233,13 @@ static partial class GameServer
             case "70010": ShopList(r); break;
             case "70011": ShopBuy(form, r); break;
 
+            // charge dialogs
+            case "100012": RecoverEnergy(form, r); break;
+            case "10012": HarvestCD(form, r); break;
+            case "90004": BuyStack(form, r, "traps", "trap_id", "trap"); break;
+            case "70001": BuyStack(form, r, "meds", "item_id", "purchased_item"); break;
+            case "60009": ExtendSlot(form, r); break;
+
             default:
                 throw new Refused($"unknown command {id}");
         }
