@@ -7,6 +7,8 @@ public class NvUIButton : NvUIBase
 {
     public event OnElementTriggered eventOnClick;
 
+    public event OnElementTriggered eventOnClickWhileDisabled;
+
     private bool mEnable = true;
 
     public void setEnable(bool enable)
@@ -24,6 +26,10 @@ public class NvUIButton : NvUIBase
         if (mEnable && eventOnClick != null)
         {
             eventOnClick(this, null);
+        }
+        else if (!mEnable && eventOnClickWhileDisabled != null)
+        {
+            eventOnClickWhileDisabled(this, null);
         }
     }
 }

@@ -8,7 +8,7 @@ public class Utility
 {
     public delegate bool widgetCallback(Transform tr, object args);
 
-    public delegate void InstantiateCallback(UnityEngine.Object realobj);
+    public delegate void InstCallBack(UnityEngine.Object realobj);
 
     public static void DebugLog(string msg)
     {
@@ -40,7 +40,7 @@ public class Utility
     /// <summary>
     /// Hands the new object to the callback once it exists.
     /// </summary>
-    public static void InstantiateAsyn(UnityEngine.Object prefab, InstantiateCallback callback)
+    public static void InstantiateAsyn(UnityEngine.Object prefab, InstCallBack callback)
     {
         UnityEngine.Object realobj = Instantiate(prefab);
         if (realobj != null && callback != null)
