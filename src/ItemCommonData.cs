@@ -4,4 +4,6 @@
 public class ItemCommonData
 {
     public int amount;
+    public int price;
+    public int reg_date;
 }
