@@ -54,6 +54,22 @@ public class NvCommonUIManager : Singlton
         obj.transform.parent = mSystemUICamera;
         NvMessageBox box = obj.GetComponent<NvMessageBox>();
         box.Show(msg, title, style, callback, userContext);
+        mMessageBox = box;
         return box;
+    }
+
+    private NvMessageBox mMessageBox;
+
+    /// <summary>
+    /// True from showMessageBox until that box is closed.
+    /// </summary>
+    public bool IsMessageBoxOpen
+    {
+        get { return mMessageBox != null; }
+    }
+
+    public Camera SystemUICamera
+    {
+        get { return mSystemUICamera.GetComponent<Camera>(); }
     }
 }

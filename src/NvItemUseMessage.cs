@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -24,5 +25,32 @@ public class NvItemUseMessage : NvUIBase
         mImgIcon.spriteName = info.iconName;
         mLblPrice.setVisible(info.itemPrice > 0);
         mLblPrice.text = info.itemPrice.ToString();
+        mLblNum.setVisible(info.itemMaxNum > 0);
+        mLblNum.text = "X" + info.itemMaxNum;
+        mLblMulti.setVisible(false);
+        mBtnMultiOK.setVisible(false);
+    }
+
+    public NvUIButton mBtnMultiOK;
+    public NvUILabel mLblNum;
+    public NvUILabel mLblMulti;
+
+    /// <summary>
+    /// Several items at once: a line "name Xcount" each, closed with mBtnMultiOK.
+    /// </summary>
+    public void PlayMulti(List<NvItemInfo> infos)
+    {
+        setVisible(true);
+        mLblName.setVisible(false);
+        mImgIcon.setVisible(false);
+        mLblPrice.setVisible(false);
+        mLblNum.setVisible(false);
+        mBtnOk.setVisible(false);
+        List<string> lines = new List<string>();
+        foreach (NvItemInfo info in infos)
+        {
+            lines.Add(info.itemName + " X" + info.itemMaxNum);
+        }
+        mLblMulti.text = string.Join("\n", lines.ToArray());
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A message with one or two buttons; the callback gets the pressed button as an EResult.
 /// </summary>
-public class NvMessageBox : NvUIBase
+public class NvMessageBox : NvUIDialogBase
 {
     public enum EMessageBoxStyle
     {
@@ -14,7 +14,7 @@ public class NvMessageBox : NvUIBase
 
     public enum EResult
     {
-        Button1_Yes,
+        Button1_Yes = 1,
         Button2_No,
     }
 

@@ -40,6 +40,10 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, "MsgSignGift");
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_LIST, "MsgRewardList");
         addCommand(ENetworkCmd.eNC_MSG_USE_REWARD, "MsgUseReward", "reward_id");
+        // item bag
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
+        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_ITEM, "MsgItemReward", "item_id");
+        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_MULTI_ITEM, "MsgItemReward", "item_id", "num");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)
