@@ -38,6 +38,12 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_SIGNAGAIN, "MsgBase");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFT, "MsgSignGift");
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, "MsgSignGift");
+        // equipment tab
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_LIST, "MsgCharaList", "player_id");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_TAKE_OFF, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_STRENGTHEN, "MsgCharaEquip", "equip_id", "reg_date", "mode");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

@@ -11,7 +11,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Web;
 
-static class GameServer
+static partial class GameServer
 {
     /// <summary>The whole state: the seed's JSON, changed in place by the commands.</summary>
     static JsonObject state;
@@ -228,6 +228,15 @@ static class GameServer
                 Give(r, Int(Sign, "weekly_reward"), Int(Sign, "weekly_reward_num", 1));
                 break;
             }
+
+            // equipment tab
+            case "60001": CharaList(form, r); break; // character list
+            case "60004": PutOn(form, r); break;
+            case "60005": TakeOff(form, r); break;
+            case "60007": Strengthen(form, r); break;
+            case "70002": // sell
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
+                break;
 
             default:
                 throw new Refused($"unknown command {id}");
