@@ -8,7 +8,7 @@ public class Utility
 {
     public delegate bool widgetCallback(Transform tr, object args);
 
-    public delegate void InstantiateCallback(UnityEngine.Object realobj);
+    public delegate void InstCallBack(UnityEngine.Object realobj);
 
     public static void DebugLog(string msg)
     {
@@ -40,7 +40,7 @@ public class Utility
     /// <summary>
     /// Hands the new object to the callback once it exists.
     /// </summary>
-    public static void InstantiateAsyn(UnityEngine.Object prefab, InstantiateCallback callback)
+    public static void InstantiateAsyn(UnityEngine.Object prefab, InstCallBack callback)
     {
         UnityEngine.Object realobj = Instantiate(prefab);
         if (realobj != null && callback != null)
@@ -59,6 +59,15 @@ public class Utility
             if (!callback(child, args))
                 enumWidgets(child, callback, args);
         }
+    }
+
+    /// <summary>
+    /// The NGUI colour tag a name of that rank (0..5) wears in battle; other ranks read as rank 0.
+    /// </summary>
+    public static string RankBattleColorCode(int rank)
+    {
+        string[] codes = { "[ffffff]", "[00ff00]", "[0096ff]", "[c040ff]", "[ff8000]", "[ff0000]" };
+        return codes[rank >= 0 && rank < codes.Length ? rank : 0];
     }
 
     /// <summary>

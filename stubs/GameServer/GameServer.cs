@@ -229,6 +229,15 @@ static partial class GameServer
                 break;
             }
 
+            // rewards
+            case "70004": // pending rewards
+                r["reward_list"] = RewardList();
+                break;
+
+            case "70005": // fetch a reward
+                UseReward(FormInt(form, "reward_id"), r);
+                break;
+
             // equipment tab
             case "60001": CharaList(form, r); break; // character list
             case "60004": PutOn(form, r); break;
