@@ -7,4 +7,6 @@ public class NvItemInfo
     public string iconName;
     public int itemPrice;
     public int itemMaxNum;
+    public UnityEngine.Vector3 iconScale;
+    public string coinName;
 }

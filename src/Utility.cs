@@ -77,4 +77,25 @@ public class Utility
     {
         return Math.Floor((date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
     }
+
+    /// <summary>
+    /// The school's emblem sprite, named as the card frames are: 1 crow, 2 shark, 3 lizard, 4 fox,
+    /// 5 butterfly, 6 bear, 8 ye, above 100 "a"; empty for another school.
+    /// </summary>
+    public static string School2SpriteName(int school)
+    {
+        if (school > 100)
+            return "a";
+        switch (school)
+        {
+            case 1: return "crow";
+            case 2: return "shark";
+            case 3: return "lizard";
+            case 4: return "fox";
+            case 5: return "butterfly";
+            case 6: return "bear";
+            case 8: return "ye";
+        }
+        return string.Empty;
+    }
 }

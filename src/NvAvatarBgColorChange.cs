@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The colour of an avatar card's background.
+/// </summary>
+public class NvAvatarBgColorChange : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A cell of an item grid.
+/// </summary>
+public class NvUIItemSlot : MonoBehaviour
+{
+}
