@@ -54,6 +54,11 @@ public class NvNetworkHandler : Singlton
         // item bag
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_ITEM, "MsgItemReward", "item_id");
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_MULTI_ITEM, "MsgItemReward", "item_id", "num");
+        // equipment tab
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_LIST, "MsgCharaList", "player_id");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_TAKE_OFF, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_STRENGTHEN, "MsgCharaEquip", "equip_id", "reg_date", "mode");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

@@ -40,4 +40,32 @@ public class NvTutorial : MonoBehaviour
     {
         mMsgShown = true;
     }
+
+    /// <summary>
+    /// The screen the player is inside now.
+    /// </summary>
+    public string mInside;
+
+    /// <summary>
+    /// The strengthening step the tutorial points at.
+    /// </summary>
+    public E_TUTORIAL_SUB_STEP mStrengthStep;
+
+    public void TutorialChkInside(string screen)
+    {
+        mInside = screen;
+    }
+
+    /// <summary>
+    /// The hint circle on the strengthen button goes.
+    /// </summary>
+    public void TutorialCancleStrengthBt()
+    {
+        mMsgShown = false;
+    }
+
+    public void TutorialStrength(E_TUTORIAL_SUB_STEP step)
+    {
+        mStrengthStep = step;
+    }
 }

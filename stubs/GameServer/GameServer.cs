@@ -257,6 +257,14 @@ static partial class GameServer
             case "90004": BuyStack(form, r, "traps", "trap_id", "trap"); break;
             case "70001": BuyStack(form, r, "meds", "item_id", "purchased_item"); break;
             case "60009": ExtendSlot(form, r); break;
+            // equipment tab
+            case "60001": CharaList(form, r); break; // character list
+            case "60004": PutOn(form, r); break;
+            case "60005": TakeOff(form, r); break;
+            case "60007": Strengthen(form, r); break;
+            case "70002": // sell
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
+                break;
 
             default:
                 throw new Refused($"unknown command {id}");
