@@ -248,6 +248,12 @@ static partial class GameServer
                 break;
             }
 
+            // item bag
+            case "40001": Inventory(r); break;
+            case "70002": SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r); break;
+            case "70003": UseItem(FormInt(form, "item_id"), 1, r); break;
+            case "70012": UseItem(FormInt(form, "item_id"), FormInt(form, "num"), r, multi: true); break;
+
             default:
                 throw new Refused($"unknown command {id}");
         }
