@@ -262,9 +262,15 @@ static partial class GameServer
             case "60004": PutOn(form, r); break;
             case "60005": TakeOff(form, r); break;
             case "60007": Strengthen(form, r); break;
-            case "70002": // sell
-                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
+            case "70002": // sell gear, else an item
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r))
+                    SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r);
                 break;
+
+            // item bag
+            case "40001": Inventory(r); break;
+            case "70003": UseItem(FormInt(form, "item_id"), 1, r); break;
+            case "70012": UseItem(FormInt(form, "item_id"), FormInt(form, "num"), r, multi: true); break;
 
             default:
                 throw new Refused($"unknown command {id}");
