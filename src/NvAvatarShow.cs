@@ -43,8 +43,8 @@ public class NvAvatarShow : NvUIBase
             mShow = Utility.Instantiate(mAvatarShowPrefab) as GameObject;
             mShow.name = mAvatarShowPrefab.name;
             mShow.transform.parent = transform;
-            mConverScript = mShow.GetComponentInChildren<NvCardProtrait>();
-            mBGScript = mShow.GetComponentInChildren<NvCardBG>();
+            mConverScript = mShow.GetComponentsInChildren<NvCardProtrait>(true)[0];
+            mBGScript = mShow.GetComponentsInChildren<NvCardBG>(true)[0];
             Transform avatar = mShow.transform.Find("Avatar");
             mAvatar = avatar != null ? avatar.GetComponent<NvUIImage>() : null;
         }

@@ -68,4 +68,12 @@ public class NvCommonUIManager : Singlton
             EnableBaffle(show);
         }
     }
+
+    /// <summary>
+    /// Whether a message box is up.
+    /// </summary>
+    public bool IsMessageBoxOpen
+    {
+        get { return mSystemUICamera.GetComponentInChildren<NvMessageBox>() != null; }
+    }
 }

@@ -984,7 +984,7 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     }
                     else if (!isGetEquipStrengthenResult)
                     {
-                        NvPlayerData.NvEquipAttrData eqpData = mCharaEquipStrengthenProxy.EquipData.Clone();
+                        eqpData = mCharaEquipStrengthenProxy.EquipData.Clone();
 
                         NvPlayerData.NvEquipAttrData data = mSelectedSlot.mData;
                         NvPlayerData.NvEquipAttrData cloneData = null;
