@@ -165,10 +165,18 @@ static class Program
         if (!go.activeInHierarchy) return;
         string path = EngineHost.PathOf(go);
         foreach (UILabel label in go.GetComponents<UILabel>())
-            if (label.enabled) Console.WriteLine(path + ": \"" + (label.text ?? "").Replace("\n", "\\n") + "\"");
+            if (label.enabled) Console.WriteLine(path + ": \"" + (label.text ?? "").Replace("\n", "\\n") + "\"" + Look(label));
         foreach (UISprite sprite in go.GetComponents<UISprite>())
-            if (sprite.enabled) Console.WriteLine(path + " [" + sprite.spriteName + "]");
+            if (sprite.enabled) Console.WriteLine(path + " [" + sprite.spriteName + "]" + Look(sprite));
         foreach (Transform child in t) ShowTree(child);
+    }
+
+    /// <summary>A widget's place when it is off its parent's origin, and its tint when it isn't white.</summary>
+    static string Look(UIWidget w)
+    {
+        Vector3 p = w.transform.localPosition;
+        Color c = w.color;
+        return (p.x != 0 || p.y != 0 ? $" at ({p.x:0}, {p.y:0})" : "") + (c != Color.white ? $" tint ({c.r:0.##}, {c.g:0.##}, {c.b:0.##})" : "");
     }
 
     static void BeginTouch(GameObject go)

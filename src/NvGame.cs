@@ -19,6 +19,7 @@ public class NvGame : MonoBehaviour
     {
         "NvLocalizationManager", "NvCommonUIManager", "NvSoundController", "SceneManager",
         "NvPlayerManager", "NvNetworkHandler", "NvSignListener",
+        "MapSceneSingltonControler", "AreaSceneSingltonControler",
     };
 
     void Awake()

@@ -65,4 +65,14 @@ public class NvPlayerManager : Singlton
             }
         }
     }
+
+    public string mCurrentArea;
+
+    /// <summary>
+    /// The world map area the player entered last; the area scene shows its dungeons.
+    /// </summary>
+    public void SetCurrentArea(string area)
+    {
+        mCurrentArea = area;
+    }
 }

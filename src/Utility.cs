@@ -68,4 +68,13 @@ public class Utility
     {
         return Math.Floor((date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
     }
+
+    /// <summary>
+    /// The current player's portrait sprite, by school and gender.
+    /// </summary>
+    public static string GetPlayerIconSpriteName()
+    {
+        NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;
+        return "head_" + player.school + "_" + player.gender;
+    }
 }

@@ -229,6 +229,12 @@ static class GameServer
                 break;
             }
 
+            // World map
+            case "50000": // the regions open at the player's level
+                r["region_ids"] = new JsonArray(state["regions"].AsArray().Select(g => g.AsObject())
+                    .Where(g => Int(g, "open_lv") <= Int(Owner, "lv")).Select(g => (JsonNode)Int(g, "id")).ToArray());
+                break;
+
             default:
                 throw new Refused($"unknown command {id}");
         }
