@@ -62,6 +62,15 @@ public class Utility
     }
 
     /// <summary>
+    /// The NGUI colour tag a name of that rank (0..5) wears in battle; other ranks read as rank 0.
+    /// </summary>
+    public static string RankBattleColorCode(int rank)
+    {
+        string[] codes = { "[ffffff]", "[00ff00]", "[0096ff]", "[c040ff]", "[ff8000]", "[ff0000]" };
+        return codes[rank >= 0 && rank < codes.Length ? rank : 0];
+    }
+
+    /// <summary>
     /// Whole seconds since 1970-01-01 UTC.
     /// </summary>
     public static double ConvertToUnixTimestamp(DateTime date)
@@ -77,4 +86,18 @@ public class Utility
         NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;
         return "head_" + player.school + "_" + player.gender;
     }
+
+    /// <summary>
+    /// The game's Java class on Android, whose static m_pInstance takes the share calls; it is read
+    /// on Android only, and nothing on this desktop platform sets it.
+    /// </summary>
+    public static AndroidJavaClass m_JavaClass;
+
+    /// <summary>
+    /// Set while a forced re-authorization of that share service is due; a share that authorizes
+    /// again clears it.
+    /// </summary>
+    public static bool AuthSinaForce = false;
+    public static bool AuthTencentForce = false;
+    public static bool AuthFacebookForce = false;
 }

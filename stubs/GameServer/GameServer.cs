@@ -11,7 +11,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Web;
 
-static class GameServer
+static partial class GameServer
 {
     /// <summary>The whole state: the seed's JSON, changed in place by the commands.</summary>
     static JsonObject state;
@@ -234,6 +234,25 @@ static class GameServer
                 r["region_ids"] = new JsonArray(state["regions"].AsArray().Select(g => g.AsObject())
                     .Where(g => Int(g, "open_lv") <= Int(Owner, "lv")).Select(g => (JsonNode)Int(g, "id")).ToArray());
                 break;
+
+            // rewards
+            case "70004": // pending rewards
+                r["reward_list"] = RewardList();
+                break;
+
+            case "70005": // fetch a reward
+                UseReward(FormInt(form, "reward_id"), r);
+                break;
+
+            // chat
+            case "130002": // one channel's messages: 0 private (those with this player), 1 world, 2 guild
+            {
+                string[] channels = { "player", "world", "union" };
+                int? ch = FormInt(form, "channel");
+                if (ch == null || ch < 0 || ch >= channels.Length) throw new Refused("unknown channel");
+                r["msgs"] = state["chat"][channels[ch.Value]].DeepClone();
+                break;
+            }
 
             default:
                 throw new Refused($"unknown command {id}");
