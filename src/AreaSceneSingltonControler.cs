@@ -8,6 +8,7 @@ using UnityEngine;
 public class AreaSceneSingltonControler : Singlton
 {
     public string mSceneName = "Scene - Area";
+    public string mFightScene = "Scene - Fight";
 
     public void Open(bool bAsync = false, SceneLoadItem.delegateCallBack callBack = null, object userObj = null)
     {
@@ -21,5 +22,18 @@ public class AreaSceneSingltonControler : Singlton
         while (Application.loadedLevelName != mSceneName)
             yield return null;
         callBack(mSceneName);
+    }
+
+    /// <summary>
+    /// A dungeon button of the area scene (named by its dungeon id): the player enters that
+    /// dungeon's first fight.
+    /// </summary>
+    public void EnterDungeon(GameObject button)
+    {
+        NvPlayerManager.getInstance().SetDungeonId(int.Parse(button.name));
+        NvBattleManager battle = Singlton.getInstance("NvBattleManager") as NvBattleManager;
+        battle.m_BattleType = BattleMode.DungeonBattle;
+        battle.m_CurStep = 1;
+        Application.LoadLevel(mFightScene);
     }
 }

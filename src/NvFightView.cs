@@ -1111,7 +1111,7 @@ public class NvFightView : ViewBase {
 				BuffDesc tmp = skillctr.GetBuffById(item.Value.added);
 				if (tmp != null)
 				{
-					BuffInstance bufIns = new BuffInstance(result,tmp,BuffState.BF_BEFORE,null,null);
+					BuffInstance bufIns = new BuffInstance(result,tmp,BuffState.BF_NONE,null,null);
 					
 					// buff 生效,每次确认设定buff是否生效
 					battle.ProcessBuff(bufIns);

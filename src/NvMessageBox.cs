@@ -16,6 +16,7 @@ public class NvMessageBox : NvUIBase
     {
         Button1_Yes,
         Button2_No,
+        eResult_Okay = Button1_Yes,
     }
 
     public delegate void OnMessageBoxResult(int result, object userContext);
@@ -56,10 +57,16 @@ public class NvMessageBox : NvUIBase
 
     private void Finish(EResult result)
     {
+        this.result = result;
         Destroy(gameObject);
         if (mCallback != null)
         {
             mCallback((int)result, mUserContext);
         }
     }
+
+    /// <summary>
+    /// The button that closed the box.
+    /// </summary>
+    public EResult result;
 }

@@ -32,7 +32,10 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_USER_STATUS, "MsgUserStatus");
         addCommand(ENetworkCmd.eNC_MSG_USER_MATERIAL_INVENTORY, "MsgUserInventory");
         addCommand(ENetworkCmd.eNC_MSG_GET_WORLD_MAP, "MsgWorldMap");
-        addCommand(ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON, "MsgBase", "dungeon_id");
+        addCommand(ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON, "MsgExploreDungeon", "dungeon_id");
+        addCommand(ENetworkCmd.eNC_MSG_FIGHT_ROUND, "MsgFightRound");
+        addCommand(ENetworkCmd.eNC_MSG_PK_Battle, "MsgPKRound");
+        addCommand(ENetworkCmd.eNC_MSG_TRAIN_BATTLE, "MsgExploreDungeon");
         addCommand(ENetworkCmd.eNC_MSG_SIGNDATA, "MsgSignData");
         addCommand(ENetworkCmd.eNC_MSG_SIGNDAILY, "MsgBase");
         addCommand(ENetworkCmd.eNC_MSG_SIGNAGAIN, "MsgBase");

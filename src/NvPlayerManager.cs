@@ -75,4 +75,19 @@ public class NvPlayerManager : Singlton
     {
         mCurrentArea = area;
     }
+
+    private int mDungeonId;
+
+    /// <summary>
+    /// The dungeon the player is entering; the fight asks the server for it.
+    /// </summary>
+    public void SetDungeonId(int dungeonId)
+    {
+        mDungeonId = dungeonId;
+    }
+
+    public int GetDungeonId()
+    {
+        return mDungeonId;
+    }
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
-using PD_BattleCore;
 using LitJson;
-using FormingPair = NvFormingProxy.FormingPair;
 using FormingCharacter = NvFormingProxy.FormingCharacter;
 
 /// <summary>

@@ -35,4 +35,17 @@ public class SceneManager : Singlton
             item.callBack(item.sceneName);
         }
     }
+
+    public void AddScene(string sceneName, SceneLoadItem.delegateCallBack callBack)
+    {
+        AddScene(sceneName, callBack, false);
+    }
+
+    /// <summary>
+    /// Loads the scene in place of the running ones.
+    /// </summary>
+    public void ChangeScene(string sceneName)
+    {
+        Application.LoadLevel(sceneName);
+    }
 }

@@ -100,4 +100,20 @@ public class Utility
     public static bool AuthSinaForce = false;
     public static bool AuthTencentForce = false;
     public static bool AuthFacebookForce = false;
+
+    /// <summary>
+    /// The NGUI colour tag of a name of that rank.
+    /// </summary>
+    public static string Rank2ColorCode(int rank)
+    {
+        return RankBattleColorCode(rank);
+    }
+
+    /// <summary>
+    /// The localization key of a school's name.
+    /// </summary>
+    public static string School2LocKey(int school)
+    {
+        return "School" + school;
+    }
 }

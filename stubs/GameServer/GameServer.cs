@@ -158,6 +158,7 @@ static partial class GameServer
                         throw new Refused($"unknown dungeon {(form.TryGetValue("dungeon_id", out var s) ? s : "(none)")}");
                     if (Int(Owner, "energy_pve") <= 0) throw new Refused("not enough energy");
                     Owner["energy_pve"] = Int(Owner, "energy_pve") - 1;
+                    ExploreDungeon(did.Value, r);
                 }
                 finally { r["owner"] = Owner.DeepClone(); }
                 break;
