@@ -209,7 +209,7 @@ public class NvUIBattlePetShow : NvUIDialogBase {
 		{
 			for(int i =0;i<m_Colliders.Length;i++)
 			{
-			   LockPetSide(i);
+			   UnLockPetSide(i);
 			}
 		}
 	}

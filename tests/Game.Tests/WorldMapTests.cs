@@ -11,7 +11,7 @@ public class WorldMapTests
         if (run.Find("MainMenuUIRoot") == null && run.Find("AreaUIRoot") == null)
             run.Boot();
         run.Click(run.Find("AreaUIRoot") != null ? "AreaUIRoot/Camera/MapButton" : "MainMenuUIRoot/Camera/MapButton");
-        run.RunUntil(() => run.Find(Map + "Description") != null && run.Text(Map + "Description") != null);
+        run.RunUntil(() => run.Find(Map + "Description") != null && !string.IsNullOrEmpty(run.Text(Map + "Description")));
         return run;
     }
 

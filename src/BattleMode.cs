@@ -1,0 +1,1 @@
+public enum BattleMode { DungeonBattle, TrainBattle, PkBattle, TreasureHunt, FriendPk, ChanllegeInRaidBoss, InHome }

@@ -1,0 +1,5 @@
+public class BuffDeltaItem
+{
+    public int added;
+    public int removed;
+}

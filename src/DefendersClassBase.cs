@@ -1,0 +1,7 @@
+/// <summary>
+/// result: hit, critical or dodge.
+/// </summary>
+public class DefendersClassBase : ActionActorBase
+{
+    public string result;
+}

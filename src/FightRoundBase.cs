@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class FightRoundBase
+{
+    public List<ActionClassBase> action;
+}

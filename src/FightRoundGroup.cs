@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class FightRoundGroup
+{
+    public List<FightRoundBase> Round;
+}

@@ -1,0 +1,1 @@
+public enum MotionType { IDLE, ATTACK, HURT, DEAD, PREPARE, WIN }

@@ -1,0 +1,4 @@
+public class MsgBossBattle : MsgFightRound
+{
+    public int run_away;
+}

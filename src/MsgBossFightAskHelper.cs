@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class MsgBossFightAskHelper : MsgBase
+{
+    public List<UserBaseData> player_list;
+}

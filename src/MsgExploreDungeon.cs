@@ -1,0 +1,4 @@
+public class MsgExploreDungeon : MsgFightRound
+{
+    public RewardBase reward;
+}

@@ -1,0 +1,4 @@
+public class MsgPKRound : MsgFightRound
+{
+    public RewardBase reward;
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+public class RewardBase
+{
+    public Dictionary<string, RewardItemBase> item_list;
+    public Dictionary<string, RewardItemBase> craft_list;
+    public Dictionary<string, RewardItemBase> scroll_list;
+    public Dictionary<string, RewardItemBase> equip_list;
+    public Dictionary<string, RewardItemBase> material_list;
+    public int exp;
+    public int gold;
+    public int mcoin;
+    public int maturity;
+}

@@ -1,0 +1,5 @@
+public class RewardItemBase
+{
+    public int id;
+    public int num;
+}

@@ -1,0 +1,1 @@
+public enum SkillState { SS_BEFORE, SS_BINGO }

@@ -1,0 +1,1 @@
+public enum fightstate { idle, prepare, move, fight, returnhome, hurt }
