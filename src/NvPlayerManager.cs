@@ -91,4 +91,29 @@ public class NvPlayerManager : Singlton
         mChargeLoading = false;
         mChargeController = FindObjectOfType(typeof(ChargeSceneController)) as ChargeSceneController;
     }
+
+    public string mCurrentArea;
+
+    /// <summary>
+    /// The world map area the player entered last; the area scene shows its dungeons.
+    /// </summary>
+    public void SetCurrentArea(string area)
+    {
+        mCurrentArea = area;
+    }
+
+    private int mDungeonId;
+
+    /// <summary>
+    /// The dungeon the player is entering; the fight asks the server for it.
+    /// </summary>
+    public void SetDungeonId(int dungeonId)
+    {
+        mDungeonId = dungeonId;
+    }
+
+    public int GetDungeonId()
+    {
+        return mDungeonId;
+    }
 }

@@ -79,6 +79,15 @@ public class Utility
     }
 
     /// <summary>
+    /// The current player's portrait sprite, by school and gender.
+    /// </summary>
+    public static string GetPlayerIconSpriteName()
+    {
+        NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;
+        return "head_" + player.school + "_" + player.gender;
+    }
+
+    /// <summary>
     /// The game's Java class on Android, whose static m_pInstance takes the share calls; it is read
     /// on Android only, and nothing on this desktop platform sets it.
     /// </summary>
@@ -143,5 +152,21 @@ public class Utility
             case 8: return "ye";
         }
         return string.Empty;
+    }
+
+    /// <summary>
+    /// The NGUI colour tag of a name of that rank.
+    /// </summary>
+    public static string Rank2ColorCode(int rank)
+    {
+        return RankBattleColorCode(rank);
+    }
+
+    /// <summary>
+    /// The localization key of a school's name.
+    /// </summary>
+    public static string School2LocKey(int school)
+    {
+        return "School" + school;
     }
 }

@@ -158,6 +158,7 @@ static partial class GameServer
                         throw new Refused($"unknown dungeon {(form.TryGetValue("dungeon_id", out var s) ? s : "(none)")}");
                     if (Int(Owner, "energy_pve") <= 0) throw new Refused("not enough energy");
                     Owner["energy_pve"] = Int(Owner, "energy_pve") - 1;
+                    ExploreDungeon(did.Value, r);
                 }
                 finally { r["owner"] = Owner.DeepClone(); }
                 break;
@@ -228,6 +229,12 @@ static partial class GameServer
                 Give(r, Int(Sign, "weekly_reward"), Int(Sign, "weekly_reward_num", 1));
                 break;
             }
+
+            // World map
+            case "50000": // the regions open at the player's level
+                r["region_ids"] = new JsonArray(state["regions"].AsArray().Select(g => g.AsObject())
+                    .Where(g => Int(g, "open_lv") <= Int(Owner, "lv")).Select(g => (JsonNode)Int(g, "id")).ToArray());
+                break;
 
             // rewards
             case "70004": // pending rewards
