@@ -75,6 +75,14 @@ public class NvEquipCraftUITab2 : NvUIDialogBase
         {
             mEquipView.Apply(true);
         }
+        else if (i == 2)
+        {
+            mEnchantView.Apply(true);
+        }
+        else if (i > 2)
+        {
+            mScrollPages[i - 3].openDialog();
+        }
         else if (mNinjutsuPage != null)
         {
             mNinjutsuPage.openDialog();
@@ -87,9 +95,23 @@ public class NvEquipCraftUITab2 : NvUIDialogBase
         {
             mEquipView.Apply(false);
         }
+        else if (i == 2)
+        {
+            mEnchantView.Apply(false);
+        }
+        else if (i > 2)
+        {
+            mScrollPages[i - 3].closeDialog();
+        }
         else if (mNinjutsuPage != null)
         {
             mNinjutsuPage.closeDialog();
         }
     }
+
+    /// <summary>
+    /// The scroll tabs after the techniques tab: the forge (tab 2), then the pages (compound, fuse).
+    /// </summary>
+    public NvEnchantUISceneView mEnchantView;
+    public NvUIDialogTabPage[] mScrollPages = new NvUIDialogTabPage[0];
 }

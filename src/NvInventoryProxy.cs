@@ -136,4 +136,9 @@ public class NvInventoryProxy : NvProxy
         if (item.overlappedCount <= 0)
             mItems.Remove(item);
     }
+
+    public void AddOrUpdateOverlappedItem(ItemCommonData data)
+    {
+        AddOrUpdateOverlappedItem(data, string.Empty, string.Empty, string.Empty);
+    }
 }

@@ -62,6 +62,12 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_TAKE_OFF, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_STRENGTHEN, "MsgCharaEquip", "equip_id", "reg_date", "mode");
+        // scroll crafting
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_SCROLL_LIST, "MsgCharaScrollList", "scroll_type");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_EQUIP, "MsgCharaScrollUse", "scroll_id");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_CRAFT, "MsgCharaScrollUse", "scroll_id");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_FUSE, "MsgCharaScrollUse", "scroll_id");
+        addCommand(ENetworkCmd.eNC_MSG_DUNGEON_AVAIL, "MsgDungeonAvail", "dungeon_id");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

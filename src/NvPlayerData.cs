@@ -185,6 +185,8 @@ public class NvPlayerData
         public int req_lv;
         public int req_school;
         public string iconName;
+        public int mp;
+        public int spr;
 
         public NvEquipAttrData Clone()
         {
@@ -214,5 +216,40 @@ public class NvPlayerData
         {
             return (NvCraftAttrData)MemberwiseClone();
         }
+    }
+    /// <summary>
+    /// A recipe scroll the player holds (amount of them): the item it makes (target_id), its gold
+    /// cost, the smithy or workshop level it needs, and up to three materials with the amount
+    /// each needs and the dungeon that drops it (0 for none).
+    /// </summary>
+    public class NvScrollAttrData
+    {
+        public int scroll_id;
+        public int scroll_type;
+        public int amount;
+        public int price;
+        public int reg_date;
+        public int target_id;
+        public int cost;
+        public int equip_bldg_lv;
+        public int craft_bldg_lv;
+        public int m1_id;
+        public int m2_id;
+        public int m3_id;
+        public int m1_amount;
+        public int m2_amount;
+        public int m3_amount;
+        public int m1_dungeon;
+        public int m2_dungeon;
+        public int m3_dungeon;
+        public string iconName { get; set; }
+    }
+
+    /// <summary>
+    /// The item a fuse scroll made.
+    /// </summary>
+    public class NvFuseAttrData
+    {
+        public int item_id;
     }
 }

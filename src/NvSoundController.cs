@@ -24,4 +24,12 @@ public class NvSoundController : Singlton
     {
         mCurrentBgm = name;
     }
+
+    /// <summary>
+    /// A sound effect over the music, which fades while it plays.
+    /// </summary>
+    public void PlaySeAndFadeBgm(string name)
+    {
+        PlaySe(name, false);
+    }
 }

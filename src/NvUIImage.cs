@@ -10,4 +10,10 @@ public class NvUIImage : NvUIBase
         get { return GetComponent<UISprite>().spriteName; }
         set { GetComponent<UISprite>().spriteName = value; }
     }
+
+    public UIAtlas atlas
+    {
+        get { return GetComponent<UISprite>().atlas; }
+        set { GetComponent<UISprite>().atlas = value; }
+    }
 }

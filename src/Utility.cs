@@ -169,4 +169,20 @@ public class Utility
     {
         return "School" + school;
     }
+
+    /// <summary>
+    /// The NGUI colour tag of an item name of that rank.
+    /// </summary>
+    public static string SetItemQualityColor(int rank)
+    {
+        return Rank2ColorCode(rank);
+    }
+
+    /// <summary>
+    /// The school's emblem sprite.
+    /// </summary>
+    public static string School2IconSpriteName(int school)
+    {
+        return School2SpriteName(school);
+    }
 }

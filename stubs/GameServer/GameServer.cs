@@ -269,8 +269,8 @@ static partial class GameServer
             case "60004": PutOn(form, r); break;
             case "60005": TakeOff(form, r); break;
             case "60007": Strengthen(form, r); break;
-            case "70002": // sell gear, else an item
-                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r))
+            case "70002": // sell gear, else a scroll, else an item
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r) && !SellScroll(FormInt(form, "item_id"), FormInt(form, "num"), r))
                     SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r);
                 break;
 
@@ -278,6 +278,13 @@ static partial class GameServer
             case "40001": Inventory(r); break;
             case "70003": UseItem(FormInt(form, "item_id"), 1, r); break;
             case "70012": UseItem(FormInt(form, "item_id"), FormInt(form, "num"), r, multi: true); break;
+
+            // scroll crafting
+            case "62001": ScrollList(form, r); break;
+            case "62003": UseScroll(form, r, 0); break; // forge
+            case "62004": UseScroll(form, r, 1); break; // compound
+            case "62005": UseScroll(form, r, 2); break; // fuse
+            case "50004": DungeonAvail(form, r); break;
 
             default:
                 throw new Refused($"unknown command {id}");

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// A material's icon that flies into the target when a recipe is used.
+/// </summary>
+public class NvMaterialAniBase : NvUIBase
+{
+    public NvUIImage mImage;
+
+    public void SetImage(int materialId, UIAtlas atlas, string spriteName)
+    {
+        mImage.atlas = atlas;
+        mImage.spriteName = spriteName;
+        setVisible(true);
+    }
+}
