@@ -1,0 +1,128 @@
+using UnityEngine;
+using Xunit;
+
+public class ScrollCraftTests
+{
+    const string Dialog = "MainMenuUIRoot/EquipCraftDialogs/EquipCraft/";
+    const string Forge = Dialog + "ForgeView/";
+    const string Fuse = Dialog + "FusePage/";
+    const string Buttons = "ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/";
+    const string System = "NvCommonUIManager/SystemUICamera/";
+
+    // Seeded forge scrolls (slots filled column-first): 0 Iron Sword Scroll x3 (Iron Ore 2, Cedar Log 1,
+    // 300 gold: all held), 4 Steel Katana Scroll x1 (Iron Ore 3, Wolf Fang 2: none held, Iron 1).
+    static GameRun OpenTab(string tab, string page)
+    {
+        GameRun run = new GameRun();
+        run.Boot();
+        run.Click("MainMenuUIRoot/Camera/EquipCraftButton");
+        run.Click(Dialog + tab);
+        run.RunUntil(() => run.Find(page + "Material1/Num") != null);
+        return run;
+    }
+
+    static string Slot(GameRun run, string page, int i)
+    {
+        return run.Find(page + "ScrollBagList/ScrollBagSlot" + i + "/Icon").GetComponent<UISprite>().spriteName + " " + run.Text(page + "ScrollBagList/ScrollBagSlot" + i + "/Number");
+    }
+
+    [Fact]
+    public void ForgeSpendsScrollMaterialsAndGoldAndShowsTheNewGear()
+    {
+        using (GameRun run = OpenTab("ForgeTab", Forge))
+        {
+            Assert.Equal("scroll_400001 3", Slot(run, Forge, 0));
+            Assert.Equal("Iron Sword Scroll", run.Text(Forge + "ScrollName"));
+            Assert.Equal("6/2", run.Text(Forge + "Material1/Num"));
+            Assert.Equal("1/1", run.Text(Forge + "Material2/Num"));
+
+            run.Click(Forge + Buttons + "EnchantButton");
+            run.RunUntil(() => run.Find(System + "EquipSmithDialog/Lines") != null);
+            Assert.Equal("[00ff00]Iron Sword[-]\nNeeds Lv.1\n", run.Text(System + "EquipSmithDialog/Lines"));
+            Assert.Equal("4/2", run.Text(Forge + "Material1/Num"));
+            Assert.Equal("[ff0000]0[-]/1", run.Text(Forge + "Material2/Num"));
+            Assert.Equal("Gold 3200", run.Text("MainMenuUIRoot/Camera/PlayerGold"));
+
+            run.Click(System + "EquipSmithDialog/OkButton");
+            Assert.Equal("scroll_400001 2", Slot(run, Forge, 0));
+            Assert.Null(run.Find(System + "EquipSmithDialog/Lines"));
+        }
+    }
+
+    [Fact]
+    public void MissingMaterialIsRedAndForgeStaysDisabled()
+    {
+        using (GameRun run = OpenTab("ForgeTab", Forge))
+        {
+            run.Click(Forge + "ScrollBagList/ScrollBagSlot4");
+            run.RunUntil(() => run.Text(Forge + "ScrollName") == "Steel Katana Scroll");
+            run.Run(0.5f);
+            Assert.Equal("[ff0000]0[-]/2", run.Text(Forge + "Material2/Num"));
+            Assert.Equal("[ff0000]0[-]/1", run.Text(Forge + "Material3/Num"));
+
+            run.Click(Forge + Buttons + "EnchantButton");
+            run.Run(2f);
+            Assert.Null(run.Find(System + "EquipSmithDialog/Lines"));
+            Assert.Equal("scroll_400002 1", Slot(run, Forge, 4));
+            Assert.Equal("Gold 3500", run.Text("MainMenuUIRoot/Camera/PlayerGold"));
+        }
+    }
+
+    [Fact]
+    public void ForwardOpensTheAreaOfTheMaterialsDungeonAndIronGivesItsMessage()
+    {
+        using (GameRun run = OpenTab("ForgeTab", Forge))
+        {
+            run.Click(Forge + "ScrollBagList/ScrollBagSlot4");
+            run.Run(0.5f);
+            run.Click(Forge + "Material3");
+            Assert.Equal("Iron", run.Text(Forge + "MaterialName3"));
+            run.Click(Forge + Buttons + "ForwardButton");
+            Assert.Equal("Iron is sold at the smithy.", run.Text("MessageBox/Message"));
+            Assert.Equal(0, NvPlayerManager.getInstance().GetDungeonId());
+        }
+        using (GameRun run = OpenTab("ForgeTab", Forge))
+        {
+            run.Click(Forge + "ScrollBagList/ScrollBagSlot4");
+            run.Run(0.5f);
+            run.Click(Forge + "Material2");
+            Assert.Equal("Wolf Fang", run.Text(Forge + "MaterialName2"));
+            run.Click(Forge + Buttons + "ForwardButton");
+            run.RunUntil(() => run.Find("AreaUIRoot") != null);
+            Assert.Equal(610102, NvPlayerManager.getInstance().GetDungeonId());
+        }
+    }
+
+    [Fact]
+    public void SellTwoScrollsPaysHalfPriceAndLowersTheCount()
+    {
+        using (GameRun run = OpenTab("ForgeTab", Forge))
+        {
+            run.Click(Forge + Buttons + "SellButton");
+            run.Click(System + "ItemSellDlg/PlusButton");
+            run.Click(System + "ItemSellDlg/PlusButton");
+            run.Click(System + "ItemSellDlg/PlusButton");
+            Assert.Equal("3", run.Text(System + "ItemSellDlg/Num"));
+            run.Click(System + "ItemSellDlg/MinusButton");
+            Assert.Equal("100", run.Text(System + "ItemSellDlg/CoinNum"));
+            run.Click(System + "ItemSellDlg/OkButton");
+            run.RunUntil(() => run.Text("MainMenuUIRoot/Camera/PlayerGold") == "Gold 3600");
+            Assert.Equal("scroll_400001 1", Slot(run, Forge, 0));
+        }
+    }
+
+    [Fact]
+    public void FuseMakesTheItem()
+    {
+        using (GameRun run = OpenTab("FuseTab", Fuse))
+        {
+            Assert.Equal("scroll_400201 2", Slot(run, Fuse, 0));
+            run.Click(Fuse + Buttons + "EnchantButton");
+            run.RunUntil(() => run.Find(System + "ItemUseMessage/ItemName") != null);
+            Assert.Equal("Healing Salve", run.Text(System + "ItemUseMessage/ItemName"));
+            Assert.Equal("4/2", run.Text(Fuse + "Material1/Num"));
+            run.Click(System + "ItemUseMessage/ItemUseOk");
+            Assert.Equal("scroll_400201 1", Slot(run, Fuse, 0));
+        }
+    }
+}
