@@ -58,4 +58,15 @@ public class NvGlobalFunc
     {
         return type == null ? ResourceLoad(path) : Resources.Load(path, type);
     }
+
+    /// <summary>
+    /// Shows a button's sprite as usable (its own colour) or not (greyed).
+    /// </summary>
+    public static void SetCheckSprite(UISprite sprite, bool enable)
+    {
+        if (sprite != null)
+        {
+            sprite.color = enable ? Color.white : Color.gray;
+        }
+    }
 }

@@ -9,4 +9,5 @@ public class NvItemInfo
     public int itemMaxNum;
     public UnityEngine.Vector3 iconScale;
     public string coinName;
+    public int itemId = -1;
 }

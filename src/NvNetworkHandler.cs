@@ -45,6 +45,12 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_TAKE_OFF, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_STRENGTHEN, "MsgCharaEquip", "equip_id", "reg_date", "mode");
+        // techniques tab
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_PUT_ON, "MsgCharaCraft", "craft_id", "craft_reg_date", "chara_id", "chara_reg_date", "chara_slot");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_TAKE_OFF, "MsgCharaCraft", "craft_id", "craft_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_STRENGTHEN, "MsgCharaCraft", "craft_id", "reg_date", "mode");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_EXCHANGE, "MsgCharaCraft", "craft_id1", "craft_reg_date1", "craft_id2", "craft_reg_date2");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_CHANGE_SLOT, "MsgCharaCraft", "craft_id", "craft_reg_date", "chara_slot");
         // shop
         addCommand(ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, "MsgShopItemList");
         addCommand(ENetworkCmd.eNC_MSG_IN_SHOP_BUY, "MsgInShopBuy", "good_id", "num", "event_id");

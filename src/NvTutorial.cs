@@ -68,4 +68,12 @@ public class NvTutorial : MonoBehaviour
     {
         mStrengthStep = step;
     }
+
+    /// <summary>
+    /// While a step is showing, only the button it names may be used.
+    /// </summary>
+    public bool TutorialButtonEnable(string button)
+    {
+        return mActiveStep == null || mActiveStep == button;
+    }
 }

@@ -1,4 +1,4 @@
-// Game server stand-in, equipment tab: the characters with their worn gear, the gear bag, putting gear on and off, strengthening it and selling it.
+// Game server stand-in, equipment tab: the characters with their worn gear and techniques (60001), the gear bag, putting gear on and off, strengthening it and selling it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,6 +50,14 @@ static partial class GameServer
             foreach (string s in Stats) v[s] = Int(v, s) + Int(g, s);
         }
         v["equip"] = equip;
+        var craft = new JsonObject();
+        foreach (var kv in Learnt(c))
+        {
+            JsonObject t = Craft(kv.Value, int.Parse(kv.Key));
+            craft[kv.Key] = t;
+            foreach (string s in Stats) v[s] = Int(v, s) + Int(t, s);
+        }
+        v["craft"] = craft;
         return v;
     }
 
@@ -82,6 +90,14 @@ static partial class GameServer
         r["guild_info"] = state["guild_info"]?.DeepClone();
         r["equip_in_bag"] = bag;
         r["equip_collection"] = new JsonObject(collection.Select(kv => KeyValuePair.Create(kv.Key, (JsonNode)kv.Value)));
+        var crafts = new Dictionary<string, int>();
+        void CountCraft(JsonNode inst) { string k = ((int)inst["craft_id"]).ToString(); crafts[k] = crafts.GetValueOrDefault(k) + 1; ids.Add((int)inst["craft_id"]); }
+        foreach (JsonObject c in Charas.Cast<JsonObject>())
+            foreach (var kv in Learnt(c)) CountCraft(kv.Value);
+        var craftBag = new JsonArray();
+        foreach (JsonNode inst in CraftBag) { craftBag.Add(inst == null ? null : Craft(inst, 0)); if (inst != null) CountCraft(inst); }
+        r["craft_in_bag"] = craftBag;
+        r["craft_collection"] = new JsonObject(crafts.Select(kv => KeyValuePair.Create(kv.Key, (JsonNode)kv.Value)));
         AddDicts(r, ids);
     }
 

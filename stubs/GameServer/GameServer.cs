@@ -244,8 +244,15 @@ static partial class GameServer
             case "60005": TakeOff(form, r); break;
             case "60007": Strengthen(form, r); break;
             case "70002": // sell
-                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r) && !SellCraft(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
                 break;
+
+            // techniques tab
+            case "61003": CraftPutOn(form, r); break;
+            case "61004": CraftTakeOff(form, r); break;
+            case "61005": CraftStrengthen(form, r); break;
+            case "61008": CraftExchange(form, r); break;
+            case "61009": CraftChangeSlot(form, r); break;
 
             // shop
             case "70010": ShopList(r); break;

@@ -1,0 +1,6 @@
+/// <summary>
+/// A check box element.
+/// </summary>
+public class NvUICheckbox : NvUIBase
+{
+}
