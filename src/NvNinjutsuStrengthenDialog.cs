@@ -1,6 +1,6 @@
 /// <summary>
 /// The strengthen dialog of a technique: OK buys the next level, Cancel closes; at the top level
-/// only Ensure shows.
+/// only Ensure shows. Whether OK may be used is the caller's to set.
 /// </summary>
 public class NvNinjutsuStrengthenDialog : NvUIBase
 {
@@ -33,6 +33,8 @@ public class NvNinjutsuStrengthenDialog : NvUIBase
         mBtnOk.setVisible(!info.isMax);
         mBtnCancel.setVisible(!info.isMax);
         mBtnEnsure.setVisible(info.isMax);
+        mBtnCancel.setEnable(true);
+        mBtnEnsure.setEnable(true);
     }
 
     public void CloseView()
