@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The stage of a character's avatar with its card: CreateAvatarShow builds the stage from its
-/// prefab once, CreateAvatar loads a character's avatar onto it (a blank placeholder here) and
+/// prefab (once; after a Clear it only readies it again), CreateAvatar loads a character's avatar onto it (a blank placeholder here) and
 /// raises eventOnAvatarLoaded when it is in.
 /// </summary>
 public class NvAvatarShow : NvUIBase
@@ -14,6 +14,7 @@ public class NvAvatarShow : NvUIBase
     public bool m_Avatarvis;
 
     private GameObject mShow;
+    private bool mCreated;
     private NvUIImage mAvatar;
     private MonoBehaviour mConverScript;
     private MonoBehaviour mBGScript;
@@ -33,7 +34,7 @@ public class NvAvatarShow : NvUIBase
 
     public bool IsCreatOk()
     {
-        return mShow != null;
+        return mCreated && mShow != null;
     }
 
     public void CreateAvatarShow(Utility.InstCallBack callback)
@@ -48,6 +49,7 @@ public class NvAvatarShow : NvUIBase
             Transform avatar = mShow.transform.Find("Avatar");
             mAvatar = avatar != null ? avatar.GetComponent<NvUIImage>() : null;
         }
+        mCreated = true;
         if (callback != null)
         {
             callback(mShow);
@@ -79,10 +81,12 @@ public class NvAvatarShow : NvUIBase
     }
 
     /// <summary>
-    /// Takes the avatar off the stage; destroy takes the stage away too, to be built again.
+    /// Takes the avatar off the stage, which then waits for CreateAvatarShow again; destroy takes
+    /// the stage away too, to be built anew.
     /// </summary>
     public void Clear(bool destroy)
     {
+        mCreated = false;
         if (mAvatar != null)
         {
             mAvatar.spriteName = string.Empty;
