@@ -128,4 +128,15 @@ public class NvGlobalFunc
         }
         return list;
     }
+
+    /// <summary>
+    /// Shows a button's sprite as usable (its own colour) or not (greyed).
+    /// </summary>
+    public static void SetCheckSprite(UISprite sprite, bool enable)
+    {
+        if (sprite != null)
+        {
+            sprite.color = enable ? Color.white : Color.gray;
+        }
+    }
 }

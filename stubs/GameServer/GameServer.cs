@@ -269,10 +269,18 @@ static partial class GameServer
             case "60004": PutOn(form, r); break;
             case "60005": TakeOff(form, r); break;
             case "60007": Strengthen(form, r); break;
-            case "70002": // sell gear, else a scroll, else an item
-                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r) && !SellScroll(FormInt(form, "item_id"), FormInt(form, "num"), r))
+            case "70002": // sell gear, else a technique, else a scroll, else an item
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r) && !SellCraft(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)
+                    && !SellScroll(FormInt(form, "item_id"), FormInt(form, "num"), r))
                     SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r);
                 break;
+
+            // techniques tab
+            case "61003": CraftPutOn(form, r); break;
+            case "61004": CraftTakeOff(form, r); break;
+            case "61005": CraftStrengthen(form, r); break;
+            case "61008": CraftExchange(form, r); break;
+            case "61009": CraftChangeSlot(form, r); break;
 
             // item bag
             case "40001": Inventory(r); break;
