@@ -69,13 +69,10 @@ static partial class GameServer
             }
             else if (type == 1)
             {
-                var tpl = state["crafts"]?[target.ToString()] as JsonObject ?? new JsonObject();
-                var craft = (JsonObject)tpl.DeepClone();
-                craft["craft_id"] = target;
-                craft["reg_date"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-                if (state["craft_bag"] == null) state["craft_bag"] = new JsonArray();
-                state["craft_bag"].AsArray().Add(craft.DeepClone());
-                r["craft"] = craft;
+                var inst = new JsonObject { ["craft_id"] = target, ["reg_date"] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + CraftBag.Count, ["craft_lv"] = 0 };
+                int cell = CraftBag.ToList().FindIndex(t => t == null);
+                if (cell < 0) CraftBag.Add(inst); else CraftBag[cell] = inst;
+                r["craft"] = Craft(inst, 0);
             }
             else
             {

@@ -5,6 +5,7 @@ public class ScrollCraftTests
 {
     const string Dialog = "MainMenuUIRoot/EquipCraftDialogs/EquipCraft/";
     const string Forge = Dialog + "ForgeView/";
+    const string Compound = Dialog + "CompoundPage/";
     const string Fuse = Dialog + "FusePage/";
     const string Buttons = "ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/";
     const string System = "NvCommonUIManager/SystemUICamera/";
@@ -123,6 +124,21 @@ public class ScrollCraftTests
             Assert.Equal("4/2", run.Text(Fuse + "Material1/Num"));
             run.Click(System + "ItemUseMessage/ItemUseOk");
             Assert.Equal("scroll_400201 1", Slot(run, Fuse, 0));
+        }
+    }
+
+    [Fact]
+    public void CompoundMakesTheTechnique()
+    {
+        using (GameRun run = OpenTab("CompoundTab", Compound))
+        {
+            Assert.Equal("scroll_400101 1", Slot(run, Compound, 0));
+            run.Click(Compound + Buttons + "CompoundButton");
+            run.RunUntil(() => run.Find(System + "CraftCompoundDialog/Lines") != null);
+            Assert.Equal("Fire Ball\nAny school Needs Lv.1\nA ball of flame from the mouth.", run.Text(System + "CraftCompoundDialog/Lines"));
+            Assert.Equal("[ff0000]0[-]/1", run.Text(Compound + "Material1/Num"));
+            run.Click(System + "CraftCompoundDialog/OkButton");
+            Assert.Null(run.Find(Compound + "ScrollBagList/ScrollBagSlot0/Icon"));
         }
     }
 }
