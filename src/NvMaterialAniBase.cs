@@ -7,6 +7,9 @@ public class NvMaterialAniBase : NvUIBase
 {
     public NvUIImage mImage;
 
+    /// <summary>
+    /// Shows the icon of the material materialId, from the given atlas and sprite.
+    /// </summary>
     public void SetImage(int materialId, UIAtlas atlas, string spriteName)
     {
         mImage.atlas = atlas;
