@@ -51,6 +51,9 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_BUY_TRAP, "MsgBuyTrap", "trap_id", "num", "query");
         addCommand(ENetworkCmd.eNC_MSG_SHOP_BUY, "MsgShopBuy", "item_id", "num", "query");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EXTEND_SLOT, "MsgExtendSlot", "type", "query");
+        // item bag
+        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_ITEM, "MsgItemReward", "item_id");
+        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_MULTI_ITEM, "MsgItemReward", "item_id", "num");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

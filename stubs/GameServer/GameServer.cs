@@ -258,6 +258,12 @@ static partial class GameServer
             case "70001": BuyStack(form, r, "meds", "item_id", "purchased_item"); break;
             case "60009": ExtendSlot(form, r); break;
 
+            // item bag
+            case "40001": Inventory(r); break;
+            case "70002": SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r); break;
+            case "70003": UseItem(FormInt(form, "item_id"), 1, r); break;
+            case "70012": UseItem(FormInt(form, "item_id"), FormInt(form, "num"), r, multi: true); break;
+
             default:
                 throw new Refused($"unknown command {id}");
         }
