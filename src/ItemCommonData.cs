@@ -6,4 +6,5 @@ public class ItemCommonData
     public int amount;
     public int price;
     public int reg_date;
+    public int mcoin;
 }

@@ -60,6 +60,18 @@ public class NvCommonUIManager : Singlton
         return box;
     }
 
+    /// <summary>
+    /// With withBaffle the baffle follows the indicator.
+    /// </summary>
+    public void ShowLoadingIndicator(bool show, bool withBaffle)
+    {
+        ShowLoadingIndicator(show);
+        if (withBaffle)
+        {
+            EnableBaffle(show);
+        }
+    }
+
     private NvMessageBox mMessageBox;
 
     /// <summary>

@@ -41,8 +41,17 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_LIST, "MsgRewardList");
         addCommand(ENetworkCmd.eNC_MSG_USE_REWARD, "MsgUseReward", "reward_id");
         addCommand(ENetworkCmd.eNC_MSG_CHAT_GET_MSG, "MsgChatData", "channel");
-        // item bag
+        // shop
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, "MsgShopItemList");
+        addCommand(ENetworkCmd.eNC_MSG_IN_SHOP_BUY, "MsgInShopBuy", "good_id", "num", "event_id");
         addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
+        // charge dialogs
+        addCommand(ENetworkCmd.eNC_MSG_RECOVER_ENERGY, "MsgRecoverEnergy", "type", "query");
+        addCommand(ENetworkCmd.eNC_MSG_HARVEST_CD, "MsgHarvestCD", "bldg_id", "location", "query");
+        addCommand(ENetworkCmd.eNC_MSG_BUY_TRAP, "MsgBuyTrap", "trap_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_BUY, "MsgShopBuy", "item_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EXTEND_SLOT, "MsgExtendSlot", "type", "query");
+        // item bag
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_ITEM, "MsgItemReward", "item_id");
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_MULTI_ITEM, "MsgItemReward", "item_id", "num");
     }
