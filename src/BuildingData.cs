@@ -6,4 +6,5 @@ public class BuildingData
     public int bldg_id;
     public int location;
     public UserBaseData owner;
+    public int lv;
 }

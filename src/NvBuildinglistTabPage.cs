@@ -116,6 +116,8 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
 
         // Requirement rows stay hidden until a building's requirements have been applied.
         ShowPanel(false);
+        // Build was hidden by the last construction; each open shows it again.
+        mBtnBuild.setVisible(true);
 		
 		if (mTutorial != null)
 		{
@@ -414,7 +416,7 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
         vals[1] = req.requiredMaturity.ToString();
         vals[2] = req.requiredPrice.ToString();
 
-        for (int i = 3; i < 4; i++)
+        for (int i = 3; i < 5; i++)
         {
             int idx = i - 3;
             if (idx >= req.requiredMaterialList.Count)
@@ -432,9 +434,8 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
             for (int i = 0; i < req.requiredBuildingList.Count; i++)
             {
                 NvPlayerBuildingProxy.NvBuildingRequirements.NvBuidlingObj bld = req.requiredBuildingList[i];
-                // Required building i is written to slot i + 5, so only the first one fits in the
-                // six-slot array.
-                vals[i + 5] = bld.buildingName + " " + bld.buildingLevel.ToString() + " " + nvLCM.GetValue("Simplelevel");
+                // Every required building goes to slot 5, separated by commas.
+                vals[5] = (i > 0 ? vals[5] + ", " : "") + bld.buildingName + " " + bld.buildingLevel.ToString() + " " + nvLCM.GetValue("Simplelevel");
             }
         }
 

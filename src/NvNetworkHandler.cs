@@ -54,6 +54,10 @@ public class NvNetworkHandler : Singlton
         // item bag
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_ITEM, "MsgItemReward", "item_id");
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_MULTI_ITEM, "MsgItemReward", "item_id", "num");
+        // building list
+        addCommand(ENetworkCmd.eNC_MSG_GET_BLDG_LIST, "MsgBuildingList");
+        addCommand(ENetworkCmd.eNC_MSG_GET_BLDG_REQUIREMENTS, "MsgBuildingRequirements", "bldg_id");
+        addCommand(ENetworkCmd.eNC_MSG_BLDG_CONSTRUCT, "MsgBuildingConstruct", "bldg_id", "location");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

@@ -40,4 +40,30 @@ public class NvTutorial : MonoBehaviour
     {
         mMsgShown = true;
     }
+
+    /// <summary>
+    /// A screen has come up: the hint message that led to it goes.
+    /// </summary>
+    public void TutorialCloseMsg()
+    {
+        mMsgShown = false;
+    }
+
+    /// <summary>
+    /// A screen of the step has opened: that step is the active one.
+    /// </summary>
+    public void TutorialChkInside(string step)
+    {
+        mActiveStep = step;
+    }
+
+    public int mBuiltBuildingId;
+
+    /// <summary>
+    /// A building was built: the tutorial notes which.
+    /// </summary>
+    public void TutorialBuildingIdChk(int buildingId)
+    {
+        mBuiltBuildingId = buildingId;
+    }
 }

@@ -264,6 +264,11 @@ static partial class GameServer
             case "70003": UseItem(FormInt(form, "item_id"), 1, r); break;
             case "70012": UseItem(FormInt(form, "item_id"), FormInt(form, "num"), r, multi: true); break;
 
+            // building list
+            case "10002": BuildingList(r); break;
+            case "10006": BuildingRequirements(FormInt(form, "bldg_id"), r); break;
+            case "10001": Construct(FormInt(form, "bldg_id"), FormInt(form, "location"), r); break;
+
             default:
                 throw new Refused($"unknown command {id}");
         }
