@@ -41,6 +41,12 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_LIST, "MsgRewardList");
         addCommand(ENetworkCmd.eNC_MSG_USE_REWARD, "MsgUseReward", "reward_id");
         addCommand(ENetworkCmd.eNC_MSG_CHAT_GET_MSG, "MsgChatData", "channel");
+        // equipment tab
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_LIST, "MsgCharaList", "player_id");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_TAKE_OFF, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_STRENGTHEN, "MsgCharaEquip", "equip_id", "reg_date", "mode");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)
