@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -43,8 +44,8 @@ public class NvAvatarShow : NvUIBase
             mShow = Utility.Instantiate(mAvatarShowPrefab) as GameObject;
             mShow.name = mAvatarShowPrefab.name;
             mShow.transform.parent = transform;
-            mConverScript = mShow.GetComponentInChildren<NvCardProtrait>();
-            mBGScript = mShow.GetComponentInChildren<NvCardBG>();
+            mConverScript = mShow.GetComponentsInChildren<NvCardProtrait>(true).FirstOrDefault();
+            mBGScript = mShow.GetComponentsInChildren<NvCardBG>(true).FirstOrDefault();
             Transform avatar = mShow.transform.Find("Avatar");
             mAvatar = avatar != null ? avatar.GetComponent<NvUIImage>() : null;
         }

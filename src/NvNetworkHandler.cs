@@ -47,6 +47,8 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_TAKE_OFF, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_STRENGTHEN, "MsgCharaEquip", "equip_id", "reg_date", "mode");
         addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
+        // rivals
+        addCommand(ENetworkCmd.eNC_MSG_CHALLENGE_BILLBOARD, "MsgChallengeBillboard");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

@@ -128,6 +128,15 @@ public class NvPlayerData
             self.AddStats(c, 1);
             return self;
         }
+
+        /// <summary>
+        /// What a FormingCharacter stands for (its charaType).
+        /// </summary>
+        public enum ECharaType
+        {
+            ect_Chara = 0,
+            ect_Pet = 1,
+        }
     }
 
     public class NvPetAttrData : NvCharaBaseData

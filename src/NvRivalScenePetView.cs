@@ -202,7 +202,7 @@ public class NvRivalScenePetView : NvUIDialogTabPage
     {
         if (msg.isSuccess)
         {
-            resource = msg.resource;
+            resource = msg.comm_res;
         }
         else
         {
@@ -333,7 +333,7 @@ public class NvRivalScenePetView : NvUIDialogTabPage
 			if(petAttrData.position > 0)
 			{
 				NvFormingProxy.FormingCharacter c = new NvFormingProxy.FormingCharacter();
-				c.charaType = (int)NvCharaAttrData.ECharaType.ect_Pet;
+				c.charaType = (int)NvPlayerData.NvCharaAttrData.ECharaType.ect_Pet;
 				c.name = petAttrData.charaName;
 				c.description = string.Empty;
 				c.characterId = petAttrData.pet_id;

@@ -111,4 +111,18 @@ public class NvUIDialogBase : NvUIBase
             OnDlgClose();
         }
     }
+
+    /// <summary>
+    /// Set on a dialog that its scene holds open (the rival screen's): it opens itself when the
+    /// scene starts.
+    /// </summary>
+    public bool mOpenOnStart = false;
+
+    void Start()
+    {
+        if (mOpenOnStart && !mOpened)
+        {
+            openDialog();
+        }
+    }
 }

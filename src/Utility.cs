@@ -112,4 +112,12 @@ public class Utility
         }
         return string.Empty;
     }
+
+    /// <summary>
+    /// The head icon of a player of that school and gender.
+    /// </summary>
+    public static string GetPlayerIconSpriteName(int school, int gender)
+    {
+        return "head_" + school + "_" + gender;
+    }
 }

@@ -64,7 +64,7 @@ static partial class GameServer
     /// <summary>60001: the player's characters, the gear bag and how many of each gear the player holds.</summary>
     static void CharaList(Dictionary<string, string> form, JsonObject r)
     {
-        if (FormInt(form, "player_id") != Int(Owner, "player_id")) throw new Refused("unknown player");
+        if (FormInt(form, "player_id") != Int(Owner, "player_id")) { RivalCharaList(FormInt(form, "player_id"), r); return; }
         var list = new JsonArray();
         var ids = new List<int>();
         var collection = new Dictionary<string, int>();

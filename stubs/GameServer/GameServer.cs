@@ -257,6 +257,9 @@ static partial class GameServer
                 if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
                 break;
 
+            // rivals
+            case "15001": Billboard(r); break; // challenge billboard
+
             default:
                 throw new Refused($"unknown command {id}");
         }

@@ -1,0 +1,6 @@
+/// <summary>
+/// A technique cell of the character, for one of its three technique slots.
+/// </summary>
+public class NvCraftDeployingSlot : NvCraftSlotBase
+{
+}
