@@ -248,6 +248,15 @@ static partial class GameServer
                 break;
             }
 
+            // equipment tab
+            case "60001": CharaList(form, r); break; // character list
+            case "60004": PutOn(form, r); break;
+            case "60005": TakeOff(form, r); break;
+            case "60007": Strengthen(form, r); break;
+            case "70002": // sell
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
+                break;
+
             default:
                 throw new Refused($"unknown command {id}");
         }
