@@ -50,4 +50,55 @@ public class NvGlobalFunc
     {
         mLockLitTime = Time.realtimeSinceStartup;
     }
+
+    private static readonly string[] sPetAttrKeys = { "STR", "WIZ", "DEF", "RES", "DEX" };
+
+    /// <summary>
+    /// A pet's attributes (STR, WIZ, DEF, RES, DEX) by key, in that order, each named in the
+    /// player's language; with withZero the ones at 0 are listed too.
+    /// </summary>
+    public static Dictionary<string, NvPetAttrItem> GetPetAttrsList(NvFormingProxy.FormingCharacter chr, bool withZero)
+    {
+        NvLocalizationManager locMgr = Singlton.getInstance("NvLocalizationManager") as NvLocalizationManager;
+        int[] values = { chr.str, chr.wiz, chr.def, chr.res, chr.dex };
+        Dictionary<string, NvPetAttrItem> list = new Dictionary<string, NvPetAttrItem>();
+        for (int i = 0; i < sPetAttrKeys.Length; i++)
+        {
+            if (withZero || values[i] != 0)
+            {
+                NvPetAttrItem item = new NvPetAttrItem();
+                item.attrname = locMgr.GetValue(sPetAttrKeys[i]) + " ";
+                item.attrvalue = values[i];
+                list[sPetAttrKeys[i]] = item;
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// The icons of a pet's attributes that are not 0 ("attr_str" ... "attr_dex") with their
+    /// values, in the order STR, WIZ, DEF, RES, DEX.
+    /// </summary>
+    public static Dictionary<string, int> GetPetAttrResNameForPet(NvPlayerData.NvCharaBaseData data)
+    {
+        return PetAttrResNames(new int[] { data.str, data.wiz, data.def, data.res, data.dex });
+    }
+
+    public static Dictionary<string, int> GetPetAttrResNameForPet(NvFormingProxy.FormingCharacter chr)
+    {
+        return PetAttrResNames(new int[] { chr.str, chr.wiz, chr.def, chr.res, chr.dex });
+    }
+
+    private static Dictionary<string, int> PetAttrResNames(int[] values)
+    {
+        Dictionary<string, int> dic = new Dictionary<string, int>();
+        for (int i = 0; i < sPetAttrKeys.Length; i++)
+        {
+            if (values[i] != 0)
+            {
+                dic["attr_" + sPetAttrKeys[i].ToLower()] = values[i];
+            }
+        }
+        return dic;
+    }
 }

@@ -68,4 +68,12 @@ public class NvTutorial : MonoBehaviour
     {
         mStrengthStep = step;
     }
+
+    /// <summary>
+    /// The inheritance result was closed: its hint message goes.
+    /// </summary>
+    public void TutorialCloseInherit()
+    {
+        mMsgShown = false;
+    }
 }

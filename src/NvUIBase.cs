@@ -45,4 +45,9 @@ public class NvUIBase : MonoBehaviour
         Transform child = transform.Find(path);
         return child != null ? child.GetComponent<NvUIBase>() : null;
     }
+
+    public bool visible
+    {
+        get { return gameObject.active; }
+    }
 }

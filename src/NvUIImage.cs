@@ -10,4 +10,10 @@ public class NvUIImage : NvUIBase
         get { return GetComponent<UISprite>().spriteName; }
         set { GetComponent<UISprite>().spriteName = value; }
     }
+
+    public Color spriteColor
+    {
+        get { return GetComponent<UISprite>().color; }
+        set { GetComponent<UISprite>().color = value; }
+    }
 }

@@ -112,4 +112,38 @@ public class Utility
         }
         return string.Empty;
     }
+
+    /// <summary>
+    /// The NGUI colour tag of a name of that rank.
+    /// </summary>
+    public static string Rank2ColorCode(int rank)
+    {
+        return RankBattleColorCode(rank);
+    }
+
+    /// <summary>
+    /// The localization key of a school's name.
+    /// </summary>
+    public static string School2LocKey(int school)
+    {
+        return "School" + school;
+    }
+
+    /// <summary>
+    /// The localization key of a rank's name.
+    /// </summary>
+    public static string Rank2LocKey(int rank)
+    {
+        return "Rank" + rank;
+    }
+
+    /// <summary>
+    /// The rank badge sprite, as the pet card names them: 0 lower, 1 middle, 2 up, 3 land, 4 sky,
+    /// 5 ying; empty for another rank.
+    /// </summary>
+    public static string Rank2SpriteName(int rank)
+    {
+        string[] names = { "lower", "middle", "up", "land", "sky", "ying" };
+        return rank >= 0 && rank < names.Length ? names[rank] : string.Empty;
+    }
 }
