@@ -44,7 +44,7 @@ public class NvAvatarShow : NvUIBase
             mShow = Utility.Instantiate(mAvatarShowPrefab) as GameObject;
             mShow.name = mAvatarShowPrefab.name;
             mShow.transform.parent = transform;
-            mConverScript = mShow.GetComponentsInChildren<NvCardProtrait>(true).FirstOrDefault();
+            mConverScript = (MonoBehaviour)mShow.GetComponentsInChildren<NvCardProtrait>(true).FirstOrDefault() ?? mShow.GetComponentsInChildren<NvCardPetProtrait>(true).FirstOrDefault();
             mBGScript = mShow.GetComponentsInChildren<NvCardBG>(true).FirstOrDefault();
             Transform avatar = mShow.transform.Find("Avatar");
             mAvatar = avatar != null ? avatar.GetComponent<NvUIImage>() : null;
