@@ -1,19 +1,27 @@
+using UnityEngine;
+
 /// <summary>
-/// A cell that holds one technique: its icon, level and the MP it costs; a tap raises
-/// eventOnSelected with the cell as sender.
+/// A cell that holds one technique: a tap selects it, a drag carries its technique onto another
+/// cell. The events give the cell as sender; a drop gives the receiving cell as sender and the
+/// dragged one as context, and a drag that ends nowhere raises eventOnDrop with no context.
 /// </summary>
 public class NvCraftSlotBase : NvUIBase
 {
+    public event OnElementTriggered eventOnBeginDrag;
     public event OnElementTriggered eventOnSelected;
+    public event OnElementTriggered eventOnDrop;
+    public event OnElementTriggered eventOnDropExchange;
 
     public NvUIImage ImgItemIcon;
     public NvUIImage mHighLightBox;
+    public NvUIImage mRank;
     public NvUILabel mLblLevel;
-    public NvUILabel mLblMp;
 
     public int mCharaSchool;
     public int mCharaLv;
-    public int mCharaMP;
+
+    private static NvCraftSlotBase sDragging;
+    private static bool sDropped;
 
     private NvPlayerData.NvCraftAttrData mCraftData;
     private bool mLocked;
@@ -29,21 +37,53 @@ public class NvCraftSlotBase : NvUIBase
         get { return mCraftData != null; }
     }
 
-    public void Show(NvPlayerData.NvCraftAttrData data)
+    public virtual void Show(NvPlayerData.NvCraftAttrData data)
     {
         mCraftData = data;
-        ImgItemIcon.setVisible(data != null);
-        mLblLevel.setVisible(data != null);
-        if (data != null)
+        if (ImgItemIcon != null)
         {
-            ImgItemIcon.spriteName = data.iconName;
-            mLblLevel.text = "+" + data.craft_lv;
+            ImgItemIcon.setVisible(data != null);
+            if (data != null)
+            {
+                ImgItemIcon.spriteName = data.iconName;
+            }
         }
+        if (mLblLevel != null)
+        {
+            mLblLevel.setVisible(data != null);
+            if (data != null)
+            {
+                mLblLevel.text = "+" + data.craft_lv;
+            }
+        }
+        ShowRank(data);
     }
 
     public void Hide()
     {
         Show(null);
+    }
+
+    /// <summary>
+    /// Clears the cell on screen; its data stays until it is set.
+    /// </summary>
+    public void RemoveDisplay()
+    {
+        NvPlayerData.NvCraftAttrData data = mCraftData;
+        Show(null);
+        mCraftData = data;
+    }
+
+    public void ShowRank(NvPlayerData.NvCraftAttrData data)
+    {
+        if (mRank != null)
+        {
+            mRank.setVisible(data != null);
+            if (data != null)
+            {
+                mRank.spriteName = "rank_" + data.rank;
+            }
+        }
     }
 
     public void Lock(bool locked)
@@ -53,19 +93,47 @@ public class NvCraftSlotBase : NvUIBase
 
     public void ShowHighLightBox(bool show)
     {
-        mHighLightBox.setVisible(show);
+        if (mHighLightBox != null)
+        {
+            mHighLightBox.setVisible(show);
+        }
     }
 
     /// <summary>
-    /// Shows the MP the technique costs out of the character's MP, or hides it.
+    /// The strengthened technique, keeping the icon the old one had.
     /// </summary>
-    public void setMpValue(bool show)
+    public NvPlayerData.NvCraftAttrData SetSlotBaseData(NvPlayerData.NvCraftAttrData old, NvPlayerData.NvCraftAttrData fresh)
     {
-        mLblMp.setVisible(show);
-        if (show && mCraftData != null)
+        NvPlayerData.NvCraftAttrData data = fresh.Clone();
+        if (string.IsNullOrEmpty(data.iconName) && old != null)
         {
-            mLblMp.text = "MP " + mCraftData.mp + "/" + mCharaMP;
+            data.iconName = old.iconName;
         }
+        Show(data);
+        return data;
+    }
+
+    public void Exchange(NvCraftSlotBase other)
+    {
+        NvPlayerData.NvCraftAttrData mine = mCraftData;
+        Show(other.mData);
+        other.Show(mine);
+    }
+
+    /// <summary>
+    /// Whether the character of the cells may learn this technique.
+    /// </summary>
+    protected bool CanLearn(NvPlayerData.NvCraftAttrData data)
+    {
+        return data.req_lv <= mCharaLv && (data.req_school == 0 || data.req_school == mCharaSchool);
+    }
+
+    /// <summary>
+    /// Whether a technique dragged from source may land here.
+    /// </summary>
+    protected virtual bool CanAccept(NvCraftSlotBase source)
+    {
+        return false;
     }
 
     void OnClick()
@@ -73,6 +141,50 @@ public class NvCraftSlotBase : NvUIBase
         if (eventOnSelected != null)
         {
             eventOnSelected(this, null);
+        }
+    }
+
+    void OnDrag(Vector2 delta)
+    {
+        if (sDragging != null || mLocked || mCraftData == null)
+        {
+            return;
+        }
+        sDragging = this;
+        sDropped = false;
+        NvCursorManager.getInstance().IsDragging = true;
+        if (eventOnBeginDrag != null)
+        {
+            eventOnBeginDrag(this, null);
+        }
+    }
+
+    void OnDrop(GameObject go)
+    {
+        NvCraftSlotBase source = sDragging;
+        if (source == null || source == this || source.gameObject != go || mLocked || !CanAccept(source))
+        {
+            return;
+        }
+        sDropped = true;
+        NvCursorManager.getInstance().IsDragging = false;
+        if (eventOnDropExchange != null)
+        {
+            eventOnDropExchange(this, source);
+        }
+    }
+
+    void OnPress(bool pressed)
+    {
+        if (pressed || sDragging != this)
+        {
+            return;
+        }
+        sDragging = null;
+        NvCursorManager.getInstance().IsDragging = false;
+        if (!sDropped && eventOnDrop != null)
+        {
+            eventOnDrop(this, null);
         }
     }
 }

@@ -101,4 +101,23 @@ public class NvGlobalFunc
         }
         return dic;
     }
+
+    /// <summary>
+    /// As ResourceLoad, of the given type when one is given.
+    /// </summary>
+    public static UnityEngine.Object ResourceLoad(string path, Type type)
+    {
+        return type == null ? ResourceLoad(path) : Resources.Load(path, type);
+    }
+
+    /// <summary>
+    /// Shows a button's sprite as usable (its own colour) or not (greyed).
+    /// </summary>
+    public static void SetCheckSprite(UISprite sprite, bool enable)
+    {
+        if (sprite != null)
+        {
+            sprite.color = enable ? Color.white : Color.gray;
+        }
+    }
 }

@@ -47,9 +47,24 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_TAKE_OFF, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_STRENGTHEN, "MsgCharaEquip", "equip_id", "reg_date", "mode");
+        // techniques tab
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_PUT_ON, "MsgCharaCraft", "craft_id", "craft_reg_date", "chara_id", "chara_reg_date", "chara_slot");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_TAKE_OFF, "MsgCharaCraft", "craft_id", "craft_reg_date", "chara_id", "chara_reg_date");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_STRENGTHEN, "MsgCharaCraft", "craft_id", "reg_date", "mode");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_EXCHANGE, "MsgCharaCraft", "craft_id1", "craft_reg_date1", "craft_id2", "craft_reg_date2");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_CHANGE_SLOT, "MsgCharaCraft", "craft_id", "craft_reg_date", "chara_slot");
+        // shop
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, "MsgShopItemList");
+        addCommand(ENetworkCmd.eNC_MSG_IN_SHOP_BUY, "MsgInShopBuy", "good_id", "num", "event_id");
         addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
         // rivals
         addCommand(ENetworkCmd.eNC_MSG_CHALLENGE_BILLBOARD, "MsgChallengeBillboard");
+        // charge dialogs
+        addCommand(ENetworkCmd.eNC_MSG_RECOVER_ENERGY, "MsgRecoverEnergy", "type", "query");
+        addCommand(ENetworkCmd.eNC_MSG_HARVEST_CD, "MsgHarvestCD", "bldg_id", "location", "query");
+        addCommand(ENetworkCmd.eNC_MSG_BUY_TRAP, "MsgBuyTrap", "trap_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_BUY, "MsgShopBuy", "item_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EXTEND_SLOT, "MsgExtendSlot", "type", "query");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

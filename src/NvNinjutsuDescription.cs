@@ -1,19 +1,20 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The description panel of the selected technique: name, level, requirement, MP and stats.
+/// The description panel of the selected technique: name, text, level, MP, requirement and sale
+/// price.
 /// </summary>
 public class NvNinjutsuDescription : NvUIBase
 {
-    private static readonly string[] StatNames = { "HP", "STR", "WIZ", "DEF", "DEX", "RES", "FIRE", "WATER", "AIR", "EARTH", "THUNDER" };
-
     public NvUILabel mLblName;
+    public NvUILabel mLblDesc;
     public NvUILabel mLblLevel;
+    public NvUILabel mLblMp;
     public NvUILabel mLblRequire;
-    public NvUILabel mLblAttr;
+    public NvUILabel mLblPrice;
 
     private NvPlayerData.NvCraftAttrData mShown;
-    private string mName = string.Empty;
+    private DictItem mDict;
 
     public void CraftDataVisible(bool visible)
     {
@@ -23,18 +24,23 @@ public class NvNinjutsuDescription : NvUIBase
     public void ClearCraftDisplay()
     {
         mShown = null;
-        mName = string.Empty;
-        foreach (NvUILabel label in new NvUILabel[] { mLblName, mLblLevel, mLblRequire, mLblAttr })
+        mDict = null;
+        foreach (NvUILabel label in new NvUILabel[] { mLblName, mLblDesc, mLblLevel, mLblMp, mLblRequire, mLblPrice })
         {
-            label.text = string.Empty;
+            if (label != null)
+            {
+                label.text = string.Empty;
+            }
         }
     }
 
     public void SetCraftDataDisplay(NvPlayerData.NvCraftAttrData data, Dictionary<string, DictItem> craftDict)
     {
         mShown = data;
-        DictItem item;
-        mName = craftDict != null && craftDict.TryGetValue(string.Empty + data.craft_id, out item) ? item.name : string.Empty;
+        if (craftDict == null || !craftDict.TryGetValue(string.Empty + data.craft_id, out mDict))
+        {
+            mDict = new DictItem();
+        }
     }
 
     /// <summary>
@@ -47,19 +53,11 @@ public class NvNinjutsuDescription : NvUIBase
             return;
         }
         bool ok = mShown.req_lv <= charaLv && (mShown.req_school == 0 || mShown.req_school == school);
-        mLblName.text = mName;
+        mLblName.text = mDict.name;
+        mLblDesc.text = mDict.description;
         mLblLevel.text = "+" + mShown.craft_lv;
+        mLblMp.text = "MP " + mShown.mp;
         mLblRequire.text = (ok ? "[000000]" : "[ff0000]") + "Lv " + mShown.req_lv;
-        int[] values = { mShown.hp, mShown.str, mShown.wiz, mShown.def, mShown.dex, mShown.res, mShown.fire, mShown.water, mShown.air, mShown.earth, mShown.thunder };
-        List<string> parts = new List<string>();
-        parts.Add("MP " + mShown.mp);
-        for (int i = 0; i < StatNames.Length; i++)
-        {
-            if (values[i] != 0)
-            {
-                parts.Add(StatNames[i] + " " + values[i]);
-            }
-        }
-        mLblAttr.text = string.Join("  ", parts.ToArray());
+        mLblPrice.text = loc.GetValue("GetCoin") + loc.GetValue("Colon") + mShown.sell_price;
     }
 }

@@ -76,4 +76,12 @@ public class NvTutorial : MonoBehaviour
     {
         mMsgShown = false;
     }
+
+    /// <summary>
+    /// While a step is showing, only the button it names may be used.
+    /// </summary>
+    public bool TutorialButtonEnable(string button)
+    {
+        return mActiveStep == null || mActiveStep == button;
+    }
 }

@@ -254,11 +254,29 @@ static partial class GameServer
             case "60005": TakeOff(form, r); break;
             case "60007": Strengthen(form, r); break;
             case "70002": // sell
-                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r) && !SellCraft(FormInt(form, "item_id"), FormInt(form, "reg_date"), r)) throw new Refused("nothing to sell");
                 break;
 
             // rivals
             case "15001": Billboard(r); break; // challenge billboard
+
+            // techniques tab
+            case "61003": CraftPutOn(form, r); break;
+            case "61004": CraftTakeOff(form, r); break;
+            case "61005": CraftStrengthen(form, r); break;
+            case "61008": CraftExchange(form, r); break;
+            case "61009": CraftChangeSlot(form, r); break;
+
+            // shop
+            case "70010": ShopList(r); break;
+            case "70011": ShopBuy(form, r); break;
+
+            // charge dialogs
+            case "100012": RecoverEnergy(form, r); break;
+            case "10012": HarvestCD(form, r); break;
+            case "90004": BuyStack(form, r, "traps", "trap_id", "trap"); break;
+            case "70001": BuyStack(form, r, "meds", "item_id", "purchased_item"); break;
+            case "60009": ExtendSlot(form, r); break;
 
             default:
                 throw new Refused($"unknown command {id}");

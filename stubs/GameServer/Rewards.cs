@@ -5,8 +5,6 @@ using System.Text.Json.Nodes;
 
 static partial class GameServer
 {
-    static long Now() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-
     /// <summary>The pending rewards; a seed's start_in/end_in (seconds from the first look) become start_time/end_time, and ended ones are dropped.</summary>
     static JsonArray Rewards()
     {

@@ -32,7 +32,6 @@ static partial class GameServer
         {
             JsonObject v = CharaView(c);
             v["player_id"] = playerId;
-            v["craft"] = c["craft"]?.DeepClone() ?? new JsonObject();
             list.Add(v);
             ids.Add(Int(c, "chara_id"));
             ids.AddRange(c["equip"].AsObject().Select(kv => (int)kv.Value["equip_id"]));

@@ -72,7 +72,7 @@ public class RivalTests
             Assert.NotNull(run.Find(Chars + "Heads/RivalCharaHead0/Mask"));
             Assert.Equal("equip_100001", Sprite(run, Chars + "Equip1/Icon"));
             Assert.Null(run.Find(Chars + "Equip2/Icon"));
-            Assert.Equal("MP 30/130", run.Text(Chars + "Craft2/Mp"));
+            Assert.Equal("MP 20/130", run.Text(Chars + "Craft2/Mp"));
 
             run.Click(Chars + "Equip1");
             Assert.Equal("Iron Sword", run.Text(Chars + "EquipDesc/Name"));
@@ -80,8 +80,8 @@ public class RivalTests
             run.Click(Chars + "Craft2");
             Assert.Null(run.Find(Chars + "EquipDesc"));
             Assert.Null(run.Find(Chars + "Equip1/HighLight"));
-            Assert.Equal("Fire Release", run.Text(Chars + "CraftDesc/Name"));
-            Assert.Equal("MP 30  WIZ 5  FIRE 10", run.Text(Chars + "CraftDesc/Attr"));
+            Assert.Equal("Fire Ball", run.Text(Chars + "CraftDesc/Name"));
+            Assert.Equal("MP 20", run.Text(Chars + "CraftDesc/Mp"));
 
             // An empty slot clears both descriptions.
             run.Click(Chars + "Equip2");
