@@ -66,4 +66,38 @@ public class NvTutorial : MonoBehaviour
     {
         mBuiltBuildingId = buildingId;
     }
+
+    /// <summary>
+    /// The strengthening step the tutorial points at.
+    /// </summary>
+    public E_TUTORIAL_SUB_STEP mStrengthStep;
+
+    /// <summary>
+    /// The hint circle on the strengthen button goes.
+    /// </summary>
+    public void TutorialCancleStrengthBt()
+    {
+        mMsgShown = false;
+    }
+
+    public void TutorialStrength(E_TUTORIAL_SUB_STEP step)
+    {
+        mStrengthStep = step;
+    }
+
+    /// <summary>
+    /// The inheritance result was closed: its hint message goes.
+    /// </summary>
+    public void TutorialCloseInherit()
+    {
+        mMsgShown = false;
+    }
+
+    /// <summary>
+    /// While a step is showing, only the button it names may be used.
+    /// </summary>
+    public bool TutorialButtonEnable(string button)
+    {
+        return mActiveStep == null || mActiveStep == button;
+    }
 }

@@ -254,6 +254,27 @@ static partial class GameServer
                 r["msgs"] = state["chat"][channels[ch.Value]].DeepClone();
                 break;
             }
+
+            // equipment tab
+            case "60001": CharaList(form, r); break; // character list
+            case "60004": PutOn(form, r); break;
+            case "60005": TakeOff(form, r); break;
+            case "60007": Strengthen(form, r); break;
+            case "70002": // sell
+                if (!SellGear(FormInt(form, "item_id"), FormInt(form, "reg_date"), r) && !SellCraft(FormInt(form, "item_id"), FormInt(form, "reg_date"), r))
+                    SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r);
+                break;
+
+            // rivals
+            case "15001": Billboard(r); break; // challenge billboard
+
+            // techniques tab
+            case "61003": CraftPutOn(form, r); break;
+            case "61004": CraftTakeOff(form, r); break;
+            case "61005": CraftStrengthen(form, r); break;
+            case "61008": CraftExchange(form, r); break;
+            case "61009": CraftChangeSlot(form, r); break;
+
             // shop
             case "70010": ShopList(r); break;
             case "70011": ShopBuy(form, r); break;
@@ -267,7 +288,6 @@ static partial class GameServer
 
             // item bag
             case "40001": Inventory(r); break;
-            case "70002": SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r); break;
             case "70003": UseItem(FormInt(form, "item_id"), 1, r); break;
             case "70012": UseItem(FormInt(form, "item_id"), FormInt(form, "num"), r, multi: true); break;
 

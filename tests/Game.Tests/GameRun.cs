@@ -72,8 +72,7 @@ sealed class GameRun : IDisposable
         while (!done())
         {
             Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + Log);
-            EngineHost.RunFrame(1f / 30f);
-            System.Threading.Thread.Sleep(1);
+            Frame();
         }
     }
 
@@ -84,9 +83,18 @@ sealed class GameRun : IDisposable
     {
         for (float t = 0; t < seconds; t += 1f / 30f)
         {
-            EngineHost.RunFrame(1f / 30f);
-            System.Threading.Thread.Sleep(1);
+            Frame();
         }
+    }
+
+    /// <summary>
+    /// One frame; as in the play host, game time waits while a request to the server runs.
+    /// </summary>
+    private static void Frame()
+    {
+        EngineHost.WaitForRequests(10000);
+        EngineHost.RunFrame(1f / 30f);
+        System.Threading.Thread.Sleep(1);
     }
 
     public GameObject Find(string path)
