@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The stage of a character's avatar with its card: CreateAvatarShow builds the stage from its
-/// prefab once, CreateAvatar loads a character's avatar onto it (a blank placeholder here) and
+/// prefab (once; after a Clear it only readies it again), CreateAvatar loads a character's avatar onto it (a blank placeholder here) and
 /// raises eventOnAvatarLoaded when it is in.
 /// </summary>
 public class NvAvatarShow : NvUIBase
@@ -15,6 +15,7 @@ public class NvAvatarShow : NvUIBase
     public bool m_Avatarvis;
 
     private GameObject mShow;
+    private bool mCreated;
     private NvUIImage mAvatar;
     private MonoBehaviour mConverScript;
     private MonoBehaviour mBGScript;
@@ -34,7 +35,7 @@ public class NvAvatarShow : NvUIBase
 
     public bool IsCreatOk()
     {
-        return mShow != null;
+        return mCreated && mShow != null;
     }
 
     public void CreateAvatarShow(Utility.InstCallBack callback)
@@ -49,6 +50,7 @@ public class NvAvatarShow : NvUIBase
             Transform avatar = mShow.transform.Find("Avatar");
             mAvatar = avatar != null ? avatar.GetComponent<NvUIImage>() : null;
         }
+        mCreated = true;
         if (callback != null)
         {
             callback(mShow);
@@ -80,10 +82,12 @@ public class NvAvatarShow : NvUIBase
     }
 
     /// <summary>
-    /// Takes the avatar off the stage; destroy takes the stage away too, to be built again.
+    /// Takes the avatar off the stage, which then waits for CreateAvatarShow again; destroy takes
+    /// the stage away too, to be built anew.
     /// </summary>
     public void Clear(bool destroy)
     {
+        mCreated = false;
         if (mAvatar != null)
         {
             mAvatar.spriteName = string.Empty;

@@ -164,4 +164,17 @@ public class EquipmentTests
             Assert.Equal(13, Player.equip_slot);
         }
     }
+
+    [Fact]
+    public void ReopenReadsTheCachedList()
+    {
+        using (GameRun run = OpenTab())
+        {
+            run.Click("MainMenuUIRoot/EquipCraftDialogs/EquipCraft/CloseButton");
+            run.Click("MainMenuUIRoot/Camera/EquipCraftButton");
+            run.RunUntil(() => run.Find(V + "Bag/EquipBagCell0/Slot/Icon") != null);
+            Assert.Equal("equip_100005", Sprite(run, V + "Bag/EquipBagCell15/Slot/Icon"));
+            Assert.True(NvEquipmentUISceneView.isCache);
+        }
+    }
 }

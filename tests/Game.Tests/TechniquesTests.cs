@@ -136,4 +136,17 @@ public class TechniquesTests
             Assert.Equal(1, Player.craft_in_bag);
         }
     }
+
+    [Fact]
+    public void LockedCellBuysOneMoreCell()
+    {
+        using (GameRun run = OpenTab())
+        {
+            run.Click(N + "Bag/CraftBagCell1/Slot");
+            run.RunUntil(() => run.Find("ChargeUIRoot/Camera/Charge/ExtendSlot/Panel/ConfirmButton") != null);
+            run.Click("ChargeUIRoot/Camera/Charge/ExtendSlot/Panel/ConfirmButton");
+            run.RunUntil(() => run.Find(N + "Bag/CraftBagCell1/Lock") == null);
+            Assert.Equal(3, Player.craft_slot);
+        }
+    }
 }
