@@ -59,4 +59,168 @@ public class PanelsTests
             Assert.False(NvTutorialManager.getInstance().CurrentTutorial.mMsgShown);
         }
     }
+
+    [Fact]
+    public void LineageDescShowsTheCharacterWithTheFullHintAndStars()
+    {
+        using (GameRun run = new GameRun())
+        {
+            NvUILineageDesc panel = Open<NvUILineageDesc>(run, "UI Prefabs/Prefabs/Dialogs/Lineage/LineageDesc");
+            panel.SetDesc(Chara(12, 80, 50), true);
+            const string R = "LineageDesc/";
+            Assert.Equal("[0096ff]Hayate", run.Text(R + "mLabelName"));
+            Assert.Equal("[ffffff]Upper", run.Text(R + "mLabelQuality"));
+            Assert.Equal("[ffffff]Crow", run.Text(R + "mLabelSchool"));
+            Assert.Equal("Lv. [ffffff]12", run.Text(R + "mLabelLevel"));
+            Assert.Equal("Seal power [ffffff]50/50 (full: advance to raise it)", run.Text(R + "mLabelSealPower"));
+            Assert.True(run.Find(R + "m_StartGroup/Star2") != null);
+            Assert.Null(run.Find(R + "m_StartGroup/Star3"));
+            Assert.Equal("10/100", run.Text(R + "m_StartGroup/mStarExp"));
+        }
+    }
+
+    static NvFormingProxy.FormingCharacter Pet()
+    {
+        NvFormingProxy.FormingCharacter pet = Chara(5, 100, 0, 1);
+        pet.charaType = 1;
+        pet.school = 4;
+        pet.str = 12;
+        pet.dex = 7;
+        return pet;
+    }
+
+    [Fact]
+    public void PetDescShowsThePetAndANullPetBlanksIt()
+    {
+        using (GameRun run = new GameRun())
+        {
+            NvUIPetDesc panel = Open<NvUIPetDesc>(run, "UI Prefabs/Prefabs/Dialogs/Pet/PetDesc");
+            panel.SetDesc(Pet());
+            const string R = "PetDesc/";
+            Assert.Equal("[00ff00]Hayate", run.Text(R + "mLabelName"));
+            Assert.Equal("[ffffff]Fox", run.Text(R + "mLabelType"));
+            Assert.Equal("[ffffff]Seal power 100/100 (full)", run.Text(R + "mLabelSealPower"));
+            Assert.Equal("[ffffff]STR 12", run.Text(R + "Attr1"));
+            Assert.Equal("[ffffff]DEX 7", run.Text(R + "Attr5"));
+
+            panel.SetDesc(null);
+            Assert.Equal("", run.Text(R + "mLabelName") + run.Text(R + "mLabelSealPower") + run.Text(R + "Attr1"));
+        }
+    }
+
+    [Fact]
+    public void PetAdvanceSuccessShowsTheNewPetThenCloses()
+    {
+        using (GameRun run = new GameRun())
+        {
+            NvUIPetAdvanceSuccess panel = Open<NvUIPetAdvanceSuccess>(run, "UI Prefabs/Prefabs/Dialogs/Pet/PetAdvanceSuccess");
+            panel.Play(Pet());
+            run.Run(0.1f);
+            const string R = "PetAdvanceSuccess/";
+            Assert.Equal("head_200001", run.Find(R + "mImgProtraitTo").GetComponent<UISprite>().spriteName);
+            Assert.Equal("fox", run.Find(R + "mImgProtraitFrameTo").GetComponent<UISprite>().spriteName);
+            Assert.Equal("middle", run.Find(R + "mImgProtraitRankTo").GetComponent<UISprite>().spriteName);
+            Assert.Equal("STR 12", run.Text(R + "Attr1"));
+            Assert.Equal("WIZ 0", run.Text(R + "Attr2"));
+            run.Click(R + "CloseButton");
+            Assert.Null(run.Find("PetAdvanceSuccess"));
+        }
+    }
+
+    [Fact]
+    public void LotteryOpensTheDoorsFourTimesThenCongratulatesAGoodDraw()
+    {
+        using (GameRun run = new GameRun())
+        {
+            NvUILottery lottery = Open<NvUILottery>(run, "UI Prefabs/GachaDoor/Lottery");
+            NvFormingProxy.FormingCharacter chara = Chara(1, 0, 0, 3);
+            int[] events = new int[2];
+            lottery.eventOnStart += (s, c) => events[0]++;
+            lottery.eventOnEnd += (s, c) => events[1]++;
+            lottery.Play(chara);
+            Assert.Equal("LeftDoor", run.Find("Lottery/mLotteryLeftDoor").GetComponent<UISprite>().spriteName);
+            run.Run(3f);
+            Assert.Null(run.Find("Congratulation"));
+            run.Run(2f);
+            Assert.Equal("E_DI", run.Find("Congratulation/mTitle").GetComponent<UISprite>().spriteName);
+            Assert.Equal(new[] { 1, 0 }, events);
+            run.Click("Congratulation");
+            Assert.Null(run.Find("Congratulation"));
+            Assert.Equal(new[] { 1, 1 }, events);
+        }
+    }
+
+    [Fact]
+    public void LotteryEndsALowDrawAtOnceAndCongratulatesAContinuousOne()
+    {
+        using (GameRun run = new GameRun())
+        {
+            NvUILottery lottery = Open<NvUILottery>(run, "UI Prefabs/GachaDoor/Lottery");
+            int ends = 0;
+            lottery.eventOnEnd += (s, c) => ends++;
+            lottery.Play(Chara(1, 0, 0, 0));
+            run.Run(6f);
+            Assert.Equal(1, ends);
+            Assert.Null(run.Find("Congratulation"));
+
+            lottery.Play(null, 1, true);
+            Assert.Equal("RightDoor1", run.Find("Lottery/mLotteryRightDoor").GetComponent<UISprite>().spriteName);
+            Assert.Equal("UI Prefabs/GachaDoor/bg_gold", lottery.mBackground.TextureResName);
+            run.Run(6f);
+            Assert.Equal("E_JITI", run.Find("Congratulation/mTitle").GetComponent<UISprite>().spriteName);
+            lottery.ShowCover(true);
+            Assert.Equal(Color.gray, run.Find("Lottery/mNinjaShadow").GetComponent<UISprite>().color);
+        }
+    }
+
+    [Fact]
+    public void PetCardShowsTheAttributesLevelNameRankAndSchoolFrames()
+    {
+        using (GameRun run = new GameRun())
+        {
+            NvCardPetProtrait card = Open<NvCardPetProtrait>(run, "UI Prefabs/Prefabs/Card/CardPetProtrait");
+            NvPlayerData.NvPetAttrData pet = new NvPlayerData.NvPetAttrData();
+            pet.charaName = "Kuro";
+            pet.rank = 4;
+            pet.school = 6;
+            pet.pet_lv = 9;
+            pet.exp = 30;
+            pet.max_exp = 60;
+            pet.wiz = 15;
+            pet.res = 4;
+            card.SetAttr(NvPlayerManager.getInstance().CurrentPlayer, pet, null);
+            const string R = "CardPetProtrait/";
+            Assert.Equal("attr_wiz 15 attr_res 4", Sprite(run, R + "mStaticAttr0") + " " + run.Text(R + "mAttr1") + " " + Sprite(run, R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
+            Assert.Equal("9", run.Text(R + "mAvatarLV"));
+            Assert.Equal("[ff8000]Kuro", run.Text(R + "mAvatarName"));
+            Assert.Equal("sky", Sprite(run, R + "mAvatarRank"));
+            Assert.Equal("bear_big_top bear_big_bottom", Sprite(run, R + "mFrames0") + " " + Sprite(run, R + "mFrames3"));
+            Assert.Equal(30f, card.mPtsBar.Value);
+
+            NvFormingProxy.FormingCharacter one = Pet();
+            one.dex = 0;
+            card.SetAttr(one);
+            Assert.Null(run.Find(R + "mStaticAttr0"));
+            Assert.Equal("attr_str 12", Sprite(run, R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
+            Assert.Equal("fox_big_left", Sprite(run, R + "mFrames1"));
+        }
+    }
+
+    [Fact]
+    public void AnimationStoreGivesTheCachedObjectElseTheResource()
+    {
+        using (GameRun run = new GameRun())
+        {
+            GameObject cached = new GameObject("door");
+            NvAnimationStore.Inst.AddAnimation("UI Prefabs/GachaDoor/Lottery", cached);
+            Assert.Same(cached, NvAnimationStore.Inst.LoadAnimationObj("UI Prefabs/GachaDoor/Lottery"));
+            NvAnimationStore.Inst.ClearAll();
+            Assert.NotNull(NvAnimationStore.Inst.LoadAnimationObj("UI Prefabs/GachaDoor/Lottery").GetComponent<NvUILottery>());
+        }
+    }
+
+    static string Sprite(GameRun run, string path)
+    {
+        return run.Find(path).GetComponent<UISprite>().spriteName;
+    }
 }
