@@ -219,6 +219,37 @@ public class PanelsTests
         }
     }
 
+    [Fact]
+    public void ImgNumberPacksTheDigitsLeftOrRight()
+    {
+        using (GameRun run = new GameRun())
+        {
+            GameObject obj = new GameObject("Rank");
+            NvImgNumber number = obj.AddComponent<NvImgNumber>();
+            number.mImgNumber = new System.Collections.Generic.List<NvUIImage>();
+            for (int i = 0; i < 7; i++)
+            {
+                GameObject digit = new GameObject("D" + i);
+                digit.transform.parent = obj.transform;
+                digit.AddComponent<UISprite>();
+                number.mImgNumber.Add(digit.AddComponent<NvUIImage>());
+            }
+            number.mNumber = 4025;
+            Assert.Equal("4025---", Digits(number));
+            number.pivot = NvImgNumber.ANCHOR.Right;
+            number.mNumber = 70;
+            Assert.Equal("-----70", Digits(number));
+        }
+    }
+
+    static string Digits(NvImgNumber number)
+    {
+        string s = "";
+        foreach (NvUIImage img in number.mImgNumber)
+            s += img.gameObject.active ? img.spriteName : "-";
+        return s;
+    }
+
     static string Sprite(GameRun run, string path)
     {
         return run.Find(path).GetComponent<UISprite>().spriteName;
