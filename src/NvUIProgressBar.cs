@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A bar element: the foreground sprite is scaled along x to Value/MaxValue, and
-/// the label over the bar shows valueText.
+/// A bar element: the foreground sprite is scaled along x to Value/MaxValue, and the label over
+/// the bar shows valueText.
 /// </summary>
 public class NvUIProgressBar : NvUIBase
 {
