@@ -247,7 +247,6 @@ public class NvUIBattlePetShow : NvUIDialogBase {
 				else
 				{
 					ourPetsOnField[i].Show((NvFormingProxy.FormingCharacter)null);
-					// The select handlers act only on slots whose SlotAvailable is false.
 					ourPetsOnField[i].SlotAvailable = true;
 					ourPetsOnField[i].ShowHighlightenBox(false);
 				}
@@ -305,7 +304,7 @@ public class NvUIBattlePetShow : NvUIDialogBase {
 		
         // Only occupied slots respond. The previous highlight is removed before the new one is
         // set.
-        if (!slot.SlotAvailable)
+        if (slot.SlotAvailable)
         {
             if (slot.HasChara)
             {
@@ -328,7 +327,7 @@ public class NvUIBattlePetShow : NvUIDialogBase {
     {
         NvCharaSlot slot = sender as NvCharaSlot;
 		
-        if (!slot.SlotAvailable)
+        if (slot.SlotAvailable)
         {
             if (slot.HasChara)
             {

@@ -104,4 +104,20 @@ public class BattleTests
             Assert.Null(run.Find(Fighters + "Theirs1").GetComponent<NvPlayerBattle>().FindBuffIns(310001));
         }
     }
+
+    [Fact]
+    public void TheFightersViewerDescribesTheTappedFighter()
+    {
+        using (GameRun run = EnterDungeon("610101"))
+        {
+            const string Left = "FightUIRoot/BattlePetShow/Left/Node/";
+            run.Click("FightUIRoot/Camera/PetButton");
+            Assert.Equal("[0096ff]Kaede", run.Text(Left + "Desc/Name"));
+
+            run.Click(Left + "Slot1");
+            Assert.Equal("[00ff00]Hayate", run.Text(Left + "Desc/Name"));
+            Assert.NotNull(run.Find(Left + "Slot1/Highlight"));
+            Assert.Null(run.Find(Left + "Slot0/Highlight"));
+        }
+    }
 }
