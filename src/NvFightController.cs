@@ -128,6 +128,8 @@ public class NvFightController : ControllerBase
 
     public void OnOverOneAttack()
     {
+        if (mIsOver)
+            return;
         mActing = null;
         StartCoroutine(NextAction());
     }
@@ -143,6 +145,8 @@ public class NvFightController : ControllerBase
     /// </summary>
     public void OverFight()
     {
+        if (mIsOver)
+            return;
         mIsOver = true;
         m_FightView.CloseBattleHud();
         foreach (GameObject fighter in mFighters.Values)
@@ -153,6 +157,34 @@ public class NvFightController : ControllerBase
                 fighter.GetComponent<NvCharacterView>().PlayMotion(1009, WrapMode.Loop, 1f);
         }
         m_FightView.OpenFightOverUI();
+    }
+
+    /// <summary>
+    /// The fight UI's skip button: what the rest of the actions do to the fighters is shown at
+    /// once, and the fight ends.
+    /// </summary>
+    public void SkipBattle()
+    {
+        if (mIsOver || m_FightRound == null)
+            return;
+        m_FightView.BeginSkipBattle();
+        StopAllCoroutines();
+        mActing = null;
+        foreach (ActionClassBase act in m_FightModel.TakeRest())
+        {
+            if (act.others == null)
+                continue;
+            foreach (DefendersClassBase other in act.others)
+            {
+                GameObject obj = GetObjByBoxIndexAndTeamId(other.position, other.side);
+                NvCharacterView view = obj.GetComponent<NvCharacterView>();
+                view.OnHpMpUpdata(other.hp_delta, other.mp_delta);
+                if (other.battle_status == -1)
+                    view.OnDead();
+            }
+        }
+        m_FightView.CloseSkipBattle();
+        OverFight();
     }
 
     public bool IsOverFight()

@@ -43,6 +43,17 @@ public class NvFightModel : ModelBase
         return index < mActions.Count ? mActions[index] : null;
     }
 
+    /// <summary>
+    /// The actions not played yet, which are then taken as done.
+    /// </summary>
+    public List<ActionClassBase> TakeRest()
+    {
+        Load();
+        List<ActionClassBase> rest = mActions.GetRange(mNext, mActions.Count - mNext);
+        mNext = mActions.Count;
+        return rest;
+    }
+
     public void DoOneAction()
     {
         Load();

@@ -120,4 +120,17 @@ public class BattleTests
             Assert.Null(run.Find(Left + "Slot0/Highlight"));
         }
     }
+
+    [Fact]
+    public void SkippingShowsTheRestOfTheFightAtOnceAndEndsIt()
+    {
+        using (GameRun run = EnterDungeon("610101"))
+        {
+            run.Click("FightUIRoot/Camera/SkipButton");
+            Assert.Equal("Victory", run.Text("FightUIRoot/BattleEnd/Result"));
+            Assert.Equal("HP 87/120", run.Text(Fighters + "Ours1/Hp"));
+            Assert.Equal("HP 0/40 down", run.Text(Fighters + "Theirs2/Hp"));
+            run.RunUntil(() => Opened(run, "BattleReward"));
+        }
+    }
 }
