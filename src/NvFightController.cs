@@ -85,6 +85,8 @@ public class NvFightController : ControllerBase
         if (msg == null || !msg.isSuccess)
         {
             Utility.DebugLogError("NvFightController: fight refused: " + (msg != null ? msg.error : "no reply"));
+            (Singlton.getInstance("NvCommonUIManager") as NvCommonUIManager).showMessageBox(msg != null ? msg.error : string.Empty,
+                string.Empty, NvMessageBox.EMessageBoxStyle.eStyle_OkayOnly);
             ReturnScene();
             return;
         }

@@ -133,4 +133,20 @@ public class BattleTests
             run.RunUntil(() => Opened(run, "BattleReward"));
         }
     }
+
+    [Fact]
+    public void WithoutEnergyTheFightIsRefusedWithTheReasonAndThePlayerStaysInTheArea()
+    {
+        using (GameRun run = new GameRun(seed => seed["owner"]["energy_pve"] = 0))
+        {
+            run.Boot();
+            run.Click("MainMenuUIRoot/Camera/MapButton");
+            run.RunUntil(() => !string.IsNullOrEmpty(run.Text("WorldMapUIRoot/Camera/Map/Panel/Anchor/Description")));
+            run.Click("WorldMapUIRoot/Camera/Map/Panel/Anchor/EnterButton");
+            run.RunUntil(() => run.Find("AreaUIRoot") != null);
+            run.Click("AreaUIRoot/Camera/Dungeons/610101");
+            run.RunUntil(() => run.Find("AreaUIRoot") != null && run.Find("MessageBox") != null);
+            Assert.Equal("not enough energy", run.Find("MessageBox").transform.Find("Message").GetComponent<UILabel>().text);
+        }
+    }
 }
