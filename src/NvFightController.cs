@@ -250,7 +250,7 @@ public class NvFightController : ControllerBase
         Dictionary<int, GameObject> team = new Dictionary<int, GameObject>();
         foreach (KeyValuePair<int, GameObject> fighter in mFighters)
         {
-            if ((fighter.Key > 0) == (box > 0) && Mathf.Abs(fighter.Key) < 10)
+            if ((fighter.Key > 0) == (box > 0))
                 team[fighter.Key] = fighter.Value;
         }
         return team;
