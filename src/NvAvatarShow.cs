@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -44,8 +45,8 @@ public class NvAvatarShow : NvUIBase
             mShow = Utility.Instantiate(mAvatarShowPrefab) as GameObject;
             mShow.name = mAvatarShowPrefab.name;
             mShow.transform.parent = transform;
-            mConverScript = mShow.GetComponentsInChildren<NvCardProtrait>(true)[0];
-            mBGScript = mShow.GetComponentsInChildren<NvCardBG>(true)[0];
+            mConverScript = (MonoBehaviour)mShow.GetComponentsInChildren<NvCardProtrait>(true).FirstOrDefault() ?? mShow.GetComponentsInChildren<NvCardPetProtrait>(true).FirstOrDefault();
+            mBGScript = mShow.GetComponentsInChildren<NvCardBG>(true).FirstOrDefault();
             Transform avatar = mShow.transform.Find("Avatar");
             mAvatar = avatar != null ? avatar.GetComponent<NvUIImage>() : null;
         }

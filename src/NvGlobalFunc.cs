@@ -51,6 +51,57 @@ public class NvGlobalFunc
         mLockLitTime = Time.realtimeSinceStartup;
     }
 
+    private static readonly string[] sPetAttrKeys = { "STR", "WIZ", "DEF", "RES", "DEX" };
+
+    /// <summary>
+    /// A pet's attributes (STR, WIZ, DEF, RES, DEX) by key, in that order, each named in the
+    /// player's language; with withZero the ones at 0 are listed too.
+    /// </summary>
+    public static Dictionary<string, NvPetAttrItem> GetPetAttrsList(NvFormingProxy.FormingCharacter chr, bool withZero)
+    {
+        NvLocalizationManager locMgr = Singlton.getInstance("NvLocalizationManager") as NvLocalizationManager;
+        int[] values = { chr.str, chr.wiz, chr.def, chr.res, chr.dex };
+        Dictionary<string, NvPetAttrItem> list = new Dictionary<string, NvPetAttrItem>();
+        for (int i = 0; i < sPetAttrKeys.Length; i++)
+        {
+            if (withZero || values[i] != 0)
+            {
+                NvPetAttrItem item = new NvPetAttrItem();
+                item.attrname = locMgr.GetValue(sPetAttrKeys[i]) + " ";
+                item.attrvalue = values[i];
+                list[sPetAttrKeys[i]] = item;
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// The icons of a pet's attributes that are not 0 ("attr_str" ... "attr_dex") with their
+    /// values, in the order STR, WIZ, DEF, RES, DEX.
+    /// </summary>
+    public static Dictionary<string, int> GetPetAttrResNameForPet(NvPlayerData.NvCharaBaseData data)
+    {
+        return PetAttrResNames(new int[] { data.str, data.wiz, data.def, data.res, data.dex });
+    }
+
+    public static Dictionary<string, int> GetPetAttrResNameForPet(NvFormingProxy.FormingCharacter chr)
+    {
+        return PetAttrResNames(new int[] { chr.str, chr.wiz, chr.def, chr.res, chr.dex });
+    }
+
+    private static Dictionary<string, int> PetAttrResNames(int[] values)
+    {
+        Dictionary<string, int> dic = new Dictionary<string, int>();
+        for (int i = 0; i < sPetAttrKeys.Length; i++)
+        {
+            if (values[i] != 0)
+            {
+                dic["attr_" + sPetAttrKeys[i].ToLower()] = values[i];
+            }
+        }
+        return dic;
+    }
+
     /// <summary>
     /// As ResourceLoad, of the given type when one is given.
     /// </summary>
@@ -100,33 +151,6 @@ public class NvGlobalFunc
     {
         System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
         System.IO.File.WriteAllText(path, LitJson.JsonMapper.ToJson(obj));
-    }
-
-    public class PetAttr
-    {
-        public string attrname;
-        public string attrvalue;
-    }
-
-    /// <summary>
-    /// A pet's attributes by name, in a fixed order; with withZero the ones at 0 are listed too.
-    /// </summary>
-    public static Dictionary<string, PetAttr> GetPetAttrsList(NvFormingProxy.FormingCharacter chr, bool withZero)
-    {
-        Dictionary<string, PetAttr> list = new Dictionary<string, PetAttr>();
-        string[] names = { "STR ", "WIZ ", "DEF ", "DEX ", "RES " };
-        int[] values = { chr.str, chr.wiz, chr.def, chr.dex, chr.res };
-        for (int i = 0; i < names.Length; i++)
-        {
-            if (withZero || values[i] != 0)
-            {
-                PetAttr attr = new PetAttr();
-                attr.attrname = names[i];
-                attr.attrvalue = values[i].ToString();
-                list[names[i]] = attr;
-            }
-        }
-        return list;
     }
 
     /// <summary>

@@ -44,19 +44,7 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_LIST, "MsgRewardList");
         addCommand(ENetworkCmd.eNC_MSG_USE_REWARD, "MsgUseReward", "reward_id");
         addCommand(ENetworkCmd.eNC_MSG_CHAT_GET_MSG, "MsgChatData", "channel");
-        // shop
-        addCommand(ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, "MsgShopItemList");
-        addCommand(ENetworkCmd.eNC_MSG_IN_SHOP_BUY, "MsgInShopBuy", "good_id", "num", "event_id");
-        addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
-        // charge dialogs
-        addCommand(ENetworkCmd.eNC_MSG_RECOVER_ENERGY, "MsgRecoverEnergy", "type", "query");
-        addCommand(ENetworkCmd.eNC_MSG_HARVEST_CD, "MsgHarvestCD", "bldg_id", "location", "query");
-        addCommand(ENetworkCmd.eNC_MSG_BUY_TRAP, "MsgBuyTrap", "trap_id", "num", "query");
-        addCommand(ENetworkCmd.eNC_MSG_SHOP_BUY, "MsgShopBuy", "item_id", "num", "query");
-        addCommand(ENetworkCmd.eNC_MSG_CHARA_EXTEND_SLOT, "MsgExtendSlot", "type", "query");
-        // item bag
-        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_ITEM, "MsgItemReward", "item_id");
-        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_MULTI_ITEM, "MsgItemReward", "item_id", "num");
+
         // equipment tab
         addCommand(ENetworkCmd.eNC_MSG_CHARA_LIST, "MsgCharaList", "player_id");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, "MsgCharaEquip", "equip_id", "equip_reg_date", "chara_id", "chara_reg_date");
@@ -68,6 +56,25 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_STRENGTHEN, "MsgCharaCraft", "craft_id", "reg_date", "mode");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_EXCHANGE, "MsgCharaCraft", "craft_id1", "craft_reg_date1", "craft_id2", "craft_reg_date2");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_CRAFT_CHANGE_SLOT, "MsgCharaCraft", "craft_id", "craft_reg_date", "chara_slot");
+        // shop
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, "MsgShopItemList");
+        addCommand(ENetworkCmd.eNC_MSG_IN_SHOP_BUY, "MsgInShopBuy", "good_id", "num", "event_id");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_SELL, "MsgUserStatus", "item_id", "reg_date", "num");
+        // rivals
+        addCommand(ENetworkCmd.eNC_MSG_CHALLENGE_BILLBOARD, "MsgChallengeBillboard");
+        // charge dialogs
+        addCommand(ENetworkCmd.eNC_MSG_RECOVER_ENERGY, "MsgRecoverEnergy", "type", "query");
+        addCommand(ENetworkCmd.eNC_MSG_HARVEST_CD, "MsgHarvestCD", "bldg_id", "location", "query");
+        addCommand(ENetworkCmd.eNC_MSG_BUY_TRAP, "MsgBuyTrap", "trap_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_SHOP_BUY, "MsgShopBuy", "item_id", "num", "query");
+        addCommand(ENetworkCmd.eNC_MSG_CHARA_EXTEND_SLOT, "MsgExtendSlot", "type", "query");
+        // item bag
+        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_ITEM, "MsgItemReward", "item_id");
+        addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_BY_MULTI_ITEM, "MsgItemReward", "item_id", "num");
+        // building list
+        addCommand(ENetworkCmd.eNC_MSG_GET_BLDG_LIST, "MsgBuildingList");
+        addCommand(ENetworkCmd.eNC_MSG_GET_BLDG_REQUIREMENTS, "MsgBuildingRequirements", "bldg_id");
+        addCommand(ENetworkCmd.eNC_MSG_BLDG_CONSTRUCT, "MsgBuildingConstruct", "bldg_id", "location");
         // scroll crafting
         addCommand(ENetworkCmd.eNC_MSG_CHARA_SCROLL_LIST, "MsgCharaScrollList", "scroll_type");
         addCommand(ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_EQUIP, "MsgCharaScrollUse", "scroll_id");

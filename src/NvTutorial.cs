@@ -42,19 +42,35 @@ public class NvTutorial : MonoBehaviour
     }
 
     /// <summary>
-    /// The screen the player is inside now.
+    /// A screen has come up: the hint message that led to it goes.
     /// </summary>
-    public string mInside;
+    public void TutorialCloseMsg()
+    {
+        mMsgShown = false;
+    }
+
+    /// <summary>
+    /// A screen of the step has opened: that step is the active one.
+    /// </summary>
+    public void TutorialChkInside(string step)
+    {
+        mActiveStep = step;
+    }
+
+    public int mBuiltBuildingId;
+
+    /// <summary>
+    /// A building was built: the tutorial notes which.
+    /// </summary>
+    public void TutorialBuildingIdChk(int buildingId)
+    {
+        mBuiltBuildingId = buildingId;
+    }
 
     /// <summary>
     /// The strengthening step the tutorial points at.
     /// </summary>
     public E_TUTORIAL_SUB_STEP mStrengthStep;
-
-    public void TutorialChkInside(string screen)
-    {
-        mInside = screen;
-    }
 
     /// <summary>
     /// The hint circle on the strengthen button goes.
@@ -67,6 +83,14 @@ public class NvTutorial : MonoBehaviour
     public void TutorialStrength(E_TUTORIAL_SUB_STEP step)
     {
         mStrengthStep = step;
+    }
+
+    /// <summary>
+    /// The inheritance result was closed: its hint message goes.
+    /// </summary>
+    public void TutorialCloseInherit()
+    {
+        mMsgShown = false;
     }
 
     /// <summary>

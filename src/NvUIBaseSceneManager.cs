@@ -19,4 +19,13 @@ public abstract class NvUIBaseSceneManager : MonoBehaviour
         layer.transform.parent = transform;
         return layer.AddComponent<NvUIDialogLayerHandler>();
     }
+
+    /// <summary>
+    /// The dialog manager on the UI root of that name, or null.
+    /// </summary>
+    public NvUIDialogManager findUIDialogManager(string name)
+    {
+        GameObject root = GameObject.Find(name);
+        return root != null ? root.GetComponent<NvUIDialogManager>() : null;
+    }
 }

@@ -11,6 +11,12 @@ public class NvUIImage : NvUIBase
         set { GetComponent<UISprite>().spriteName = value; }
     }
 
+    public Color spriteColor
+    {
+        get { return GetComponent<UISprite>().color; }
+        set { GetComponent<UISprite>().color = value; }
+    }
+
     public UIAtlas atlas
     {
         get { return GetComponent<UISprite>().atlas; }

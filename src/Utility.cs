@@ -100,6 +100,70 @@ public class Utility
     public static bool AuthSinaForce = false;
     public static bool AuthTencentForce = false;
     public static bool AuthFacebookForce = false;
+
+    /// <summary>
+    /// The school's emblem sprite, named as the card frames are: 1 crow, 2 shark, 3 lizard, 4 fox,
+    /// 5 butterfly, 6 bear, 8 ye, above 100 "a"; empty for another school.
+    /// </summary>
+    public static string School2SpriteName(int school)
+    {
+        if (school > 100)
+            return "a";
+        switch (school)
+        {
+            case 1: return "crow";
+            case 2: return "shark";
+            case 3: return "lizard";
+            case 4: return "fox";
+            case 5: return "butterfly";
+            case 6: return "bear";
+            case 8: return "ye";
+        }
+        return string.Empty;
+    }
+
+    /// <summary>
+    /// The head icon of a player of that school and gender.
+    /// </summary>
+    public static string GetPlayerIconSpriteName(int school, int gender)
+    {
+        return "head_" + school + "_" + gender;
+    }
+
+    /// <summary>
+    /// The NGUI colour tag of a name of that rank.
+    /// </summary>
+    public static string Rank2ColorCode(int rank)
+    {
+        return RankBattleColorCode(rank);
+    }
+
+    /// <summary>
+    /// The localization key of a school's name.
+    /// </summary>
+    public static string School2LocKey(int school)
+    {
+        return "School" + school;
+    }
+
+    /// <summary>
+    /// The localization key of a rank's name.
+    /// </summary>
+    public static string Rank2LocKey(int rank)
+    {
+        return "Rank" + rank;
+    }
+
+    /// <summary>
+    /// The rank badge sprite, as the pet card names them: 0 lower, 1 middle, 2 up, 3 land, 4 sky,
+    /// 5 ying; empty for another rank.
+    /// </summary>
+    public static string Rank2SpriteName(int rank)
+    {
+        string[] names = { "lower", "middle", "up", "land", "sky", "ying" };
+        return rank >= 0 && rank < names.Length ? names[rank] : string.Empty;
+    }
+
     public static DateTime ConvertFromUnixTimestamp(double timestamp)
     {
         return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp);
@@ -131,43 +195,6 @@ public class Utility
             }
         }
         return sb.ToString();
-    }
-
-    /// <summary>
-    /// The school's emblem sprite, named as the card frames are: 1 crow, 2 shark, 3 lizard, 4 fox,
-    /// 5 butterfly, 6 bear, 8 ye, above 100 "a"; empty for another school.
-    /// </summary>
-    public static string School2SpriteName(int school)
-    {
-        if (school > 100)
-            return "a";
-        switch (school)
-        {
-            case 1: return "crow";
-            case 2: return "shark";
-            case 3: return "lizard";
-            case 4: return "fox";
-            case 5: return "butterfly";
-            case 6: return "bear";
-            case 8: return "ye";
-        }
-        return string.Empty;
-    }
-
-    /// <summary>
-    /// The NGUI colour tag of a name of that rank.
-    /// </summary>
-    public static string Rank2ColorCode(int rank)
-    {
-        return RankBattleColorCode(rank);
-    }
-
-    /// <summary>
-    /// The localization key of a school's name.
-    /// </summary>
-    public static string School2LocKey(int school)
-    {
-        return "School" + school;
     }
 
     /// <summary>

@@ -254,16 +254,7 @@ static partial class GameServer
                 r["msgs"] = state["chat"][channels[ch.Value]].DeepClone();
                 break;
             }
-            // shop
-            case "70010": ShopList(r); break;
-            case "70011": ShopBuy(form, r); break;
 
-            // charge dialogs
-            case "100012": RecoverEnergy(form, r); break;
-            case "10012": HarvestCD(form, r); break;
-            case "90004": BuyStack(form, r, "traps", "trap_id", "trap"); break;
-            case "70001": BuyStack(form, r, "meds", "item_id", "purchased_item"); break;
-            case "60009": ExtendSlot(form, r); break;
             // equipment tab
             case "60001": CharaList(form, r); break; // character list
             case "60004": PutOn(form, r); break;
@@ -275,6 +266,9 @@ static partial class GameServer
                     SellItem(FormInt(form, "item_id"), FormInt(form, "num"), r);
                 break;
 
+            // rivals
+            case "15001": Billboard(r); break; // challenge billboard
+
             // techniques tab
             case "61003": CraftPutOn(form, r); break;
             case "61004": CraftTakeOff(form, r); break;
@@ -282,10 +276,26 @@ static partial class GameServer
             case "61008": CraftExchange(form, r); break;
             case "61009": CraftChangeSlot(form, r); break;
 
+            // shop
+            case "70010": ShopList(r); break;
+            case "70011": ShopBuy(form, r); break;
+
+            // charge dialogs
+            case "100012": RecoverEnergy(form, r); break;
+            case "10012": HarvestCD(form, r); break;
+            case "90004": BuyStack(form, r, "traps", "trap_id", "trap"); break;
+            case "70001": BuyStack(form, r, "meds", "item_id", "purchased_item"); break;
+            case "60009": ExtendSlot(form, r); break;
+
             // item bag
             case "40001": Inventory(r); break;
             case "70003": UseItem(FormInt(form, "item_id"), 1, r); break;
             case "70012": UseItem(FormInt(form, "item_id"), FormInt(form, "num"), r, multi: true); break;
+
+            // building list
+            case "10002": BuildingList(r); break;
+            case "10006": BuildingRequirements(FormInt(form, "bldg_id"), r); break;
+            case "10001": Construct(FormInt(form, "bldg_id"), FormInt(form, "location"), r); break;
 
             // scroll crafting
             case "62001": ScrollList(form, r); break;

@@ -104,4 +104,49 @@ public class BattleTests
             Assert.Null(run.Find(Fighters + "Theirs1").GetComponent<NvPlayerBattle>().FindBuffIns(310001));
         }
     }
+
+    [Fact]
+    public void TheFightersViewerDescribesTheTappedFighter()
+    {
+        using (GameRun run = EnterDungeon("610101"))
+        {
+            const string Left = "FightUIRoot/BattlePetShow/Left/Node/";
+            run.Click("FightUIRoot/Camera/PetButton");
+            Assert.Equal("[0096ff]Kaede", run.Text(Left + "Desc/Name"));
+
+            run.Click(Left + "Slot1");
+            Assert.Equal("[00ff00]Hayate", run.Text(Left + "Desc/Name"));
+            Assert.NotNull(run.Find(Left + "Slot1/Highlight"));
+            Assert.Null(run.Find(Left + "Slot0/Highlight"));
+        }
+    }
+
+    [Fact]
+    public void SkippingShowsTheRestOfTheFightAtOnceAndEndsIt()
+    {
+        using (GameRun run = EnterDungeon("610101"))
+        {
+            run.Click("FightUIRoot/Camera/SkipButton");
+            Assert.Equal("Victory", run.Text("FightUIRoot/BattleEnd/Result"));
+            Assert.Equal("HP 87/120", run.Text(Fighters + "Ours1/Hp"));
+            Assert.Equal("HP 0/40 down", run.Text(Fighters + "Theirs2/Hp"));
+            run.RunUntil(() => Opened(run, "BattleReward"));
+        }
+    }
+
+    [Fact]
+    public void WithoutEnergyTheFightIsRefusedWithTheReasonAndThePlayerStaysInTheArea()
+    {
+        using (GameRun run = new GameRun(seed => seed["owner"]["energy_pve"] = 0))
+        {
+            run.Boot();
+            run.Click("MainMenuUIRoot/Camera/MapButton");
+            run.RunUntil(() => !string.IsNullOrEmpty(run.Text("WorldMapUIRoot/Camera/Map/Panel/Anchor/Description")));
+            run.Click("WorldMapUIRoot/Camera/Map/Panel/Anchor/EnterButton");
+            run.RunUntil(() => run.Find("AreaUIRoot") != null);
+            run.Click("AreaUIRoot/Camera/Dungeons/610101");
+            run.RunUntil(() => run.Find("AreaUIRoot") != null && run.Find("MessageBox") != null);
+            Assert.Equal("not enough energy", run.Find("MessageBox").transform.Find("Message").GetComponent<UILabel>().text);
+        }
+    }
 }

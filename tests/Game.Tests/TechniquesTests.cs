@@ -103,7 +103,7 @@ public class TechniquesTests
             run.RunUntil(() => run.Text(Sys + "CraftStrengthenDialog/Level") == "+2 > +3");
             Assert.Equal("+2", run.Text(N + "Learnt/Slot2/Level"));
             Assert.Equal(3500 - 360, Player.money);
-            Assert.Equal("Needs the dojo at: [ff0000]1[-] Lv", run.Text(Sys + "CraftStrengthenDialog/Building"));
+            Assert.Equal("Needs the dojo at: [ff0000]1[-]Lv", run.Text(Sys + "CraftStrengthenDialog/Building"));
 
             run.Click(Sys + "CraftStrengthenDialog/OkButton");
             Assert.Equal("+2", run.Text(N + "Learnt/Slot2/Level"));
