@@ -141,4 +141,25 @@ public class ScrollCraftTests
             Assert.Null(run.Find(Compound + "ScrollBagList/ScrollBagSlot0/Icon"));
         }
     }
+
+    [Fact]
+    public void ReopenReplaysTheCacheAndAfterAForgeAsksAgain()
+    {
+        using (GameRun run = OpenTab("ForgeTab", Forge))
+        {
+            run.Click(Dialog + "FuseTab");
+            run.Click(Dialog + "ForgeTab");
+            run.RunUntil(() => run.Find(Forge + "ScrollBagList/ScrollBagSlot0/Number") != null);
+            Assert.Equal("scroll_400001 3", Slot(run, Forge, 0));
+
+            run.Click(Forge + Buttons + "EnchantButton");
+            run.RunUntil(() => run.Find(System + "EquipSmithDialog/OkButton") != null);
+            run.Click(System + "EquipSmithDialog/OkButton");
+            run.Click(Dialog + "FuseTab");
+            run.Click(Dialog + "ForgeTab");
+            run.RunUntil(() => run.Find(Forge + "Material2/Num") != null);
+            Assert.Equal("scroll_400001 2", Slot(run, Forge, 0));
+            Assert.Equal("[ff0000]0[-]/1", run.Text(Forge + "Material2/Num"));
+        }
+    }
 }
