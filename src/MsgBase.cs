@@ -59,4 +59,12 @@ public class MsgBase
             return res;
         return new CommonRes();
     }
+
+    /// <summary>
+    /// The icon file of a dictionary id (its first resource, "0").
+    /// </summary>
+    public string GetResIconName(int id)
+    {
+        return GetCommRes(id.ToString(), "0").res_filename;
+    }
 }

@@ -50,4 +50,12 @@ public class NvGlobalFunc
     {
         mLockLitTime = Time.realtimeSinceStartup;
     }
+
+    /// <summary>
+    /// As ResourceLoad, of the given type when one is given.
+    /// </summary>
+    public static UnityEngine.Object ResourceLoad(string path, Type type)
+    {
+        return type == null ? ResourceLoad(path) : Resources.Load(path, type);
+    }
 }

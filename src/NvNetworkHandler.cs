@@ -40,6 +40,16 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, "MsgSignGift");
         addCommand(ENetworkCmd.eNC_MSG_GET_REWARD_LIST, "MsgRewardList");
         addCommand(ENetworkCmd.eNC_MSG_USE_REWARD, "MsgUseReward", "reward_id");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_AREA, "MsgRaidBossArea");
+        addCommand(ENetworkCmd.eNC_MSG_TRIG_RAID_BOSS, "MsgTrigRaidBoss");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSSLIST, "MsgRaidBossList");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSSDETAIL, "MsgRaidBossDetail");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_GIVEUP, "MsgBase");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_BATTLE, "MsgRaidBossBattle");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_REWARD, "MsgRaidBossReward");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD, "MsgRaidBossGuildInfo");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_PLAYER, "MsgRaidBossPlayerInfo");
+        addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD_MEMBER, "MsgRaidBossGuildMemberInfo");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)
@@ -78,6 +88,15 @@ public class NvNetworkHandler : Singlton
     {
         mPending.Add(msgId);
         StartCoroutine(post(msgId, arg, okCallback, failCallback));
+    }
+
+    /// <summary>
+    /// The raid model's form with a flag; no caller shows what the flag changes, so the command is
+    /// posted as the four-argument form posts it.
+    /// </summary>
+    public void postCommand(uint msgId, NetworkArgument arg, NetworkGenericCallback okCallback, NetworkGenericErrorCallback failCallback, bool flag)
+    {
+        postCommand(msgId, arg, okCallback, failCallback);
     }
 
     /// <summary>

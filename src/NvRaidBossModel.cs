@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SerializableClass;
-using CombatInfoClass;
-using SceneStoryUtil;
 
 /// <summary>
 /// Client model for the raid-boss screens: posts each request, keeps the last successful reply per

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SerializableClass;
-using CombatInfoClass;
-using SceneStoryUtil;
 
 
 

@@ -1,7 +1,4 @@
 using UnityEngine;
-using SerializableClass;
-using CombatInfoClass;
-using SceneStoryUtil;
 
 //说明：战场Boss系统
 public class NvRaidBossSystem : MonoBehaviour

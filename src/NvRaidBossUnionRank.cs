@@ -298,8 +298,7 @@ public class NvRaidBossUnionRank : NvUIDialogBase
         {
             string assName = "UI Prefabs/Prefabs/Dialogs/RaidBoss/";
 
-            // Reads curRankType, which SetMsg assigns only after this call, so the prefab follows
-            // the type from the previous SetMsg (the default on the first call).
+            // Reads curRankType, which SetMsg assigns just before this call.
             if (curRankType == RAIDBOSSRANK.RAND_GUID)
             {
                 assName = assName + "UnionRankListItem";
@@ -332,8 +331,8 @@ public class NvRaidBossUnionRank : NvUIDialogBase
     {
         parentDlg = dlg;
 
-        CreatItems();
         curRankType = type;
+        CreatItems();
 
         // Suffix shown after max_position when the viewer is outside the ranking.
         string notice = (Singlton.getInstance("NvLocalizationManager") as NvLocalizationManager).GetValue("RaidBossOutRank");

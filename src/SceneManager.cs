@@ -28,6 +28,17 @@ public class SceneManager : Singlton
         Loaded(item);
     }
 
+    /// <summary>
+    /// The scene that ChangeScene left, for a way back.
+    /// </summary>
+    public string msPreSceneName;
+
+    public void ChangeScene(string sceneName)
+    {
+        msPreSceneName = Application.loadedLevelName;
+        Application.LoadLevel(sceneName);
+    }
+
     private void Loaded(SceneLoadItem item)
     {
         if (item.callBack != null)

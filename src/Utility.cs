@@ -30,6 +30,11 @@ public class Utility
         Debug.LogError(msg);
     }
 
+    public static void DebugLogError(string msg, object context, bool always)
+    {
+        Debug.LogError(msg);
+    }
+
     public static UnityEngine.Object Instantiate(UnityEngine.Object prefab)
     {
         if (prefab == null)
@@ -85,5 +90,18 @@ public class Utility
     {
         NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;
         return "head_" + player.school + "_" + player.gender;
+    }
+
+    public static DateTime ConvertFromUnixTimestamp(double timestamp)
+    {
+        return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(timestamp);
+    }
+
+    /// <summary>
+    /// The screen's size against the 960x640 layout the UI was made for.
+    /// </summary>
+    public static Vector3 GetScreenRatio()
+    {
+        return new Vector3(Screen.width / 960f, Screen.height / 640f, 1f);
     }
 }

@@ -244,6 +244,18 @@ static partial class GameServer
                     .Where(g => Int(g, "open_lv") <= Int(Owner, "lv")).Select(g => (JsonNode)Int(g, "id")).ToArray());
                 break;
 
+            // Raid boss
+            case "100001": RaidArea(FormInt(form, "rb_type"), r); break; // the mode's boss
+            case "100002": RaidTrigger(FormInt(form, "rb_type"), r); break; // a new boss appears
+            case "100003": RaidList(FormInt(form, "rb_type"), r); break; // the mode's bosses
+            case "100004": RaidDetail(FormInt(form, "instance_id"), r); break; // one boss and its damage ranking
+            case "100005": RaidGiveUp(FormInt(form, "instance_id")); break; // give a boss up
+            case "100006": RaidBattle(FormInt(form, "instance_id"), r); break; // fight a boss
+            case "100009": RaidReward(FormInt(form, "instance_id"), r); break; // a defeated boss's reward
+            case "100010": RaidGuildRank(form, r); break; // guild ranking
+            case "100014": RaidPlayerRank(form, r, false); break; // player ranking
+            case "100015": RaidPlayerRank(form, r, true); break; // ranking in the owner's guild
+
             default:
                 throw new Refused($"unknown command {id}");
         }

@@ -1,0 +1,11 @@
+/// <summary>
+/// Reply to a raid boss battle (100006): the damage done, the boss after it and the viewer's
+/// raid score.
+/// </summary>
+public class MsgRaidBossBattle : MsgBase
+{
+    public int damage;
+    public RaidBossCell boss;
+    public int raid_boss_score;
+    public int system_time;
+}
