@@ -278,6 +278,10 @@ public class NvRaidBossUnionRank : NvUIDialogBase
         {
             go.SetActiveRecursively(false);
         }
+        foreach (GameObject go in personalUIList)
+        {
+            go.SetActiveRecursively(true);
+        }
     }
 
     private void SetGuildUI()
@@ -285,6 +289,10 @@ public class NvRaidBossUnionRank : NvUIDialogBase
         foreach (GameObject go in personalUIList)
         {
             go.SetActiveRecursively(false);
+        }
+        foreach (GameObject go in unionUIList)
+        {
+            go.SetActiveRecursively(true);
         }
     }
 

@@ -26,7 +26,7 @@ public class NvUIRaidAreaDlg : NvRaidDlgBase
         RequestArea();
     }
 
-    private void RequestArea()
+    public void RequestArea()
     {
         m_Model.RequestRaidBossArea(this, OnArea);
     }
@@ -174,7 +174,9 @@ public class NvUIRaidAreaDlg : NvRaidDlgBase
     }
 
     /// <summary>
-    /// A page for the open ranking goes straight in; otherwise the ranking gets it and opens.
+    /// A page for the open ranking goes straight in. Otherwise the ranking gets it before it
+    /// opens (its opening shows the columns of that type) and again once open, when its buttons
+    /// can be greyed.
     /// </summary>
     private void ShowRank(RAIDBOSSRANK type, object msg)
     {
@@ -187,7 +189,7 @@ public class NvUIRaidAreaDlg : NvRaidDlgBase
         m_View.CreateUnionRanklist(delegate(NvUIDialogBase dlg)
         {
             (dlg as NvRaidBossUnionRank).SetMsg(type, msg, this);
-            m_View.OpenUnionRankList(null);
+            m_View.OpenUnionRankList(delegate(NvUIDialogBase opened) { (opened as NvRaidBossUnionRank).SetMsg(type, msg, this); });
         });
     }
 

@@ -88,11 +88,12 @@ public class NvUIRaidBossDetailDlg : NvRaidDlgBase
     }
 
     /// <summary>
-    /// Closing also refreshes the boss list under it.
+    /// Closing also refreshes the area and the boss list under it.
     /// </summary>
     void OnClose()
     {
         closeDialog();
+        m_View.m_RaidAreaDlg.RequestArea();
         NvUIRaidBossListDlg list = m_View.GetBossList();
         if (list != null && list.isOpened)
         {
