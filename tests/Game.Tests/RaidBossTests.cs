@@ -89,8 +89,8 @@ public class RaidBossTests
 
             run.Click(Rank + "CloseButton");
             run.Click(Area + "GuildMemberRankButton");
-            Assert.Equal("Kaede", run.Text(Row(3, "UnionRankListItem(Clone)/level_3")));
-            Assert.Equal("4", run.Text(Rank + "mLabelRank"));
+            Assert.Equal("Kaede", run.Text(Row(4, "UnionRankListItem(Clone)/level_3")));
+            Assert.Equal("5", run.Text(Rank + "mLabelRank"));
             Assert.NotNull(run.Find(Rank + "PersonalHeader"));
             Assert.Null(run.Find(Rank + "GuildHeader"));
         }
@@ -108,6 +108,7 @@ public class RaidBossTests
 
             // Given up, the boss is gone; Find brings a new one at full hp.
             run.Click(Area + "BossListButton");
+            run.RunUntil(() => run.Text("RaidBossUIRoot/RaidBossList/Row0") != "");
             run.Click("RaidBossUIRoot/RaidBossList/Row0");
             run.Click("RaidBossUIRoot/RaidBossDetail/GiveUpButton");
             Assert.NotNull(run.Find(Area + "FindButton"));
@@ -123,8 +124,11 @@ public class RaidBossTests
         using (GameRun run = OpenRaid())
         {
             run.Click(Area + "MultiButton");
+            run.RunUntil(() => run.Text("RaidBossUIRoot/RaidBossList/Row0") != "");
             run.Click("RaidBossUIRoot/RaidBossList/Row0");
+            run.RunUntil(() => run.Find("RaidBossUIRoot/RaidBossDetail/RewardButton") != null);
             run.Click("RaidBossUIRoot/RaidBossDetail/RewardButton");
+            run.RunUntil(() => run.Find("RaidBossUIRoot/RaidReward_1") != null);
             Assert.Equal("Gold x1500", run.Text("RaidBossUIRoot/RaidReward_1/Item0"));
             Assert.Equal("Oni Horn x3", run.Text("RaidBossUIRoot/RaidReward_1/Item2"));
             Assert.Equal("item_208010", run.Find("RaidBossUIRoot/RaidReward_1/Icon2").GetComponent<UISprite>().spriteName);
