@@ -32,7 +32,10 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_USER_STATUS, "MsgUserStatus");
         addCommand(ENetworkCmd.eNC_MSG_USER_MATERIAL_INVENTORY, "MsgUserInventory");
         addCommand(ENetworkCmd.eNC_MSG_GET_WORLD_MAP, "MsgWorldMap");
-        addCommand(ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON, "MsgBase", "dungeon_id");
+        addCommand(ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON, "MsgExploreDungeon", "dungeon_id");
+        addCommand(ENetworkCmd.eNC_MSG_FIGHT_ROUND, "MsgFightRound");
+        addCommand(ENetworkCmd.eNC_MSG_PK_Battle, "MsgPKRound");
+        addCommand(ENetworkCmd.eNC_MSG_TRAIN_BATTLE, "MsgExploreDungeon");
         addCommand(ENetworkCmd.eNC_MSG_SIGNDATA, "MsgSignData");
         addCommand(ENetworkCmd.eNC_MSG_SIGNDAILY, "MsgBase");
         addCommand(ENetworkCmd.eNC_MSG_SIGNAGAIN, "MsgBase");
@@ -50,6 +53,7 @@ public class NvNetworkHandler : Singlton
         addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD, "MsgRaidBossGuildInfo");
         addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_PLAYER, "MsgRaidBossPlayerInfo");
         addCommand(ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD_MEMBER, "MsgRaidBossGuildMemberInfo");
+        addCommand(ENetworkCmd.eNC_MSG_CHAT_GET_MSG, "MsgChatData", "channel");
     }
 
     private void addCommand(ENetworkCmd id, string runtimeClass, params string[] fields)

@@ -33,17 +33,25 @@ public class SceneManager : Singlton
     /// </summary>
     public string msPreSceneName;
 
-    public void ChangeScene(string sceneName)
-    {
-        msPreSceneName = Application.loadedLevelName;
-        Application.LoadLevel(sceneName);
-    }
-
     private void Loaded(SceneLoadItem item)
     {
         if (item.callBack != null)
         {
             item.callBack(item.sceneName);
         }
+    }
+
+    public void AddScene(string sceneName, SceneLoadItem.delegateCallBack callBack)
+    {
+        AddScene(sceneName, callBack, false);
+    }
+
+    /// <summary>
+    /// Loads the scene in place of the running ones.
+    /// </summary>
+    public void ChangeScene(string sceneName)
+    {
+        msPreSceneName = Application.loadedLevelName;
+        Application.LoadLevel(sceneName);
     }
 }

@@ -104,4 +104,34 @@ public class Utility
     {
         return new Vector3(Screen.width / 960f, Screen.height / 640f, 1f);
     }
+
+    /// <summary>
+    /// The game's Java class on Android, whose static m_pInstance takes the share calls; it is read
+    /// on Android only, and nothing on this desktop platform sets it.
+    /// </summary>
+    public static AndroidJavaClass m_JavaClass;
+
+    /// <summary>
+    /// Set while a forced re-authorization of that share service is due; a share that authorizes
+    /// again clears it.
+    /// </summary>
+    public static bool AuthSinaForce = false;
+    public static bool AuthTencentForce = false;
+    public static bool AuthFacebookForce = false;
+
+    /// <summary>
+    /// The NGUI colour tag of a name of that rank.
+    /// </summary>
+    public static string Rank2ColorCode(int rank)
+    {
+        return RankBattleColorCode(rank);
+    }
+
+    /// <summary>
+    /// The localization key of a school's name.
+    /// </summary>
+    public static string School2LocKey(int school)
+    {
+        return "School" + school;
+    }
 }

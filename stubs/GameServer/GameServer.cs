@@ -158,6 +158,7 @@ static partial class GameServer
                         throw new Refused($"unknown dungeon {(form.TryGetValue("dungeon_id", out var s) ? s : "(none)")}");
                     if (Int(Owner, "energy_pve") <= 0) throw new Refused("not enough energy");
                     Owner["energy_pve"] = Int(Owner, "energy_pve") - 1;
+                    ExploreDungeon(did.Value, r);
                 }
                 finally { r["owner"] = Owner.DeepClone(); }
                 break;
@@ -229,6 +230,12 @@ static partial class GameServer
                 break;
             }
 
+            // World map
+            case "50000": // the regions open at the player's level
+                r["region_ids"] = new JsonArray(state["regions"].AsArray().Select(g => g.AsObject())
+                    .Where(g => Int(g, "open_lv") <= Int(Owner, "lv")).Select(g => (JsonNode)Int(g, "id")).ToArray());
+                break;
+
             // rewards
             case "70004": // pending rewards
                 r["reward_list"] = RewardList();
@@ -236,12 +243,6 @@ static partial class GameServer
 
             case "70005": // fetch a reward
                 UseReward(FormInt(form, "reward_id"), r);
-                break;
-
-            // World map
-            case "50000": // the regions open at the player's level
-                r["region_ids"] = new JsonArray(state["regions"].AsArray().Select(g => g.AsObject())
-                    .Where(g => Int(g, "open_lv") <= Int(Owner, "lv")).Select(g => (JsonNode)Int(g, "id")).ToArray());
                 break;
 
             // Raid boss
@@ -255,6 +256,16 @@ static partial class GameServer
             case "100010": RaidGuildRank(form, r); break; // guild ranking
             case "100014": RaidPlayerRank(form, r, false); break; // player ranking
             case "100015": RaidPlayerRank(form, r, true); break; // ranking in the owner's guild
+
+            // chat
+            case "130002": // one channel's messages: 0 private (those with this player), 1 world, 2 guild
+            {
+                string[] channels = { "player", "world", "union" };
+                int? ch = FormInt(form, "channel");
+                if (ch == null || ch < 0 || ch >= channels.Length) throw new Refused("unknown channel");
+                r["msgs"] = state["chat"][channels[ch.Value]].DeepClone();
+                break;
+            }
 
             default:
                 throw new Refused($"unknown command {id}");

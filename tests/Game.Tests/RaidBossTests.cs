@@ -16,6 +16,19 @@ public class RaidBossTests
         return run;
     }
 
+    /// <summary>
+    /// A tap, then game time until the requests it set off (and those their replies set off) are answered.
+    /// </summary>
+    static void Tap(GameRun run, string path)
+    {
+        run.Click(path);
+        for (int i = 0; i < 3; i++)
+        {
+            run.RunUntil(() => EngineHost.PendingRequests == 0);
+            run.Run(0.1f);
+        }
+    }
+
     static string Row(int slot, string label)
     {
         return Rank + "Rows/Row" + slot + "/" + label;
@@ -40,7 +53,7 @@ public class RaidBossTests
             Assert.Null(run.Find(Area + "FindButton"));
 
             // A mode button's NvRaidBossSystem switches the area and, for multi, opens the boss list.
-            run.Click(Area + "MultiButton");
+            Tap(run, Area + "MultiButton");
             Assert.Equal("Storm Serpent Lv45", run.Text(Area + "mLblBossName"));
             Assert.Equal("Storm Serpent Lv45 0/60000 Time left:49min", run.Text("RaidBossUIRoot/RaidBossList/Row0"));
             Assert.Equal(1, (Singlton.getInstance("NvBattleManager") as NvBattleManager).Rb_type);
@@ -52,7 +65,7 @@ public class RaidBossTests
     {
         using (GameRun run = OpenRaid())
         {
-            run.Click(Area + "PlayerRankButton");
+            Tap(run, Area + "PlayerRankButton");
             Assert.Equal("1/3", run.Text(Rank + "mLblPage"));
             Assert.Equal("17", run.Text(Rank + "mLabelRank"));
             Assert.Equal("Hayate", run.Text(Row(0, "UnionRankPersonaltem(Clone)/level_3")));
@@ -60,13 +73,13 @@ public class RaidBossTests
             Assert.True(Greyed(run, "FirstButton") && Greyed(run, "PrevButton"));
             Assert.False(Greyed(run, "NextButton") || Greyed(run, "LastButton"));
 
-            run.Click(Rank + "NextButton");
+            Tap(run, Rank + "NextButton");
             Assert.Equal("2/3", run.Text(Rank + "mLblPage"));
             Assert.Equal("9", run.Text(Row(0, "UnionRankPersonaltem(Clone)/rank_1")));
             Assert.Equal("Takumi", run.Text(Row(0, "UnionRankPersonaltem(Clone)/level_3")));
             Assert.False(Greyed(run, "PrevButton") || Greyed(run, "NextButton"));
 
-            run.Click(Rank + "LastButton");
+            Tap(run, Rank + "LastButton");
             Assert.Equal("3/3", run.Text(Rank + "mLblPage"));
             Assert.Equal("Saki", run.Text(Row(3, "UnionRankPersonaltem(Clone)/level_3")));
             Assert.Equal("21", run.Text(Row(4, "UnionRankPersonaltem(Clone)/rank_1")));
@@ -80,15 +93,15 @@ public class RaidBossTests
     {
         using (GameRun run = OpenRaid())
         {
-            run.Click(Area + "GuildRankButton");
+            Tap(run, Area + "GuildRankButton");
             Assert.Equal("Leaf", run.Text(Row(0, "UnionRankListItem(Clone)/union_2")));
             Assert.Equal("32230", run.Text(Row(0, "UnionRankListItem(Clone)/score_5")));
             Assert.NotNull(run.Find(Rank + "GuildHeader"));
             Assert.Null(run.Find(Rank + "PersonalHeader"));
             Assert.True(Greyed(run, "NextButton"));
 
-            run.Click(Rank + "CloseButton");
-            run.Click(Area + "GuildMemberRankButton");
+            Tap(run, Rank + "CloseButton");
+            Tap(run, Area + "GuildMemberRankButton");
             Assert.Equal("Kaede", run.Text(Row(4, "UnionRankListItem(Clone)/level_3")));
             Assert.Equal("5", run.Text(Rank + "mLabelRank"));
             Assert.NotNull(run.Find(Rank + "PersonalHeader"));
@@ -101,19 +114,19 @@ public class RaidBossTests
     {
         using (GameRun run = OpenRaid())
         {
-            run.Click(Area + "FightButton");
+            Tap(run, Area + "FightButton");
             Assert.Equal("1900", run.Text(Area + "mLblDamage"));
             Assert.Equal("18100/20000", run.Text(Area + "mLblBossHp"));
             Assert.Equal("4400", run.Text(Area + "mLblScore"));
 
             // Given up, the boss is gone; Find brings a new one at full hp.
-            run.Click(Area + "BossListButton");
+            Tap(run, Area + "BossListButton");
             run.RunUntil(() => run.Text("RaidBossUIRoot/RaidBossList/Row0") != "");
-            run.Click("RaidBossUIRoot/RaidBossList/Row0");
-            run.Click("RaidBossUIRoot/RaidBossDetail/GiveUpButton");
+            Tap(run, "RaidBossUIRoot/RaidBossList/Row0");
+            Tap(run, "RaidBossUIRoot/RaidBossDetail/GiveUpButton");
             Assert.NotNull(run.Find(Area + "FindButton"));
             Assert.Null(run.Find(Area + "FightButton"));
-            run.Click(Area + "FindButton");
+            Tap(run, Area + "FindButton");
             Assert.Equal("20000/20000", run.Text(Area + "mLblBossHp"));
         }
     }
@@ -123,16 +136,16 @@ public class RaidBossTests
     {
         using (GameRun run = OpenRaid())
         {
-            run.Click(Area + "MultiButton");
+            Tap(run, Area + "MultiButton");
             run.RunUntil(() => run.Text("RaidBossUIRoot/RaidBossList/Row0") != "");
-            run.Click("RaidBossUIRoot/RaidBossList/Row0");
+            Tap(run, "RaidBossUIRoot/RaidBossList/Row0");
             run.RunUntil(() => run.Find("RaidBossUIRoot/RaidBossDetail/RewardButton") != null);
-            run.Click("RaidBossUIRoot/RaidBossDetail/RewardButton");
+            Tap(run, "RaidBossUIRoot/RaidBossDetail/RewardButton");
             run.RunUntil(() => run.Find("RaidBossUIRoot/RaidReward_1") != null);
             Assert.Equal("Gold x1500", run.Text("RaidBossUIRoot/RaidReward_1/Item0"));
             Assert.Equal("Oni Horn x3", run.Text("RaidBossUIRoot/RaidReward_1/Item2"));
             Assert.Equal("item_208010", run.Find("RaidBossUIRoot/RaidReward_1/Icon2").GetComponent<UISprite>().spriteName);
-            run.Click("RaidBossUIRoot/RaidReward_1/OkButton");
+            Tap(run, "RaidBossUIRoot/RaidReward_1/OkButton");
             Assert.Null(run.Find("RaidBossUIRoot/RaidReward_1"));
             Assert.Null(run.Find("RaidBossUIRoot/RaidBossDetail/RewardButton"));
         }
