@@ -1,8 +1,8 @@
 /// <summary>
-/// Reply to a raid boss battle (100006): the damage done, the boss after it and the viewer's
-/// raid score.
+/// Reply to a raid boss battle (100006): the fight as the battle plays it, the damage done, the
+/// boss after it and the viewer's raid score.
 /// </summary>
-public class MsgRaidBossBattle : MsgBase
+public class MsgRaidBossBattle : MsgBossBattle
 {
     public int damage;
     public RaidBossCell boss;

@@ -45,4 +45,9 @@ public class NvBattleManager : Singlton
     /// The raid mode (RaidBossType as int) of the next raid battle.
     /// </summary>
     public int Rb_type;
+
+    /// <summary>
+    /// The raid boss fight the raid handed over, for the fight scene to play.
+    /// </summary>
+    public MsgFightRound m_RaidBattleMsg;
 }

@@ -32,9 +32,16 @@ public class NvFightController : ControllerBase
         addView(m_FightView);
     }
 
+    /// <summary>
+    /// A raid boss fight was already asked for by the raid (100006); it is played as it came.
+    /// </summary>
     void Start()
     {
-        RequestFight();
+        NvBattleManager battle = Singlton.getInstance("NvBattleManager") as NvBattleManager;
+        if (battle.GetBattleType() == BattleMode.ChanllegeInRaidBoss)
+            ReceiveFightJson(battle.m_RaidBattleMsg);
+        else
+            RequestFight();
     }
 
     private void RequestFight()

@@ -9,6 +9,7 @@ public class NvRaidBossController : ControllerBase
 {
     public NvRaidBossModel m_Model;
     public NvRaidBossView m_View;
+    public string m_FightScene = "Scene - Fight";
 
     void Awake()
     {
@@ -32,5 +33,18 @@ public class NvRaidBossController : ControllerBase
             yield return null;
         }
         m_View.InitUIForRaid();
+    }
+
+    /// <summary>
+    /// Hands a raid boss fight (the reply to 100006) over to the battle: the fight scene plays it
+    /// in raid boss mode.
+    /// </summary>
+    public void GotoBattle(MsgRaidBossBattle msg)
+    {
+        NvBattleManager battle = Singlton.getInstance("NvBattleManager") as NvBattleManager;
+        battle.m_BattleType = BattleMode.ChanllegeInRaidBoss;
+        battle.m_CurStep = 1;
+        battle.m_RaidBattleMsg = msg;
+        (Singlton.getInstance("SceneManager") as SceneManager).ChangeScene(m_FightScene);
     }
 }

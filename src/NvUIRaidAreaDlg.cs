@@ -125,6 +125,7 @@ public class NvUIRaidAreaDlg : NvRaidDlgBase
         mLblDamage.text = msg.damage.ToString();
         mLblScore.text = msg.raid_boss_score.ToString();
         ShowBoss(msg.boss, msg, msg.system_time);
+        m_Controller.GotoBattle(msg);
     }
 
     void OnReward()

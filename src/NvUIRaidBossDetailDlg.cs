@@ -57,8 +57,8 @@ public class NvUIRaidBossDetailDlg : NvRaidDlgBase
 
     private void OnBattle(object obj)
     {
-        RequestDetail();
         mLblDamage.text = (obj as MsgRaidBossBattle).damage.ToString();
+        m_Controller.GotoBattle(obj as MsgRaidBossBattle);
     }
 
     void OnGiveUp()

@@ -82,7 +82,7 @@ static partial class GameServer
         {
             ["instance_id"] = RaidBosses().Select(b => Int(b, "instance_id")).DefaultIfEmpty(0).Max() + 1,
             ["rb_type"] = type, ["boss_id"] = Int(kind, "boss_id"), ["lv"] = Int(kind, "lv"),
-            ["hp"] = Int(kind, "max_hp"), ["max_hp"] = Int(kind, "max_hp"), ["def"] = Int(kind, "def"),
+            ["hp"] = Int(kind, "max_hp"), ["max_hp"] = Int(kind, "max_hp"),
             ["expire_time"] = Now() + Int(kind, "life"), ["status"] = 0, ["damage"] = new JsonObject(),
         };
         Raid["bosses"].AsArray().Add(boss);
@@ -115,15 +115,46 @@ static partial class GameServer
         Raid["bosses"].AsArray().Remove(boss);
     }
 
-    /// <summary>The owner's team hits the boss: each member does its attack less the boss's defence (at least 1); the damage comes off the boss's hp and goes onto the owner's damage on it and raid score.</summary>
+    static JsonObject RaidKind(JsonObject boss) =>
+        Raid["boss_types"].AsArray().Cast<JsonObject>().First(k => Int(k, "boss_id") == Int(boss, "boss_id"));
+
+    /// <summary>The owner's team fights the boss as the battle's fights are computed (the boss at its hp now, on its own side); the hp it loses is the damage, which goes onto the owner's damage on it and raid score. The reply is the fight (p1, p2, round, result, time_over, run_away) and the boss after it.</summary>
     static void RaidBattle(int? id, JsonObject r)
     {
         JsonObject boss = RaidBoss(id);
         if (Int(boss, "status") != 0) throw new Refused("the raid boss is gone");
-        int damage = Raid["team"].AsArray().Sum(m => Math.Max(1, Int(m.AsObject(), "atk") - Int(boss, "def")));
-        damage = Math.Min(damage, Int(boss, "hp"));
-        boss["hp"] = Int(boss, "hp") - damage;
-        if (Int(boss, "hp") == 0) boss["status"] = 1;
+        JsonObject kind = RaidKind(boss);
+        var bossFighter = new JsonObject
+        {
+            ["position"] = 1, ["chara_id"] = Int(kind, "chara_id"), ["name"] = (string)state["items"][Int(boss, "boss_id").ToString()]?["name"],
+            ["lv"] = Int(boss, "lv"), ["rank"] = 0, ["school"] = Int(kind, "school"), ["hp"] = Int(boss, "hp"),
+            ["atk"] = Int(kind, "atk"), ["def"] = Int(kind, "def"), ["spd"] = Int(kind, "spd"), ["skills"] = new JsonArray(0, 0, 0),
+        };
+        List<Fighter> ours = Team(state["team"].AsArray(), 1), theirs = Team(new JsonArray(bossFighter), 2);
+        theirs[0].Max = Int(boss, "max_hp");
+        r["p1"] = Actors(ours);
+        r["p2"] = Actors(theirs);
+        var rng = new Random(Int(boss, "instance_id"));
+        var rounds = new JsonArray();
+        for (int round = 0; round < MaxRounds && Standing(ours) && Standing(theirs); round++)
+        {
+            var actions = new JsonArray();
+            foreach (Fighter f in ours.Concat(theirs).OrderByDescending(f => f.Spd).ThenBy(f => f.Side).ThenBy(f => f.Pos).ToList())
+            {
+                if (f.Hp <= 0 || !Standing(ours) || !Standing(theirs)) continue;
+                if (f.BuffTurns > 0) actions.Add(BuffTick(f));
+                if (f.Hp > 0) actions.Add(Act(f, f.Side == 1 ? theirs : ours, rng));
+            }
+            rounds.Add(new JsonObject { ["action"] = actions });
+        }
+        r["round"] = new JsonObject { ["Round"] = rounds };
+        r["result"] = Standing(theirs) ? 0 : 1;
+        r["time_over"] = Standing(ours) && Standing(theirs) ? 1 : 0;
+        r["run_away"] = 0;
+
+        int damage = Int(boss, "hp") - theirs[0].Hp;
+        boss["hp"] = theirs[0].Hp;
+        if (theirs[0].Hp == 0) boss["status"] = 1;
         boss["damage"][OwnerKey] = OwnerDamage(boss) + damage;
         JsonObject me = OwnerRaidPlayer();
         me["raid_boss_score"] = Int(me, "raid_boss_score") + damage;
@@ -138,7 +169,7 @@ static partial class GameServer
         JsonObject boss = RaidBoss(id);
         if (Int(boss, "status") != 1 || OwnerDamage(boss) == 0) throw new Refused("no reward for this raid boss");
         if (Int(boss, "reward_taken") == 1) throw new Refused("reward already taken");
-        JsonObject reward = Raid["boss_types"].AsArray().Cast<JsonObject>().First(k => Int(k, "boss_id") == Int(boss, "boss_id"))["reward"].AsObject();
+        JsonObject reward = RaidKind(boss)["reward"].AsObject();
         foreach (string k in new[] { "gold", "mcoin", "maturity", "energy_pve", "energy_pvp" })
             Owner[k] = Int(Owner, k) + Int(reward, k);
         var inv = state["inventory"].AsObject();

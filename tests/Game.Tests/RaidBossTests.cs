@@ -110,24 +110,42 @@ public class RaidBossTests
     }
 
     [Fact]
-    public void FightTakesTheDamageOffTheBossAndOntoTheScore()
+    public void FightIsPlayedByTheBattleAndTakesItsDamageOffTheBoss()
     {
         using (GameRun run = OpenRaid())
         {
-            Tap(run, Area + "FightButton");
-            Assert.Equal("1900", run.Text(Area + "mLblDamage"));
-            Assert.Equal("18100/20000", run.Text(Area + "mLblBossHp"));
-            Assert.Equal("4400", run.Text(Area + "mLblScore"));
+            run.Click(Area + "FightButton");
+            run.RunUntil(() => run.Find("FightScene/Fighters/Theirs1/Name") != null);
+            NvBattleManager battle = Singlton.getInstance("NvBattleManager") as NvBattleManager;
+            MsgRaidBossBattle msg = battle.m_RaidBattleMsg as MsgRaidBossBattle;
+            Assert.Equal(BattleMode.ChanllegeInRaidBoss, battle.GetBattleType());
+            Assert.Equal("Oni Chief Lv.30", run.Text("FightScene/Fighters/Theirs1/Name"));
+            Assert.True(msg.damage > 0);
+            Assert.Equal(20000 - msg.damage, msg.boss.hp);
 
-            // Given up, the boss is gone; Find brings a new one at full hp.
+            // Back in the village, the raid shows the boss with that damage off and the score up by it.
+            EngineHost.LoadLevel("Scene - MainMenu");
+            run.Run(0.2f);
+            run.Click("MainMenuUIRoot/Camera/RaidButton");
+            run.RunUntil(() => run.Find(Area + "mLblBossHp") != null && run.Text(Area + "mLblBossHp") != "");
+            Assert.Equal((20000 - msg.damage) + "/20000", run.Text(Area + "mLblBossHp"));
+            Assert.Equal((2500 + msg.damage).ToString(), run.Text(Area + "mLblScore"));
+        }
+    }
+
+    [Fact]
+    public void GivenUpBossMakesWayForANewOne()
+    {
+        using (GameRun run = OpenRaid())
+        {
             Tap(run, Area + "BossListButton");
-            run.RunUntil(() => run.Text("RaidBossUIRoot/RaidBossList/Row0") != "");
             Tap(run, "RaidBossUIRoot/RaidBossList/Row0");
             Tap(run, "RaidBossUIRoot/RaidBossDetail/GiveUpButton");
             Assert.NotNull(run.Find(Area + "FindButton"));
             Assert.Null(run.Find(Area + "FightButton"));
             Tap(run, Area + "FindButton");
             Assert.Equal("20000/20000", run.Text(Area + "mLblBossHp"));
+            Assert.Null(run.Find(Area + "FindButton"));
         }
     }
 
