@@ -143,6 +143,12 @@ public class RaidBossTests
             Tap(run, "RaidBossUIRoot/RaidBossDetail/GiveUpButton");
             Assert.NotNull(run.Find(Area + "FindButton"));
             Assert.Null(run.Find(Area + "FightButton"));
+
+            // With no boss the hero runs: the strip scrolls 200 units a second.
+            Transform strip = run.Find(Area + "Strip").transform;
+            float x = strip.localPosition.x;
+            run.Run(1f);
+            Assert.InRange(x - strip.localPosition.x, 190f, 210f);
             Tap(run, Area + "FindButton");
             Assert.Equal("20000/20000", run.Text(Area + "mLblBossHp"));
             Assert.Null(run.Find(Area + "FindButton"));
