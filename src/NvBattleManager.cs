@@ -40,4 +40,14 @@ public class NvBattleManager : Singlton
         }
         return 0;
     }
+
+    /// <summary>
+    /// The raid mode (RaidBossType as int) of the next raid battle.
+    /// </summary>
+    public int Rb_type;
+
+    /// <summary>
+    /// The raid boss fight the raid handed over, for the fight scene to play.
+    /// </summary>
+    public MsgFightRound m_RaidBattleMsg;
 }

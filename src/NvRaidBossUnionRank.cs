@@ -278,6 +278,10 @@ public class NvRaidBossUnionRank : NvUIDialogBase
         {
             go.SetActiveRecursively(false);
         }
+        foreach (GameObject go in personalUIList)
+        {
+            go.SetActiveRecursively(true);
+        }
     }
 
     private void SetGuildUI()
@@ -285,6 +289,10 @@ public class NvRaidBossUnionRank : NvUIDialogBase
         foreach (GameObject go in personalUIList)
         {
             go.SetActiveRecursively(false);
+        }
+        foreach (GameObject go in unionUIList)
+        {
+            go.SetActiveRecursively(true);
         }
     }
 
@@ -298,8 +306,7 @@ public class NvRaidBossUnionRank : NvUIDialogBase
         {
             string assName = "UI Prefabs/Prefabs/Dialogs/RaidBoss/";
 
-            // Reads curRankType, which SetMsg assigns only after this call, so the prefab follows
-            // the type from the previous SetMsg (the default on the first call).
+            // Reads curRankType, which SetMsg assigns just before this call.
             if (curRankType == RAIDBOSSRANK.RAND_GUID)
             {
                 assName = assName + "UnionRankListItem";
@@ -332,8 +339,8 @@ public class NvRaidBossUnionRank : NvUIDialogBase
     {
         parentDlg = dlg;
 
-        CreatItems();
         curRankType = type;
+        CreatItems();
 
         // Suffix shown after max_position when the viewer is outside the ranking.
         string notice = (Singlton.getInstance("NvLocalizationManager") as NvLocalizationManager).GetValue("RaidBossOutRank");

@@ -1,5 +1,5 @@
 public class RewardItemBase
 {
     public int id;
-    public int num;
+    public int amount;
 }

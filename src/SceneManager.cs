@@ -28,6 +28,11 @@ public class SceneManager : Singlton
         Loaded(item);
     }
 
+    /// <summary>
+    /// The scene that ChangeScene left, for a way back.
+    /// </summary>
+    public string msPreSceneName;
+
     private void Loaded(SceneLoadItem item)
     {
         if (item.callBack != null)
@@ -46,6 +51,7 @@ public class SceneManager : Singlton
     /// </summary>
     public void ChangeScene(string sceneName)
     {
+        msPreSceneName = Application.loadedLevelName;
         Application.LoadLevel(sceneName);
     }
 }

@@ -35,13 +35,13 @@ public class ShopTests
             Assert.Equal("Lucky Charm Bundle", run.Text(Hot + "Name"));
             Assert.Equal("30", run.Text(Hot + "OrgPriceNum"));
             Assert.Equal("[00ff00]20", run.Text(Hot + "CurPriceNum"));
-            Assert.Equal("Ends in:1min", run.Text(Hot + "RemainTime"));
+            Assert.Equal("Time left:1min", run.Text(Hot + "RemainTime"));
             Assert.Equal("Stamina Tonic", run.Text(Normal + "Name"));
             Assert.Equal("[00ff00]200", run.Text(Normal + "OrgPriceNum"));
             Assert.Equal("", run.Text(Normal + "RemainTime"));
 
             run.Run(6f);
-            Assert.Equal("Ends in:less than a minute", run.Text(Hot + "RemainTime"));
+            Assert.Equal("Time left:under a minute", run.Text(Hot + "RemainTime"));
         }
     }
 
