@@ -42,7 +42,7 @@ public class NvUIBattleReward : NvUIDialogBase
         for (int i = 0; i < m_ItemLabels.Length; i++)
         {
             RewardItemBase item = items != null && i < items.Count ? items[i] : null;
-            m_ItemLabels[i].text = item != null ? msg.GetDictName(item.id) + " x" + item.num : string.Empty;
+            m_ItemLabels[i].text = item != null ? msg.GetDictName(item.id) + " x" + item.amount : string.Empty;
         }
 
         NvPlayer player = NvPlayerManager.getInstance().CurrentPlayer;

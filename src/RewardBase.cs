@@ -11,4 +11,9 @@ public class RewardBase
     public int gold;
     public int mcoin;
     public int maturity;
+    public int energy_pve;
+    public int energy_pvp;
+    public Dictionary<string, RewardItemBase> trap_list;
+    public Dictionary<string, RewardItemBase> chara_list;
+    public Dictionary<string, RewardItemBase> pet_list;
 }

@@ -47,7 +47,7 @@ static partial class GameServer
         {
             var inv = state["inventory"].AsObject();
             inv[kv.Key] = (inv[kv.Key] is JsonNode c ? (int)c : 0) + (int)kv.Value;
-            items[kv.Key] = new JsonObject { ["id"] = int.Parse(kv.Key), ["num"] = (int)kv.Value };
+            items[kv.Key] = new JsonObject { ["id"] = int.Parse(kv.Key), ["amount"] = (int)kv.Value };
         }
         AddDicts(r, items.Select(kv => int.Parse(kv.Key)));
         r["reward"] = new JsonObject

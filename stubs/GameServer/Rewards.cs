@@ -12,8 +12,8 @@ static partial class GameServer
         foreach (JsonObject rw in list.Cast<JsonObject>())
             foreach (string k in new[] { "start", "end" })
                 if (rw[k + "_in"] is JsonNode rel && rw[k + "_time"] == null)
-                    rw[k + "_time"] = Now() + (long)rel;
-        foreach (JsonNode ended in list.Where(rw => (long)rw["end_time"] <= Now()).ToList())
+                    rw[k + "_time"] = Now() + (int)rel;
+        foreach (JsonNode ended in list.Where(rw => (int)rw["end_time"] <= Now()).ToList())
             list.Remove(ended);
         return list;
     }
@@ -25,8 +25,8 @@ static partial class GameServer
             reply.Add(new JsonObject
             {
                 ["id"] = Int(rw, "id"), ["title"] = (string)rw["title"], ["icon"] = (string)rw["icon"],
-                ["start_time"] = rw["start_time"] is JsonNode st ? (long)st : 0,
-                ["remain_time"] = (long)rw["end_time"] - Now(),
+                ["start_time"] = rw["start_time"] is JsonNode st ? (int)st : 0,
+                ["remain_time"] = (int)rw["end_time"] - Now(),
                 ["enable_fetch"] = 1,
             });
         return reply;
@@ -37,7 +37,7 @@ static partial class GameServer
     {
         JsonObject rw = Rewards().Cast<JsonObject>().FirstOrDefault(x => Int(x, "id") == id);
         if (rw == null) throw new Refused($"no reward {id}");
-        if (rw["start_time"] is JsonNode st && (long)st > Now()) throw new Refused("reward not started");
+        if (rw["start_time"] is JsonNode st && (int)st > Now()) throw new Refused("reward not started");
         foreach (string k in new[] { "gold", "mcoin" })
         {
             Owner[k] = Int(Owner, k) + Int(rw, k);
