@@ -32,7 +32,7 @@ public class NvCraftDeployingSlot : NvCraftSlotBase
         }
     }
 
-    protected override bool CanAccept(NvCraftSlotBase source)
+    protected override bool CanAccept(NvAttrSlotBase<NvPlayerData.NvCraftAttrData> source)
     {
         return source is NvCraftDeployingSlot || CanLearn(source.mData);
     }

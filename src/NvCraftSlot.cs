@@ -47,7 +47,7 @@ public class NvCraftSlot : NvCraftSlotBase
         SetForbidVisible();
     }
 
-    protected override bool CanAccept(NvCraftSlotBase source)
+    protected override bool CanAccept(NvAttrSlotBase<NvPlayerData.NvCraftAttrData> source)
     {
         if (!mSlotAvailable)
         {

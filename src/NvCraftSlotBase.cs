@@ -1,67 +1,15 @@
-using UnityEngine;
-
 /// <summary>
-/// A cell that holds one technique: a tap selects it, a drag carries its technique onto another
-/// cell. The events give the cell as sender; a drop gives the receiving cell as sender and the
-/// dragged one as context, and a drag that ends nowhere raises eventOnDrop with no context.
+/// A cell that holds one technique (see NvAttrSlotBase for the tap and the drag).
 /// </summary>
-public class NvCraftSlotBase : NvUIBase
+public class NvCraftSlotBase : NvAttrSlotBase<NvPlayerData.NvCraftAttrData>
 {
-    public event OnElementTriggered eventOnBeginDrag;
-    public event OnElementTriggered eventOnSelected;
-    public event OnElementTriggered eventOnDrop;
-    public event OnElementTriggered eventOnDropExchange;
-
-    public NvUIImage ImgItemIcon;
-    public NvUIImage mHighLightBox;
     public NvUIImage mRank;
-    public NvUILabel mLblLevel;
 
-    public int mCharaSchool;
-    public int mCharaLv;
-
-    private static NvCraftSlotBase sDragging;
-    private static bool sDropped;
-
-    private NvPlayerData.NvCraftAttrData mCraftData;
-    private bool mLocked;
-
-    public NvPlayerData.NvCraftAttrData mData
+    public override void Show(NvPlayerData.NvCraftAttrData data)
     {
-        get { return mCraftData; }
-        set { mCraftData = value; }
-    }
-
-    public bool HasData
-    {
-        get { return mCraftData != null; }
-    }
-
-    public virtual void Show(NvPlayerData.NvCraftAttrData data)
-    {
-        mCraftData = data;
-        if (ImgItemIcon != null)
-        {
-            ImgItemIcon.setVisible(data != null);
-            if (data != null)
-            {
-                ImgItemIcon.spriteName = data.iconName;
-            }
-        }
-        if (mLblLevel != null)
-        {
-            mLblLevel.setVisible(data != null);
-            if (data != null)
-            {
-                mLblLevel.text = "+" + data.craft_lv;
-            }
-        }
+        mData = data;
+        ShowItem(data != null ? data.iconName : null, data != null ? data.craft_lv : 0);
         ShowRank(data);
-    }
-
-    public void Hide()
-    {
-        Show(null);
     }
 
     /// <summary>
@@ -69,9 +17,9 @@ public class NvCraftSlotBase : NvUIBase
     /// </summary>
     public void RemoveDisplay()
     {
-        NvPlayerData.NvCraftAttrData data = mCraftData;
+        NvPlayerData.NvCraftAttrData data = mData;
         Show(null);
-        mCraftData = data;
+        mData = data;
     }
 
     public void ShowRank(NvPlayerData.NvCraftAttrData data)
@@ -83,19 +31,6 @@ public class NvCraftSlotBase : NvUIBase
             {
                 mRank.spriteName = "rank_" + data.rank;
             }
-        }
-    }
-
-    public void Lock(bool locked)
-    {
-        mLocked = locked;
-    }
-
-    public void ShowHighLightBox(bool show)
-    {
-        if (mHighLightBox != null)
-        {
-            mHighLightBox.setVisible(show);
         }
     }
 
@@ -113,78 +48,11 @@ public class NvCraftSlotBase : NvUIBase
         return data;
     }
 
-    public void Exchange(NvCraftSlotBase other)
-    {
-        NvPlayerData.NvCraftAttrData mine = mCraftData;
-        Show(other.mData);
-        other.Show(mine);
-    }
-
     /// <summary>
     /// Whether the character of the cells may learn this technique.
     /// </summary>
     protected bool CanLearn(NvPlayerData.NvCraftAttrData data)
     {
         return data.req_lv <= mCharaLv && (data.req_school == 0 || data.req_school == mCharaSchool);
-    }
-
-    /// <summary>
-    /// Whether a technique dragged from source may land here.
-    /// </summary>
-    protected virtual bool CanAccept(NvCraftSlotBase source)
-    {
-        return false;
-    }
-
-    void OnClick()
-    {
-        if (eventOnSelected != null)
-        {
-            eventOnSelected(this, null);
-        }
-    }
-
-    void OnDrag(Vector2 delta)
-    {
-        if (sDragging != null || mLocked || mCraftData == null)
-        {
-            return;
-        }
-        sDragging = this;
-        sDropped = false;
-        NvCursorManager.getInstance().IsDragging = true;
-        if (eventOnBeginDrag != null)
-        {
-            eventOnBeginDrag(this, null);
-        }
-    }
-
-    void OnDrop(GameObject go)
-    {
-        NvCraftSlotBase source = sDragging;
-        if (source == null || source == this || source.gameObject != go || mLocked || !CanAccept(source))
-        {
-            return;
-        }
-        sDropped = true;
-        NvCursorManager.getInstance().IsDragging = false;
-        if (eventOnDropExchange != null)
-        {
-            eventOnDropExchange(this, source);
-        }
-    }
-
-    void OnPress(bool pressed)
-    {
-        if (pressed || sDragging != this)
-        {
-            return;
-        }
-        sDragging = null;
-        NvCursorManager.getInstance().IsDragging = false;
-        if (!sDropped && eventOnDrop != null)
-        {
-            eventOnDrop(this, null);
-        }
     }
 }

@@ -25,7 +25,7 @@ public class NvEquipDeployingSlot : NvEquipSlotBase
         }
     }
 
-    protected override bool CanAccept(NvEquipSlotBase source)
+    protected override bool CanAccept(NvAttrSlotBase<NvPlayerData.NvEquipAttrData> source)
     {
         return source is NvEquipSlot && source.mData.equip_type == mEquipType && CanWear(source.mData);
     }

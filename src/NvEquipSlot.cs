@@ -44,7 +44,7 @@ public class NvEquipSlot : NvEquipSlotBase
         SetForbidVisible();
     }
 
-    protected override bool CanAccept(NvEquipSlotBase source)
+    protected override bool CanAccept(NvAttrSlotBase<NvPlayerData.NvEquipAttrData> source)
     {
         if (!mSlotAvailable)
         {
