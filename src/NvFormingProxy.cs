@@ -7,7 +7,7 @@ public class NvFormingProxy : NvProxy
     /// A character or pet as a formation, a battle or a card shows it; the o_/t_ pairs are a
     /// stat before and after a lineage.
     /// </summary>
-    public class FormingCharacter
+    public class FormingCharacter : NvPlayerData.NvStatData
     {
         public int charaType;
         public int characterId;
@@ -23,17 +23,6 @@ public class NvFormingProxy : NvProxy
         public int max_exp;
         public int max_pts;
         public int single_max_pts;
-        public int str;
-        public int wiz;
-        public int def;
-        public int dex;
-        public int res;
-        public int fire;
-        public int water;
-        public int air;
-        public int earth;
-        public int thunder;
-        public int hp;
         public int o_str, t_str, o_wiz, t_wiz, o_def, t_def, o_res, t_res, o_dex, t_dex;
         public int playerId;
         public int reg_date;

@@ -9,24 +9,13 @@ public class NvPlayerData
     /// <summary>
     /// What characters and pets share: rank, school, name, experience and the stats.
     /// </summary>
-    public class NvCharaBaseData
+    public class NvCharaBaseData : NvStatData
     {
         public int rank;
         public int school;
         public string charaName;
         public int exp;
         public int max_exp;
-        public int hp;
-        public int str;
-        public int wiz;
-        public int def;
-        public int dex;
-        public int res;
-        public int fire;
-        public int water;
-        public int air;
-        public int earth;
-        public int thunder;
 
         public virtual int GetLv()
         {
@@ -162,7 +151,7 @@ public class NvPlayerData
     }
 
     /// <summary>
-    /// The stats a piece of gear or a technique gives its wearer.
+    /// The stats: what a character or pet has, or what a piece of gear or a technique gives its wearer.
     /// </summary>
     public class NvStatData
     {
