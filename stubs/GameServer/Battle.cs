@@ -15,14 +15,11 @@ static partial class GameServer
         public int[] Skills;
     }
 
-    /// <summary>Fastest first; the one that acts takes its next queued skill (0 is a plain attack) on the first standing enemy, or on all of them.</summary>
-    static void ExploreDungeon(int dungeonId, JsonObject r)
+    /// <summary>Fastest first; the one that acts takes its next queued skill (0 is a plain attack) on the first standing enemy, or on all of them. The reply gets both teams as they start (p1, p2) and the rounds.</summary>
+    static void Fight(List<Fighter> ours, List<Fighter> theirs, Random rng, JsonObject r)
     {
-        JsonObject dungeon = state["dungeon_teams"]?[dungeonId.ToString()]?.AsObject() ?? throw new Refused($"no team in dungeon {dungeonId}");
-        List<Fighter> ours = Team(state["team"].AsArray(), 1), theirs = Team(dungeon["enemies"].AsArray(), 2);
         r["p1"] = Actors(ours);
         r["p2"] = Actors(theirs);
-        var rng = new Random(dungeonId);
         var rounds = new JsonArray();
         for (int round = 0; round < MaxRounds && Standing(ours) && Standing(theirs); round++)
         {
@@ -35,8 +32,16 @@ static partial class GameServer
             }
             rounds.Add(new JsonObject { ["action"] = actions });
         }
-        bool won = Standing(ours) && !Standing(theirs);
         r["round"] = new JsonObject { ["Round"] = rounds };
+    }
+
+    /// <summary>The player's team against the dungeon's; a won fight gives the dungeon's reward.</summary>
+    static void ExploreDungeon(int dungeonId, JsonObject r)
+    {
+        JsonObject dungeon = state["dungeon_teams"]?[dungeonId.ToString()]?.AsObject() ?? throw new Refused($"no team in dungeon {dungeonId}");
+        List<Fighter> ours = Team(state["team"].AsArray(), 1), theirs = Team(dungeon["enemies"].AsArray(), 2);
+        Fight(ours, theirs, new Random(dungeonId), r);
+        bool won = Standing(ours) && !Standing(theirs);
         r["result"] = won ? 1 : 0;
         r["time_over"] = Standing(ours) && Standing(theirs) ? 1 : 0;
         if (!won) return;

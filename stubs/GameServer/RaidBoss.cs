@@ -132,22 +132,7 @@ static partial class GameServer
         };
         List<Fighter> ours = Team(state["team"].AsArray(), 1), theirs = Team(new JsonArray(bossFighter), 2);
         theirs[0].Max = Int(boss, "max_hp");
-        r["p1"] = Actors(ours);
-        r["p2"] = Actors(theirs);
-        var rng = new Random(Int(boss, "instance_id"));
-        var rounds = new JsonArray();
-        for (int round = 0; round < MaxRounds && Standing(ours) && Standing(theirs); round++)
-        {
-            var actions = new JsonArray();
-            foreach (Fighter f in ours.Concat(theirs).OrderByDescending(f => f.Spd).ThenBy(f => f.Side).ThenBy(f => f.Pos).ToList())
-            {
-                if (f.Hp <= 0 || !Standing(ours) || !Standing(theirs)) continue;
-                if (f.BuffTurns > 0) actions.Add(BuffTick(f));
-                if (f.Hp > 0) actions.Add(Act(f, f.Side == 1 ? theirs : ours, rng));
-            }
-            rounds.Add(new JsonObject { ["action"] = actions });
-        }
-        r["round"] = new JsonObject { ["Round"] = rounds };
+        Fight(ours, theirs, new Random(Int(boss, "instance_id")), r);
         r["result"] = Standing(theirs) ? 0 : 1;
         r["time_over"] = Standing(ours) && Standing(theirs) ? 1 : 0;
         r["run_away"] = 0;
