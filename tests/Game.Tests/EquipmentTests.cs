@@ -24,44 +24,25 @@ public class EquipmentTests
         return run;
     }
 
-    /// <summary>
-    /// What NGUI sends for a finger dragged from one object onto another.
-    /// </summary>
-    static void Drag(GameRun run, string from, string onto)
-    {
-        GameObject go = run.Find(from);
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnDrag", Vector2.zero, SendMessageOptions.DontRequireReceiver);
-        run.Find(onto).SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        run.Run(1f);
-    }
-
-    static string Sprite(GameRun run, string path)
-    {
-        GameObject go = run.Find(path);
-        return go != null ? go.GetComponent<UISprite>().spriteName : null;
-    }
-
     [Fact]
     public void OpenShowsTheFirstCharacterItsGearAndTheBag()
     {
         using (GameRun run = OpenTab())
         {
-            Assert.Equal("head_200003", Sprite(run, V + "Heads/CharaHead2/Head"));
-            Assert.Equal("avatar_200001", Sprite(run, V + "AvatarShow/AvatarShow/Avatar"));
-            Assert.Equal("BG_lv2", Sprite(run, V + "AvatarShow/AvatarShow/BG/Sprite"));
+            Assert.Equal("head_200003", run.Sprite(V + "Heads/CharaHead2/Head"));
+            Assert.Equal("avatar_200001", run.Sprite(V + "AvatarShow/AvatarShow/Avatar"));
+            Assert.Equal("BG_lv2", run.Sprite(V + "AvatarShow/AvatarShow/BG/Sprite"));
             Assert.StartsWith("HP 560  STR 48", run.Text(Card + "Stats"));
-            Assert.Equal("equip_100002", Sprite(run, V + "Worn/Slot2/Icon"));
+            Assert.Equal("equip_100002", run.Sprite(V + "Worn/Slot2/Icon"));
             Assert.Null(run.Find(V + "Worn/Slot1/Icon"));
-            Assert.Equal("equip_100001", Sprite(run, V + "Bag/EquipBagCell0/Slot/Icon"));
-            Assert.Equal("equip_100005", Sprite(run, V + "Bag/EquipBagCell15/Slot/Icon"));
+            Assert.Equal("equip_100001", run.Sprite(V + "Bag/EquipBagCell0/Slot/Icon"));
+            Assert.Equal("equip_100005", run.Sprite(V + "Bag/EquipBagCell15/Slot/Icon"));
             Assert.NotNull(run.Find(V + "Bag/EquipBagCell1/Slot/Forbid"));
             Assert.Equal(3, Player.equip_in_bag);
 
             run.Click(V + "Heads/CharaHead2");
             Assert.Equal("Gen", run.Text(Card + "Name"));
-            Assert.Equal("equip_100004", Sprite(run, V + "Worn/Slot4/Icon"));
+            Assert.Equal("equip_100004", run.Sprite(V + "Worn/Slot4/Icon"));
         }
     }
 
@@ -83,19 +64,19 @@ public class EquipmentTests
     {
         using (GameRun run = OpenTab())
         {
-            Drag(run, V + "Bag/EquipBagCell0/Slot", V + "Worn/Slot1");
-            Assert.Equal("equip_100001", Sprite(run, V + "Worn/Slot1/Icon"));
+            run.Drag(V + "Bag/EquipBagCell0/Slot", V + "Worn/Slot1");
+            Assert.Equal("equip_100001", run.Sprite(V + "Worn/Slot1/Icon"));
             Assert.Null(run.Find(V + "Bag/EquipBagCell0/Slot/Icon"));
             Assert.StartsWith("HP 560  STR 68", run.Text(Card + "Stats"));
             Assert.Equal(2, Player.equip_in_bag);
 
             // gear of another type or above the character's level is not taken
-            Drag(run, V + "Bag/EquipBagCell1/Slot", V + "Worn/Slot2");
-            Assert.Equal("equip_100002", Sprite(run, V + "Worn/Slot2/Icon"));
+            run.Drag(V + "Bag/EquipBagCell1/Slot", V + "Worn/Slot2");
+            Assert.Equal("equip_100002", run.Sprite(V + "Worn/Slot2/Icon"));
 
-            Drag(run, V + "Worn/Slot1", V + "Bag/EquipBagCell2/Slot");
+            run.Drag(V + "Worn/Slot1", V + "Bag/EquipBagCell2/Slot");
             Assert.Null(run.Find(V + "Worn/Slot1/Icon"));
-            Assert.Equal("equip_100001", Sprite(run, V + "Bag/EquipBagCell2/Slot/Icon"));
+            Assert.Equal("equip_100001", run.Sprite(V + "Bag/EquipBagCell2/Slot/Icon"));
             Assert.StartsWith("HP 560  STR 48", run.Text(Card + "Stats"));
             Assert.Equal(3, Player.equip_in_bag);
         }
@@ -173,7 +154,7 @@ public class EquipmentTests
             run.Click("MainMenuUIRoot/EquipCraftDialogs/EquipCraft/CloseButton");
             run.Click("MainMenuUIRoot/Camera/EquipCraftButton");
             run.RunUntil(() => run.Find(V + "Bag/EquipBagCell0/Slot/Icon") != null);
-            Assert.Equal("equip_100005", Sprite(run, V + "Bag/EquipBagCell15/Slot/Icon"));
+            Assert.Equal("equip_100005", run.Sprite(V + "Bag/EquipBagCell15/Slot/Icon"));
             Assert.True(NvEquipmentUISceneView.isCache);
         }
     }

@@ -118,6 +118,28 @@ sealed class GameRun : IDisposable
         return Find(path).GetComponent<UILabel>().text;
     }
 
+    /// <summary>
+    /// The sprite's name, or null when the object isn't there.
+    /// </summary>
+    public string Sprite(string path)
+    {
+        GameObject go = Find(path);
+        return go != null ? go.GetComponent<UISprite>().spriteName : null;
+    }
+
+    /// <summary>
+    /// What NGUI sends for a finger dragged from one object onto another, then a second of game time.
+    /// </summary>
+    public void Drag(string from, string onto)
+    {
+        GameObject go = Find(from);
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnDrag", Vector2.zero, SendMessageOptions.DontRequireReceiver);
+        Find(onto).SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        Run(1f);
+    }
+
     public void Dispose()
     {
         Console.SetOut(mOldOut);

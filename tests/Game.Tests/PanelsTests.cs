@@ -190,19 +190,19 @@ public class PanelsTests
             pet.res = 4;
             card.SetAttr(NvPlayerManager.getInstance().CurrentPlayer, pet, null);
             const string R = "CardPetProtrait/";
-            Assert.Equal("attr_wiz 15 attr_res 4", Sprite(run, R + "mStaticAttr0") + " " + run.Text(R + "mAttr1") + " " + Sprite(run, R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
+            Assert.Equal("attr_wiz 15 attr_res 4", run.Sprite(R + "mStaticAttr0") + " " + run.Text(R + "mAttr1") + " " + run.Sprite(R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
             Assert.Equal("9", run.Text(R + "mAvatarLV"));
             Assert.Equal("[ff8000]Kuro", run.Text(R + "mAvatarName"));
-            Assert.Equal("sky", Sprite(run, R + "mAvatarRank"));
-            Assert.Equal("bear_big_top bear_big_bottom", Sprite(run, R + "mFrames0") + " " + Sprite(run, R + "mFrames3"));
+            Assert.Equal("sky", run.Sprite(R + "mAvatarRank"));
+            Assert.Equal("bear_big_top bear_big_bottom", run.Sprite(R + "mFrames0") + " " + run.Sprite(R + "mFrames3"));
             Assert.Equal(30f, card.mPtsBar.Value);
 
             NvFormingProxy.FormingCharacter one = Pet();
             one.dex = 0;
             card.SetAttr(one);
             Assert.Null(run.Find(R + "mStaticAttr0"));
-            Assert.Equal("attr_str 12", Sprite(run, R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
-            Assert.Equal("fox_big_left", Sprite(run, R + "mFrames1"));
+            Assert.Equal("attr_str 12", run.Sprite(R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
+            Assert.Equal("fox_big_left", run.Sprite(R + "mFrames1"));
         }
     }
 
@@ -248,10 +248,5 @@ public class PanelsTests
         foreach (NvUIImage img in number.mImgNumber)
             s += img.gameObject.active ? img.spriteName : "-";
         return s;
-    }
-
-    static string Sprite(GameRun run, string path)
-    {
-        return run.Find(path).GetComponent<UISprite>().spriteName;
     }
 }

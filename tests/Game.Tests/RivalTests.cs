@@ -24,11 +24,6 @@ public class RivalTests
         run.Run(1f);
     }
 
-    static string Sprite(GameRun run, string path)
-    {
-        return run.Find(path).GetComponent<UISprite>().spriteName;
-    }
-
     [Fact]
     public void CardsShowTheRivalsInRankOrder()
     {
@@ -36,17 +31,17 @@ public class RivalTests
         {
             Assert.Equal("[ff8000]Raiden[-]", run.Text(List + "Rival0/Name"));
             Assert.Equal("Lv.30", run.Text(List + "Rival0/Level"));
-            Assert.Equal("head_4_1", Sprite(run, List + "Rival0/Icon"));
-            Assert.Equal("1", Sprite(run, List + "Rival0/Rank/D0"));
+            Assert.Equal("head_4_1", run.Sprite(List + "Rival0/Icon"));
+            Assert.Equal("1", run.Sprite(List + "Rival0/Rank/D0"));
             Assert.Null(run.Find(List + "Rival0/Rank/D1"));
-            Assert.Equal("gold", Sprite(run, List + "Rival0/CaseLeft"));
-            Assert.Equal("silver", Sprite(run, List + "Rival1/CaseRight"));
-            Assert.Equal("copper", Sprite(run, List + "Rival2/CaseLeft"));
+            Assert.Equal("gold", run.Sprite(List + "Rival0/CaseLeft"));
+            Assert.Equal("silver", run.Sprite(List + "Rival1/CaseRight"));
+            Assert.Equal("copper", run.Sprite(List + "Rival2/CaseLeft"));
 
             // Below the top three: a plain card, no Examine; a rank past the player's own (6) is red.
             Assert.Equal("[ffffff]Goro[-]", run.Text(List + "Rival4/Name"));
             Assert.Null(run.Find(List + "Rival3/ExamineButton"));
-            Assert.Equal("9", Sprite(run, List + "Rival4/Rank/D0"));
+            Assert.Equal("9", run.Sprite(List + "Rival4/Rank/D0"));
             Assert.Equal(new Color(1f, 40f / 255f, 0f, 1f), run.Find(List + "Rival4/Rank/D0").GetComponent<UISprite>().color);
             Assert.NotEqual(new Color(1f, 40f / 255f, 0f, 1f), run.Find(List + "Rival3/Rank/D0").GetComponent<UISprite>().color);
         }
@@ -62,7 +57,7 @@ public class RivalTests
             Assert.Equal("Hayate", run.Text(Chars + "AvatarShow/RivalCard/Card/Name"));
             Assert.Equal("Raiden / Storm Gate", run.Text(Chars + "AvatarShow/RivalCard/Card/Owner"));
             Assert.NotNull(run.Find(Chars + "AvatarShow/RivalCard/Card/ChatButton"));
-            Assert.Equal("head_200003", Sprite(run, Chars + "Heads/RivalCharaHead2/Head"));
+            Assert.Equal("head_200003", run.Sprite(Chars + "Heads/RivalCharaHead2/Head"));
             Assert.Null(run.Find(Chars + "Heads/RivalCharaHead0/Mask"));
 
             run.Click(Chars + "Heads/RivalCharaHead1");
@@ -70,7 +65,7 @@ public class RivalTests
             Assert.Equal("Suzu", run.Text(Chars + "AvatarShow/RivalCard/Card/Name"));
             Assert.Null(run.Find(Chars + "AvatarShow/RivalCard/Card/ChatButton"));
             Assert.NotNull(run.Find(Chars + "Heads/RivalCharaHead0/Mask"));
-            Assert.Equal("equip_100001", Sprite(run, Chars + "Equip1/Icon"));
+            Assert.Equal("equip_100001", run.Sprite(Chars + "Equip1/Icon"));
             Assert.Null(run.Find(Chars + "Equip2/Icon"));
             Assert.Equal("MP 20/130", run.Text(Chars + "Craft2/Mp"));
 
@@ -101,15 +96,15 @@ public class RivalTests
             Assert.Equal("Kitsune", run.Text(Pets + "Formation/Slot1/Name"));
             Assert.Equal("Lv.18", run.Text(Pets + "Formation/Slot2/Level"));
             Assert.Equal("", run.Text(Pets + "Formation/Slot3/Name"));
-            Assert.Equal("avatar_210051", Sprite(run, Pets + "AvatarShow/RivalPetCard/Avatar"));
+            Assert.Equal("avatar_210051", run.Sprite(Pets + "AvatarShow/RivalPetCard/Avatar"));
             Assert.Equal("[0096ff]Kitsune", run.Text(Pets + "AvatarShow/RivalPetCard/Card/Name"));
             Assert.NotNull(run.Find(Pets + "Formation/Slot1/HighLight"));
 
             run.Click(Pets + "Formation/Slot2");
             run.Run(1f);
-            Assert.Equal("avatar_210052", Sprite(run, Pets + "AvatarShow/RivalPetCard/Avatar"));
+            Assert.Equal("avatar_210052", run.Sprite(Pets + "AvatarShow/RivalPetCard/Avatar"));
             Assert.Equal("[00ff00]Tanuki", run.Text(Pets + "AvatarShow/RivalPetCard/Card/Name"));
-            Assert.Equal("bear_big_top", Sprite(run, Pets + "AvatarShow/RivalPetCard/Card/FrameTop"));
+            Assert.Equal("bear_big_top", run.Sprite(Pets + "AvatarShow/RivalPetCard/Card/FrameTop"));
             Assert.Null(run.Find(Pets + "Formation/Slot1/HighLight"));
             Assert.Null(run.Find(Pets + "NoPet"));
 

@@ -24,31 +24,15 @@ public class TechniquesTests
         return run;
     }
 
-    static void Drag(GameRun run, string from, string onto)
-    {
-        GameObject go = run.Find(from);
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnDrag", Vector2.zero, SendMessageOptions.DontRequireReceiver);
-        run.Find(onto).SendMessage("OnDrop", go, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        run.Run(1f);
-    }
-
-    static string Sprite(GameRun run, string path)
-    {
-        GameObject go = run.Find(path);
-        return go != null ? go.GetComponent<UISprite>().spriteName : null;
-    }
-
     [Fact]
     public void OpenShowsTheLearntTechniquesAndTheBagWithLockedCells()
     {
         using (GameRun run = OpenTab())
         {
-            Assert.Equal("craft_300001", Sprite(run, N + "Learnt/Slot1/Icon"));
+            Assert.Equal("craft_300001", run.Sprite(N + "Learnt/Slot1/Icon"));
             Assert.Equal("MP 25/100", run.Text(N + "Learnt/Slot2/Mp"));
             Assert.Null(run.Find(N + "Learnt/Slot3/Icon"));
-            Assert.Equal("craft_300004", Sprite(run, N + "Bag/CraftBagCell15/Slot/Icon"));
+            Assert.Equal("craft_300004", run.Sprite(N + "Bag/CraftBagCell15/Slot/Icon"));
             Assert.NotNull(run.Find(N + "Bag/CraftBagCell1/Lock"));
             Assert.Equal(2, Player.craft_in_bag);
 
@@ -63,14 +47,14 @@ public class TechniquesTests
     {
         using (GameRun run = OpenTab())
         {
-            Drag(run, N + "Bag/CraftBagCell0/Slot", N + "Learnt/Slot3");
-            Assert.Equal("craft_300003", Sprite(run, N + "Learnt/Slot3/Icon"));
+            run.Drag(N + "Bag/CraftBagCell0/Slot", N + "Learnt/Slot3");
+            Assert.Equal("craft_300003", run.Sprite(N + "Learnt/Slot3/Icon"));
             Assert.Equal("MP 40/100", run.Text(N + "Learnt/Slot3/Mp"));
             Assert.Equal(1, Player.craft_in_bag);
 
-            Drag(run, N + "Learnt/Slot3", N + "Bag/CraftBagCell0/Slot");
+            run.Drag(N + "Learnt/Slot3", N + "Bag/CraftBagCell0/Slot");
             Assert.Null(run.Find(N + "Learnt/Slot3/Icon"));
-            Assert.Equal("craft_300003", Sprite(run, N + "Bag/CraftBagCell0/Slot/Icon"));
+            Assert.Equal("craft_300003", run.Sprite(N + "Bag/CraftBagCell0/Slot/Icon"));
             Assert.Equal(2, Player.craft_in_bag);
         }
     }
@@ -80,13 +64,13 @@ public class TechniquesTests
     {
         using (GameRun run = OpenTab())
         {
-            Drag(run, N + "Learnt/Slot1", N + "Learnt/Slot2");
-            Assert.Equal("craft_300002", Sprite(run, N + "Learnt/Slot1/Icon"));
-            Assert.Equal("craft_300001", Sprite(run, N + "Learnt/Slot2/Icon"));
+            run.Drag(N + "Learnt/Slot1", N + "Learnt/Slot2");
+            Assert.Equal("craft_300002", run.Sprite(N + "Learnt/Slot1/Icon"));
+            Assert.Equal("craft_300001", run.Sprite(N + "Learnt/Slot2/Icon"));
 
-            Drag(run, N + "Learnt/Slot2", N + "Learnt/Slot3");
+            run.Drag(N + "Learnt/Slot2", N + "Learnt/Slot3");
             Assert.Null(run.Find(N + "Learnt/Slot2/Icon"));
-            Assert.Equal("craft_300001", Sprite(run, N + "Learnt/Slot3/Icon"));
+            Assert.Equal("craft_300001", run.Sprite(N + "Learnt/Slot3/Icon"));
             Assert.Equal("MP 20/100", run.Text(N + "Learnt/Slot3/Mp"));
         }
     }
