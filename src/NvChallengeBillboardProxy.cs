@@ -20,7 +20,7 @@ public class NvChallengeBillboardProxy : NvProxy
 
     public void RequestBillboard()
     {
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHALLENGE_BILLBOARD, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHALLENGE_BILLBOARD, OnDataOk, NotifyDataFailed);
     }
 
     private void OnDataOk(uint msgId, object msgObj, object userObj)
@@ -31,10 +31,5 @@ public class NvChallengeBillboardProxy : NvProxy
             mBillboard = msg;
         }
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }

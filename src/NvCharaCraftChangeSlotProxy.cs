@@ -13,7 +13,7 @@ public class NvCharaCraftChangeSlotProxy : NvProxy
         arg.modifyField("craft_id", craftId.ToString());
         arg.modifyField("craft_reg_date", craftRegDate.ToString());
         arg.modifyField("chara_slot", charaSlot.ToString());
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_CHANGE_SLOT, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_CHANGE_SLOT, arg, OnDataOk, NotifyDataFailed);
     }
 
     /// <summary>
@@ -22,17 +22,11 @@ public class NvCharaCraftChangeSlotProxy : NvProxy
     private void OnDataOk(uint msgId, object msgObj, object userObj)
     {
         MsgCharaCraft msg = msgObj as MsgCharaCraft;
-        if (msg == null || !msg.isSuccess)
+        if (NotifyIfRefused(msgId, msg, userObj))
         {
-            NotifyDataFailed(msgId, msg != null ? msg.error : null, userObj);
             return;
         }
         Craft = msg.craft;
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }

@@ -15,7 +15,7 @@ public class NvCharaCraftExchangeProxy : NvProxy
         arg.modifyField("craft_reg_date1", craftRegDate1.ToString());
         arg.modifyField("craft_id2", craftId2.ToString());
         arg.modifyField("craft_reg_date2", craftRegDate2.ToString());
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_EXCHANGE, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_EXCHANGE, arg, OnDataOk, NotifyDataFailed);
     }
 
     /// <summary>
@@ -24,18 +24,12 @@ public class NvCharaCraftExchangeProxy : NvProxy
     private void OnDataOk(uint msgId, object msgObj, object userObj)
     {
         MsgCharaCraft msg = msgObj as MsgCharaCraft;
-        if (msg == null || !msg.isSuccess)
+        if (NotifyIfRefused(msgId, msg, userObj))
         {
-            NotifyDataFailed(msgId, msg != null ? msg.error : null, userObj);
             return;
         }
         SourceCraftData = msg.source_craft;
         TargetCraftData = msg.target_craft;
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }

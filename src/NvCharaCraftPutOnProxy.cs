@@ -15,7 +15,7 @@ public class NvCharaCraftPutOnProxy : NvProxy
         arg.modifyField("chara_id", charaId.ToString());
         arg.modifyField("chara_reg_date", charaRegDate.ToString());
         arg.modifyField("chara_slot", charaSlot.ToString());
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_PUT_ON, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_PUT_ON, arg, OnDataOk, NotifyDataFailed);
     }
 
     /// <summary>
@@ -24,17 +24,11 @@ public class NvCharaCraftPutOnProxy : NvProxy
     private void OnDataOk(uint msgId, object msgObj, object userObj)
     {
         MsgCharaCraft msg = msgObj as MsgCharaCraft;
-        if (msg == null || !msg.isSuccess)
+        if (NotifyIfRefused(msgId, msg, userObj))
         {
-            NotifyDataFailed(msgId, msg != null ? msg.error : null, userObj);
             return;
         }
         Craft = msg.craft;
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }

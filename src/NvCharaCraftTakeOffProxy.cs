@@ -14,7 +14,7 @@ public class NvCharaCraftTakeOffProxy : NvProxy
         arg.modifyField("craft_reg_date", craftRegDate.ToString());
         arg.modifyField("chara_id", charaId.ToString());
         arg.modifyField("chara_reg_date", charaRegDate.ToString());
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_TAKE_OFF, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_CRAFT_TAKE_OFF, arg, OnDataOk, NotifyDataFailed);
     }
 
     /// <summary>
@@ -23,17 +23,11 @@ public class NvCharaCraftTakeOffProxy : NvProxy
     private void OnDataOk(uint msgId, object msgObj, object userObj)
     {
         MsgCharaCraft msg = msgObj as MsgCharaCraft;
-        if (msg == null || !msg.isSuccess)
+        if (NotifyIfRefused(msgId, msg, userObj))
         {
-            NotifyDataFailed(msgId, msg != null ? msg.error : null, userObj);
             return;
         }
         Craft = msg.craft;
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }

@@ -19,7 +19,7 @@ public class NvCharaEquipPutOnProxy : NvProxy
         arg.modifyField("equip_reg_date", equipRegDate.ToString());
         arg.modifyField("chara_id", charaId.ToString());
         arg.modifyField("chara_reg_date", charaRegDate.ToString());
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_EQUIP_PUT_ON, arg, OnDataOk, NotifyDataFailed);
     }
 
     /// <summary>
@@ -28,17 +28,11 @@ public class NvCharaEquipPutOnProxy : NvProxy
     private void OnDataOk(uint msgId, object msgObj, object userObj)
     {
         MsgCharaEquip msg = msgObj as MsgCharaEquip;
-        if (msg == null || !msg.isSuccess)
+        if (NotifyIfRefused(msgId, msg, userObj))
         {
-            NotifyDataFailed(msgId, msg != null ? msg.error : null, userObj);
             return;
         }
         mEquip = msg.equip;
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }

@@ -60,7 +60,7 @@ public class NvCharaListDataProxy : NvProxy
     {
         NetworkArgument arg = NvNetworkHandler.getInstance().queryNetworkArgument((uint)ENetworkCmd.eNC_MSG_CHARA_LIST);
         arg.modifyField("player_id", playerId);
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_LIST, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_CHARA_LIST, arg, OnDataOk, NotifyDataFailed);
     }
 
     private void OnDataOk(uint msgId, object msgObj, object userObj)
@@ -95,10 +95,5 @@ public class NvCharaListDataProxy : NvProxy
             mList = msg;
         }
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }

@@ -29,9 +29,8 @@ public class NvCharaScrollListProxy : NvProxy
     private void OnDataOk(uint msgId, object msgObj, object userObj)
     {
         MsgCharaScrollList msg = msgObj as MsgCharaScrollList;
-        if (msg == null || !msg.isSuccess)
+        if (NotifyIfRefused(msgId, msg, userObj))
         {
-            NotifyDataFailed(msgId, msg != null ? msg.error : null, userObj);
             return;
         }
         List<NvPlayerData.NvScrollAttrData> list = msg.slist ?? new List<NvPlayerData.NvScrollAttrData>();

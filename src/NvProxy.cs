@@ -107,4 +107,17 @@ public class NvProxy : MonoBehaviour
             }
         }
     }
+
+    /// <summary>
+    /// A missing or refused reply reaches the listeners as a failure; true then.
+    /// </summary>
+    protected bool NotifyIfRefused(uint msgId, MsgBase msg, object userObj)
+    {
+        if (msg != null && msg.isSuccess)
+        {
+            return false;
+        }
+        NotifyDataFailed(msgId, msg != null ? msg.error : null, userObj);
+        return true;
+    }
 }

@@ -29,7 +29,7 @@ public class NvShopProxy : NvProxy
 
     public void RequestShopItemList()
     {
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_SHOP_ITEM_LIST, OnDataOk, NotifyDataFailed);
     }
 
     public void RequestInShopBuy(int goodId, int num, int eventId)
@@ -38,7 +38,7 @@ public class NvShopProxy : NvProxy
         arg.modifyField("good_id", goodId.ToString());
         arg.modifyField("num", num.ToString());
         arg.modifyField("event_id", eventId.ToString());
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_IN_SHOP_BUY, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_IN_SHOP_BUY, arg, OnDataOk, NotifyDataFailed);
     }
 
     public void RequestShopSell(int id, int regDate, int num)
@@ -47,7 +47,7 @@ public class NvShopProxy : NvProxy
         arg.modifyField("item_id", id.ToString());
         arg.modifyField("reg_date", regDate.ToString());
         arg.modifyField("num", num.ToString());
-        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_SHOP_SELL, arg, OnDataOk, OnDataFailed);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_SHOP_SELL, arg, OnDataOk, NotifyDataFailed);
     }
 
     /// <summary>
@@ -86,10 +86,5 @@ public class NvShopProxy : NvProxy
             }
         }
         NotifyDataOk(msgId, msgObj, userObj);
-    }
-
-    private void OnDataFailed(uint msgId, string errMessage, object userObj)
-    {
-        NotifyDataFailed(msgId, errMessage, userObj);
     }
 }
