@@ -197,8 +197,8 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
             if (m_PlayerDataXChangeProxy.LastSelectedStructure != null)
             {
                 m_PlayerBuildingProxy.RequestConstructBuilding(item.mBuildingId, m_PlayerDataXChangeProxy.LastSelectedStructure.location);
-                // The button stays hidden until the construct reply closes the dialog, so the
-                // request cannot be sent twice.
+                // The button stays hidden until the construct reply closes the dialog or is
+                // refused, so the request cannot be sent twice.
                 mBtnBuild.setVisible(false);
                 Lock();
             }
@@ -247,6 +247,11 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
                     break;
             }
         }
+        else
+        {
+            // A refused construct leaves the dialog open, so Build shows again.
+            mBtnBuild.setVisible(true);
+        }
 
         if (unlock)
         {
@@ -256,6 +261,7 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
 
     public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, System.Object userObj)
     {
+        mBtnBuild.setVisible(true);
         Unlock();
     }
     #endregion

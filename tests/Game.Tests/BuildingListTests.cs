@@ -1,3 +1,5 @@
+using System;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -7,9 +9,9 @@ public class BuildingListTests
     const string List = Page + "BuildingList/";
 
     // The list: 0 Farm (needs met, 1 of 2 built), 1 Storehouse (1 of 1), 2 Workshop (needs unmet), 3 Dojo (needs met, 0 of 1).
-    static GameRun OpenList()
+    static GameRun OpenList(Action<JsonNode> editSeed = null)
     {
-        GameRun run = new GameRun();
+        GameRun run = new GameRun(editSeed);
         run.Boot();
         run.RunUntil(() => run.Text("MainMenuUIRoot/Camera/Plot1/Label") == "Empty plot");
         run.Click("MainMenuUIRoot/Camera/Plot1");
@@ -77,15 +79,21 @@ public class BuildingListTests
     }
 
     [Fact]
-    public void ADisabledBuildOnlyPlaysTheUnableSound()
+    public void ADisabledBuildOnlyPlaysTheUnableSoundAndARefusedOneOffersBuildAgain()
     {
-        using (GameRun run = OpenList())
+        // The server knows no plot 1, so it refuses a construction there.
+        using (GameRun run = OpenList(seed => seed["construction"]["plots"] = new JsonArray(2, 3)))
         {
             run.Click(List + "BuildingItem2");
             run.Click(Page + "BuildButton");
             Assert.Contains("se_unable", (Singlton.getInstance("NvSoundController") as NvSoundController).mPlayedSe);
             Assert.True(Shown(run, "MainMenuUIRoot/BuildingListDialog"));
             Assert.Equal("Empty plot", run.Text("MainMenuUIRoot/Camera/Plot1/Label"));
+
+            run.Click(List + "BuildingItem3");
+            run.Click(Page + "BuildButton");
+            Assert.Equal("Empty plot", run.Text("MainMenuUIRoot/Camera/Plot1/Label"));
+            Assert.True(Shown(run, Page + "BuildButton"));
         }
     }
 }
