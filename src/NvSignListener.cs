@@ -101,6 +101,10 @@ public class NvSignListener : MonoBehaviour
                         mState = SignListenerState.Idle;
                     }
                 }
+                else
+                {
+                    mState = SignListenerState.Null;
+                }
                 break;
 
             case SignListenerState.Closing:
@@ -137,7 +141,7 @@ public class NvSignListener : MonoBehaviour
     }
 
     /// <summary>
-    /// Also accepted from Null; WillClose does nothing while mSignDlg is null.
+    /// Also accepted from Null; WillClose goes back to Null while mSignDlg is null.
     /// </summary>
     public void Close()
     {

@@ -42,6 +42,19 @@ public class SignTests
     }
 
     [Fact]
+    public void ACloseBeforeTheFirstOpenLeavesTheDialogOpening()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.Boot();
+            (Singlton.getInstance("NvSignListener") as NvSignListener).Close();
+            run.Run(0.2f);
+            run.Click("MainMenuUIRoot/Camera/SignButton");
+            run.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(NvSignDlg)) is NvSignDlg dlg && dlg.isOpened());
+        }
+    }
+
+    [Fact]
     public void SignMarksTodayOnceAfterTheDartEffect()
     {
         using (GameRun run = OpenSign())
