@@ -170,6 +170,7 @@ public class NvMapSceneController : ControllerBase {
 		Utility.DebugLog("Back Click.");
 
 		if(mbGotoBattle == false && mbBack == false) {
+			mbBack = true;
 			(MapSceneSingltonControler.getInstance("MapSceneSingltonControler") as MapSceneSingltonControler).Close();
 			(NvSoundController.getInstance("NvSoundController") as NvSoundController).PlaySe("se_click", false);
 
@@ -227,6 +228,7 @@ public class NvMapSceneController : ControllerBase {
 
 		Utility.DebugLog("Call API");
 		if(mbMoving == false && mbGotoBattle == false && mbBack == false) {
+			mbGotoBattle = true;
 
 
 			// save currentRunningArea
