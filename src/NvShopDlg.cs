@@ -339,6 +339,7 @@ public class NvShopDlg : MonoBehaviour, IPlayerDataListener
 	void OnDestroy()
 	{
 		unregisterProxy();
+		MobageBalanceController.m_EventOK -= this.HandleMChargeSceneControllerm_MobageBalanceCtrlm_EventOK;
 		
 		// 销毁使用消耗品提示弹窗
 		if(mItemUseMsg != null)

@@ -167,6 +167,7 @@ public class NvShopItemFrame : MonoBehaviour
             string strTime = GetTimeText(m_RealExpireTime,mgr);
             m_LabelRemainTime.text = strTime;
             m_ImgSign.spriteName = "hot";
+            m_ImgSign.gameObject.SetActive(true);
         }
         else if (data.classify == (int)EItemClassify.eIC_0)
         {
