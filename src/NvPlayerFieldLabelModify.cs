@@ -23,6 +23,14 @@ public class NvPlayerFieldLabelModify : MonoBehaviour,IPlayerFieldValueListener{
 		}
 	}
 
+	void OnDestroy()
+	{
+		if(!string.IsNullOrEmpty(playerFieldName))
+		{
+			NvPlayerManager.getInstance().RemovePlayerValueListener(playerFieldName,this);
+		}
+	}
+
 	#region IPlayerFieldValueListener implementation
 	public void OnPlayerFieldValueChange (string fieldName, object oldValue, object newValue)
 	{

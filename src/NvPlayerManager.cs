@@ -54,6 +54,15 @@ public class NvPlayerManager : Singlton
         }
     }
 
+    public void RemovePlayerValueListener(string fieldName, IPlayerFieldValueListener listener)
+    {
+        List<IPlayerFieldValueListener> list;
+        if (mFieldListeners.TryGetValue(fieldName, out list))
+        {
+            list.Remove(listener);
+        }
+    }
+
     public void ChangePlayerValue(NvPlayer player, string fieldName, object oldValue, object newValue)
     {
         List<IPlayerFieldValueListener> list;
