@@ -47,11 +47,11 @@ public class NvRaidBossModel : ModelBase {
 	{
 		m_BattleMgr = Singlton.getInstance("NvBattleManager") as NvBattleManager;	
 		m_RaidBossCtr = Controller as NvRaidBossController;
-		m_RaidBossView = m_RaidBossCtr.findView("NvRaidBossView") as NvRaidBossView;
 		mLocalMgr = Singlton.getInstance("NvLocalizationManager") as NvLocalizationManager;
 		
 		if(m_RaidBossCtr!=null)
 		{
+			m_RaidBossView = m_RaidBossCtr.findView("NvRaidBossView") as NvRaidBossView;
 		}
 		else
 		{
@@ -315,14 +315,14 @@ public class NvRaidBossModel : ModelBase {
 			}
 
 			{
-				// A reply that is not a MsgBase, or a command with no listener table, throws here
-				// instead of being routed.
+				// A reply that is not a MsgBase throws here instead of being routed.
 				if(mMsg.success==1)
 				{
 					// The uint command id is cast to ENetworkCmd, so the cache is only readable by
 					// GetMsg if the enum values match the ids used in postCommand.
 					SetMsgToTable(mMsg,(NetworkUtils.ENetworkCmd)msgId);	
 					
+					if(m_RequestDlg.ContainsKey(msgId))
 					foreach(KeyValuePair<NvRaidDlgBase,ListenItem> mPair in m_RequestDlg[msgId])
 					{
 						if(mPair.Key!=null)
@@ -351,6 +351,7 @@ public class NvRaidBossModel : ModelBase {
 		
 		// Errors go by SendMessage to each dialog's GameObject as "OnMsgError" with a
 		// MsgErrorInstance, not through the stored callback.
+		if(m_RequestDlg.ContainsKey(msgId))
 		foreach(KeyValuePair<NvRaidDlgBase,ListenItem> mPair in m_RequestDlg[msgId])
 		{
 			if(mPair.Key!=null)

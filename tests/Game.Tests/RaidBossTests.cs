@@ -192,6 +192,21 @@ public class RaidBossTests
     }
 
     [Fact]
+    public void ARequestWithNoDialogIsCachedOrRefusedQuietly()
+    {
+        using (GameRun run = OpenRaid())
+        {
+            NvRaidBossModel model = UnityEngine.Object.FindObjectOfType(typeof(NvRaidBossModel)) as NvRaidBossModel;
+            model.RequestRaidBossDetail(null, 1, null);
+            model.RequestRaidBossGiveUp(null, 99, null);
+            run.RunUntil(() => EngineHost.PendingRequests == 0);
+            run.Run(0.1f);
+            Assert.NotNull(model.GetMsg(NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSSDETAIL));
+            Assert.DoesNotContain("Exception", run.Log);
+        }
+    }
+
+    [Fact]
     public void TimeTextByWhatIsLeft()
     {
         using (GameRun run = OpenRaid())
