@@ -80,7 +80,7 @@ public class NvRivalScenePetView : NvUIDialogTabPage
 		}
 		
 		mPetAttrList.Clear();
-		resource.Clear();
+		resource = new Dictionary<string, Dictionary<string, CommonRes>>();
 		SetShowPetNULL(false);
 
 		mPetPostionView.gameObject.SetActiveRecursively(false);

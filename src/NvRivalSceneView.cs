@@ -253,7 +253,7 @@ public class NvRivalSceneView : NvUIDialogTabPage
                         // position == 0， 0 == 主角， 从1开始都是上阵角色
                         if (mCharaAttrList[ii].position == 0)
                         {
-                            return;
+                            continue;
                         }
                         NvCharaHeadItem item = mCharaheadList.createItem(mCharaheadPrefab) as NvCharaHeadItem;
                         mCharaheadObj = item.gameObject;

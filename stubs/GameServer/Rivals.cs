@@ -21,14 +21,14 @@ static partial class GameServer
         r["rank"] = Int(Rivals, "my_rank");
     }
 
-    /// <summary>60001 for a rival: the team by position (the leader first, the bench last), the pets and the guild.</summary>
+    /// <summary>60001 for a rival: the characters in the seed's order, as the player's own are sent, the pets and the guild.</summary>
     static void RivalCharaList(int? playerId, JsonObject r)
     {
         JsonObject p = Rivals["players"].AsArray().Cast<JsonObject>().FirstOrDefault(x => Int(x, "player_id") == playerId)
             ?? throw new Refused("unknown player");
         var ids = new List<int>();
         var list = new JsonArray();
-        foreach (JsonObject c in p["charas"].AsArray().Cast<JsonObject>().OrderBy(c => Int(c, "position") == 0 ? int.MaxValue : Int(c, "position")))
+        foreach (JsonObject c in p["charas"].AsArray().Cast<JsonObject>())
         {
             JsonObject v = CharaView(c);
             v["player_id"] = playerId;

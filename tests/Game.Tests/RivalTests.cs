@@ -1,3 +1,5 @@
+using System;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -8,9 +10,9 @@ public class RivalTests
     const string Chars = Dlg + "Charas/";
     const string Pets = Dlg + "Pets/";
 
-    static GameRun OpenRivals()
+    static GameRun OpenRivals(Action<JsonNode> editSeed = null)
     {
-        GameRun run = new GameRun();
+        GameRun run = new GameRun(editSeed);
         run.Boot();
         run.Click("MainMenuUIRoot/Camera/RivalsButton");
         run.RunUntil(() => run.Find(List + "Rival4") != null);
@@ -86,6 +88,17 @@ public class RivalTests
     }
 
     [Fact]
+    public void ARivalWhoseMainRoleIsAtPositionZeroShowsTheTeamsPortraits()
+    {
+        using (GameRun run = OpenRivals(seed => seed["rivals"]["players"][0]["charas"][0]["position"] = 0))
+        {
+            Examine(run, 0);
+            Assert.Equal("head_200002", run.Sprite(Chars + "Heads/RivalCharaHead0/Head"));
+            Assert.Equal("head_200003", run.Sprite(Chars + "Heads/RivalCharaHead1/Head"));
+        }
+    }
+
+    [Fact]
     public void PetsTabThenCloseLetsAnotherRivalBeExamined()
     {
         using (GameRun run = OpenRivals())
@@ -107,6 +120,12 @@ public class RivalTests
             Assert.Equal("bear_big_top", run.Sprite(Pets + "AvatarShow/RivalPetCard/Card/FrameTop"));
             Assert.Null(run.Find(Pets + "Formation/Slot1/HighLight"));
             Assert.Null(run.Find(Pets + "NoPet"));
+
+            // Back from the characters tab the pets keep their portraits.
+            run.Click(Dlg + "CharasTab");
+            run.Click(Dlg + "PetsTab");
+            run.Run(1f);
+            Assert.Equal("pet_210051", run.Sprite(Pets + "Formation/Slot1/Head"));
 
             run.Click(Dlg + "CloseButton");
             Assert.Null(run.Find("RivalRoot"));
