@@ -1314,7 +1314,11 @@ public class NvPlayerBattle : NvTimerListener
     {
         // The end of a hurt is reported to the attacker. Its current skill is tried first; if it
         // has none, the first buff in BF_ACTION gets the report. m_CurHurt is then cleared, so
-        // this must not run twice for one hurt.
+        // a second run for one hurt, or a run with no hurt, reports nothing.
+        if (m_CurHurt == null)
+        {
+            return;
+        }
         NvPlayerBattle hurterbattle = m_CurHurt.m_Attacker.GetComponent<NvPlayerBattle>();
         if (hurterbattle.m_curSkill != null)
         {

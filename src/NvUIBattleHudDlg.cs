@@ -67,7 +67,7 @@ public class NvUIBattleHudDlg : NvUIDialogBase
 		// The handler unsubscribes itself so each twinkle's end is handled once.
 		anietvent.evtAnimStop -= OnHightLightAnimOver;
 		
-		NvUIWidgetAnimColorChange colorchange = m_HighLightSprite[m_NameShowText.sideindex].GetComponent<NvUIWidgetAnimColorChange>();
+		NvUIWidgetAnimColorChange colorchange = obj.GetComponent<NvUIWidgetAnimColorChange>();
 		if(colorchange != null)
 		{
 			// Only alpha is reset, to 1; RGB is kept.

@@ -35,6 +35,8 @@ public class BattleTests
             Assert.Equal("Kaede Lv.12", run.Text(Fighters + "Ours1/Name"));
             Assert.Equal("HP 50/50", run.Text(Fighters + "Theirs1/Hp"));
             Assert.Equal("Battle 1/3", run.Text("FightUIRoot/BattleBegin/Step"));
+            // A hurt motion that ends with no hurt current (none yet) changes nothing.
+            run.Find(Fighters + "Ours1").GetComponent<NvPlayerBattle>().OnHurtEnd();
 
             // The wolf is the fastest: its turn comes first on the HUD's right half.
             run.RunUntil(() => Opened(run, "BattleHud"));
