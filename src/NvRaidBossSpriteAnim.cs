@@ -65,7 +65,7 @@ public class NvRaidBossSpriteAnim : MonoBehaviour
 			// the loop needs exactly three entries.
 			if(distance > 900)
 			{
-				distance = 0;
+				distance -= 900;
 				
 				list[0].transform.localPosition = new Vector3(list[2].transform.localPosition.x + 900,0,0);
 				

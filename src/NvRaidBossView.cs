@@ -278,11 +278,9 @@ public class NvRaidBossView : ViewBase
         {
             m_DialogMgr.CreateDialog("RaidBossDetail", delegate(NvUIDialogBase dlg)
             {
-                // The detail dialog is cached only when a callback is given; without one the
-                // created dialog is not stored and a later call creates it again.
+                m_RaidBossDetailDlg = dlg as NvUIRaidBossDetailDlg;
                 if (callback != null)
                 {
-                    m_RaidBossDetailDlg = dlg as NvUIRaidBossDetailDlg;
                     callback(m_RaidBossDetailDlg);
                 }
             });

@@ -36,9 +36,11 @@ public class NvRivalFrame : NvUIBase
         //high rival display red color
         if (playerRank != 0 && playerRank < info.rank)
         {
-            // The color is never reset here, so a reused card keeps the red after rebinding to a
-            // rival that does not qualify.
             mRivalRank.mColor = new Color(1.0f, 40.0f / 255.0f, 0.0f, 1.0f);
+        }
+        else
+        {
+            mRivalRank.mColor = Color.white;
         }
     }
 
