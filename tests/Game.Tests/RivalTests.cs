@@ -88,7 +88,7 @@ public class RivalTests
     }
 
     [Fact]
-    public void ARivalWhoseMainRoleIsAtPositionZeroShowsTheTeamsPortraits()
+    public void TheTeamsPortraitsShowWhenARivalsListStartsAtPositionZero()
     {
         using (GameRun run = OpenRivals(seed => seed["rivals"]["players"][0]["charas"][0]["position"] = 0))
         {
