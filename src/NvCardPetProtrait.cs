@@ -178,14 +178,16 @@ public class NvCardPetProtrait:NvUIBase
 				foreach( KeyValuePair<string,int> sprName in dic)
 				{
 					if( i < mStaticAttr.Length && mStaticAttr[i] != null  ){
+						mStaticAttr[i].setVisible(true);
+						mAttrs[i].setVisible( true );
 						mStaticAttr[i].spriteName = sprName.Key;
 						mAttrs[i].Value = sprName.Value;
 						++i;
 					}
 				}
+				mAttr1Bg.setVisible(true);
 				
-				// Unlike the other overload, unused slots are hidden here and filled ones are not
-				// re-shown.
+				// Unlike the other overload, unused slots are hidden here.
 				while( i < mStaticAttr.Length ){
 					mStaticAttr[i].setVisible(false);
 					++i;

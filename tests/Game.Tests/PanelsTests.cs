@@ -203,6 +203,10 @@ public class PanelsTests
             Assert.Null(run.Find(R + "mStaticAttr0"));
             Assert.Equal("attr_str 12", run.Sprite(R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
             Assert.Equal("fox_big_left", run.Sprite(R + "mFrames1"));
+
+            card.SetAttr(Pet());
+            Assert.Equal("attr_str 12 attr_dex 7", run.Sprite(R + "mStaticAttr0") + " " + run.Text(R + "mAttr1") + " " + run.Sprite(R + "mStaticAttr1") + " " + run.Text(R + "mAttr2"));
+            Assert.NotNull(run.Find(R + "mAttr1Bg"));
         }
     }
 
