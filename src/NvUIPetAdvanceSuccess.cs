@@ -55,22 +55,23 @@ public class NvUIPetAdvanceSuccess : NvUIBase
             {
                 var attrList = NvGlobalFunc.GetPetAttrsList(toChr, true);
                 int idx = 0;
-                // Labels that are null are skipped and the attribute is not shown, so the index
-                // only moves past filled labels.
+                // Labels that are null are skipped and the attribute is not shown.
                 foreach (var attr in attrList.Values)
                 {
                     if (idx < mLabelAttr.Length && mLabelAttr[idx] != null)
                     {
                         mLabelAttr[idx].text = attr.attrname + attr.attrvalue;
-                        idx++;
                     }
+                    idx++;
                 }
 
-                // Clears labels left over from a pet that had more attributes; every label in this
-                // tail must not be null.
+                // Clears labels left over from a pet that had more attributes.
                 for (; idx < mLabelAttr.Length; idx++)
                 {
-                    mLabelAttr[idx].text = string.Empty;
+                    if (mLabelAttr[idx] != null)
+                    {
+                        mLabelAttr[idx].text = string.Empty;
+                    }
                 }
             }
 

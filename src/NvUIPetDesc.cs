@@ -149,15 +149,17 @@ public class NvUIPetDesc : NvUIBase
                 if (idx < mLabelAttr.Length && mLabelAttr[idx] != null)
                 {
                     mLabelAttr[idx].text = cnvText + attr.attrname + attr.attrvalue;
-                    idx++;
                 }
+                idx++;
             }
             
-            // Clears the remaining labels, so a pet with fewer attributes leaves no stale text;
-            // these entries must not be null.
+            // Clears the remaining labels, so a pet with fewer attributes leaves no stale text.
             for (; idx < mLabelAttr.Length; idx++)
             {
-                mLabelAttr[idx].text = string.Empty;
+                if (mLabelAttr[idx] != null)
+                {
+                    mLabelAttr[idx].text = string.Empty;
+                }
             }
         }
     }

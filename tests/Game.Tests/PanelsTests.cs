@@ -90,7 +90,7 @@ public class PanelsTests
     }
 
     [Fact]
-    public void PetDescShowsThePetAndANullPetBlanksIt()
+    public void PetDescShowsThePetPastAMissingLabelAndANullPetBlanksIt()
     {
         using (GameRun run = new GameRun())
         {
@@ -105,11 +105,15 @@ public class PanelsTests
 
             panel.SetDesc(null);
             Assert.Equal("", run.Text(R + "mLabelName") + run.Text(R + "mLabelSealPower") + run.Text(R + "Attr1"));
+
+            panel.mLabelAttr[1] = null;
+            panel.SetDesc(Pet());
+            Assert.Equal("[ffffff]DEX 7", run.Text(R + "Attr5"));
         }
     }
 
     [Fact]
-    public void PetAdvanceSuccessShowsTheNewPetThenCloses()
+    public void PetAdvanceSuccessShowsTheNewPetPastAMissingLabelThenCloses()
     {
         using (GameRun run = new GameRun())
         {
@@ -122,6 +126,11 @@ public class PanelsTests
             Assert.Equal("middle", run.Find(R + "mImgProtraitRankTo").GetComponent<UISprite>().spriteName);
             Assert.Equal("STR 12", run.Text(R + "Attr1"));
             Assert.Equal("WIZ 0", run.Text(R + "Attr2"));
+            panel.mLabelAttr[1] = null;
+            NvFormingProxy.FormingCharacter pet = Pet();
+            pet.dex = 9;
+            panel.Play(pet);
+            Assert.Equal("DEX 9", run.Text(R + "Attr5"));
             run.Click(R + "CloseButton");
             Assert.Null(run.Find("PetAdvanceSuccess"));
         }
