@@ -113,9 +113,9 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
 
     void OnApplicationPause(bool bPause) {
         if(bPause) {
-            // Marks the next item-use close callback to be skipped once, so a reward view is not
-            // opened after the app is paused.
-            isFromInterrupt = true;
+            // With a use pending, marks the next item-use close callback to be skipped once, so a
+            // reward view is not opened after the app is paused.
+            isFromInterrupt = isUsing;
             CloseSubUIWhenMsgOpened();
         }
     }
@@ -650,6 +650,7 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
     {
         if(isFromInterrupt) {
             isFromInterrupt = false;
+            isUsing = false;
             return;
         }
         // Only the first reward is shown in the single-use view.
@@ -668,6 +669,7 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
     {
         if(isFromInterrupt) {
             isFromInterrupt = false;
+            isUsing = false;
             return;
         }
         mRewardNum = 0;

@@ -115,6 +115,29 @@ public class ItemBagTests
     }
 
     [Fact]
+    public void UseAfterAPauseShowsItsRewardAndAUsePendingOverAPauseLeavesUseWorking()
+    {
+        using (GameRun run = OpenBag())
+        {
+            GameObject page = run.Find(Page + "ItemBagList").transform.parent.gameObject;
+            page.SendMessage("OnApplicationPause", true);
+            page.SendMessage("OnApplicationPause", false);
+            run.Click(Page + "ItemBagList/ItemBagSlot5");
+            run.Click(Buttons + "UseButton");
+            Assert.Equal("Healing Salve", run.Text(Use + "ItemName"));
+            run.Click(Use + "ItemUseOk");
+
+            run.Click(Page + "ItemBagList/ItemBagSlot5");
+            run.Find(Buttons + "UseButton").SendMessage("OnClick", null);
+            page.SendMessage("OnApplicationPause", true);
+            run.Run(1f);
+            Assert.False(Shown(run, Use + "ItemName"));
+            run.Click(Buttons + "UseButton");
+            Assert.Equal("Healing Salve", run.Text(Use + "ItemName"));
+        }
+    }
+
+    [Fact]
     public void UseAllAsksThenUsesTheWholeStack()
     {
         using (GameRun run = OpenBag())
