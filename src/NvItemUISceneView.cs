@@ -505,6 +505,7 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
 
 	public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, object userObj)
 	{
+        isUsing = false;
         Unlock();
     }
 
