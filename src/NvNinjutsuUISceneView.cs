@@ -2276,9 +2276,15 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
 
     private void CloseSubUIWhenMsgOpened()
     {
-        mNinjutsuStrengthDlg.CloseView();
+        if (mNinjutsuStrengthDlg != null)
+        {
+            mNinjutsuStrengthDlg.CloseView();
+        }
         isPopUpStrengthenDlg = false;
-        mCraftSellDlg.setVisible(false);
+        if (mCraftSellDlg != null)
+        {
+            mCraftSellDlg.setVisible(false);
+        }
         Unlock();
     }
 
