@@ -1311,6 +1311,7 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
         {
             mNinjutsuStrengthDlg.LockStatus(false);
             mNinjutsuStrengthDlg.CloseView();
+            isPopUpStrengthenDlg = false;
         }
     }
     
