@@ -77,10 +77,9 @@ public class NvUILineageSuccess : NvUIBase
     {
         if (!mPlaying)
         {
-            mPlaying = true;
-
             if (fromChr != null && toChr != null && fromChr != toChr)
             {
+                mPlaying = true;
                 mFromChr = fromChr;
                 mToChr = toChr;
                 // Event handlers are subscribed only the first time, so replays do not add
