@@ -263,7 +263,7 @@ public class NvUILineageSuccess : NvUIBase
             else if (mState == 2)
             {
                 Hashtable ht = iTween.Hash(
-                    "from", 0, 
+                    "from", mCurrentVal, 
 					"to", mToChr.exp, 
 					"time", 0.2f,
                     "easetype", iTween.EaseType.linear,
