@@ -382,8 +382,8 @@ public class NvUILineageSuccess : NvUIBase
     }
 
     /// <summary>
-    /// Stops the tweens on both bars and every attribute animation so that no callback arrives
-    /// after closing.
+    /// Stops the bars' tween, which runs on the panel's own object, and every attribute animation
+    /// so that no callback arrives after closing.
     /// </summary>
     public void OnClose()
     {
@@ -399,7 +399,7 @@ public class NvUILineageSuccess : NvUIBase
         setVisible(false);
         mPlaying = false;
 
-        iTween itw = mPBExp.GetComponent<iTween>();
+        iTween itw = GetComponent<iTween>();
         if (itw != null)
         {
             Destroy(itw);
