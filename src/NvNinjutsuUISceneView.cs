@@ -1311,6 +1311,7 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
         {
             mNinjutsuStrengthDlg.LockStatus(false);
             mNinjutsuStrengthDlg.CloseView();
+            isPopUpStrengthenDlg = false;
         }
     }
     
@@ -2276,9 +2277,15 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
 
     private void CloseSubUIWhenMsgOpened()
     {
-        mNinjutsuStrengthDlg.CloseView();
+        if (mNinjutsuStrengthDlg != null)
+        {
+            mNinjutsuStrengthDlg.CloseView();
+        }
         isPopUpStrengthenDlg = false;
-        mCraftSellDlg.setVisible(false);
+        if (mCraftSellDlg != null)
+        {
+            mCraftSellDlg.setVisible(false);
+        }
         Unlock();
     }
 

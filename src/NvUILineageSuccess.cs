@@ -77,10 +77,9 @@ public class NvUILineageSuccess : NvUIBase
     {
         if (!mPlaying)
         {
-            mPlaying = true;
-
             if (fromChr != null && toChr != null && fromChr != toChr)
             {
+                mPlaying = true;
                 mFromChr = fromChr;
                 mToChr = toChr;
                 // Event handlers are subscribed only the first time, so replays do not add
@@ -264,7 +263,7 @@ public class NvUILineageSuccess : NvUIBase
             else if (mState == 2)
             {
                 Hashtable ht = iTween.Hash(
-                    "from", 0, 
+                    "from", mCurrentVal, 
 					"to", mToChr.exp, 
 					"time", 0.2f,
                     "easetype", iTween.EaseType.linear,
@@ -383,8 +382,8 @@ public class NvUILineageSuccess : NvUIBase
     }
 
     /// <summary>
-    /// Stops the tweens on both bars and every attribute animation so that no callback arrives
-    /// after closing.
+    /// Stops the bars' tween, which runs on the panel's own object, and every attribute animation
+    /// so that no callback arrives after closing.
     /// </summary>
     public void OnClose()
     {
@@ -400,7 +399,7 @@ public class NvUILineageSuccess : NvUIBase
         setVisible(false);
         mPlaying = false;
 
-        iTween itw = mPBExp.GetComponent<iTween>();
+        iTween itw = GetComponent<iTween>();
         if (itw != null)
         {
             Destroy(itw);
