@@ -176,7 +176,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
             ScrollUseAniInit();
 
             // The dialogs are created on every open and attached to the system UI camera. Their
-            // own UIPanel is removed, and OnDlgClose destroys them.
+            // own UIPanel is removed, and closing destroys them.
             GameObject itemSellDlgObject = Utility.Instantiate(mItemSellDlgPrefab) as GameObject;
             itemSellDlgObject.name = mItemSellDlgPrefab.name;
             if (itemSellDlgObject.GetComponent<UIPanel>() != null)
@@ -220,8 +220,8 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
         }
         else
         {
-            // Closing only hides the dialogs and empties the list. OnDlgClose is the path that
-            // destroys them and drops the list reference.
+            // Closing destroys the dialogs and empties the list. OnDlgClose also drops the list
+            // reference.
             unregisterProxy();
             if (mScrollBagList != null)
             {
@@ -233,11 +233,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
             }
             if (mItemSellDlg != null)
             {
-                mItemSellDlg.setVisible(false);
+                Destroy(mItemSellDlg.gameObject);
             }
             if (mEquipSmithDialog != null)
             {
-                mEquipSmithDialog.setVisible(false);
+                Destroy(mEquipSmithDialog.gameObject);
             }
             gameObject.SetActive(false);
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -160,6 +161,8 @@ public class ScrollCraftTests
             run.RunUntil(() => run.Find(Forge + "Material2/Num") != null);
             Assert.Equal("scroll_400001 2", Slot(run, Forge, 0));
             Assert.Equal("[ff0000]0[-]/1", run.Text(Forge + "Material2/Num"));
+            // Only the open forge's sell and result dialogs are left, none of the earlier opens.
+            Assert.Equal(2, run.Find("NvCommonUIManager/SystemUICamera").transform.Cast<Transform>().Count(t => t.name == "ItemSellDlg" || t.name == "EquipSmithDialog"));
         }
     }
 }
