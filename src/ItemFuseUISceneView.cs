@@ -652,6 +652,11 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	
 	public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, object userObj)
 	{
+		if(msgId == (uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_FUSE)
+		{
+			IsinFush = false;
+			mScrollBagList.DraggableCameraEnable(true);
+		}
 		Unlock();
 	}
 	

@@ -755,10 +755,15 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     }
 
     /// <summary>
-    /// Any failure unlocks the screen, so it is not left blocked.
+    /// Any failure unlocks the screen, so it is not left blocked; a failed craft may be tried again.
     /// </summary>
     public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, object userObj)
     {
+        if ((NetworkUtils.ENetworkCmd)msgId == NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_CRAFT)
+        {
+            IsinCompound = false;
+            mScrollBagList.DraggableCameraEnable(true);
+        }
         Unlock();
     }
 

@@ -698,6 +698,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
 
     public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, System.Object userObj)
     {
+        if ((NetworkUtils.ENetworkCmd)msgId == NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_EQUIP)
+        {
+            IsinEnchant = false;
+            mScrollBagList.DraggableCameraEnable(true);
+        }
         Unlock();
     }
     #endregion

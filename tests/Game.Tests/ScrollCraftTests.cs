@@ -165,4 +165,28 @@ public class ScrollCraftTests
             Assert.Equal(2, run.Find("NvCommonUIManager/SystemUICamera").transform.Cast<Transform>().Count(t => t.name == "ItemSellDlg" || t.name == "EquipSmithDialog"));
         }
     }
+
+    [Fact]
+    public void ACraftThatFailedOnTheNetworkCanBeTriedAgain()
+    {
+        string[][] pages =
+        {
+            new[] { "ForgeTab", Forge, "EnchantButton", "EquipSmithDialog/Lines" },
+            new[] { "CompoundTab", Compound, "CompoundButton", "CraftCompoundDialog/Lines" },
+            new[] { "FuseTab", Fuse, "EnchantButton", "ItemUseMessage/ItemName" },
+        };
+        foreach (string[] page in pages)
+        {
+            using (GameRun run = OpenTab(page[0], page[1]))
+            {
+                string server = PlayerPrefs.GetString("ServerUrl");
+                PlayerPrefs.SetString("ServerUrl", "http://127.0.0.1:9/");
+                run.Click(page[1] + Buttons + page[2]);
+                Assert.Contains("failed", run.Log);
+                PlayerPrefs.SetString("ServerUrl", server);
+                run.Click(page[1] + Buttons + page[2]);
+                run.RunUntil(() => run.Find(System + page[3]) != null);
+            }
+        }
+    }
 }
