@@ -491,7 +491,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			else if(mCharaScrollUseProxy != null)
 			{
 				// Dragging the list stays off until the forge animation finishes in
-				// OnForgeAniFinish.
+				// OnForgeAniFinish, or until the request fails.
 				mScrollBagList.DraggableCameraEnable(false);
 				IsinFush = true;
 				mCharaScrollUseProxy.RequestCharaScrollUse(mCurrentScrollData.scroll_id,mCurrentScrollData.scroll_type);
@@ -541,6 +541,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			else
 			{
 				IsinFush = false;
+				mScrollBagList.DraggableCameraEnable(true);
 				Unlock();
 			}
 			break;

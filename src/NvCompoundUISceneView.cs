@@ -661,6 +661,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                 else
                 {
                     IsinCompound = false;
+                    mScrollBagList.DraggableCameraEnable(true);
                     Unlock();
                 }
                 break;

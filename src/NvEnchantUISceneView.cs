@@ -528,7 +528,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                 if (mCharaScrollUseProxy != null)
                 {
                     // Dragging stays disabled until the forge animation finishes; OnForgeAniFinish
-                    // turns it back on.
+                    // turns it back on, or a failed request does.
                     mScrollBagList.DraggableCameraEnable(false);
                     IsinEnchant = true;
                     mCharaScrollUseProxy.RequestCharaScrollUse(mCurrentScrollData.scroll_id, mCurrentScrollData.scroll_type);
@@ -583,6 +583,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                     else
                     {
                         IsinEnchant = false;
+                        mScrollBagList.DraggableCameraEnable(true);
                         Unlock();
                     }
                 }
