@@ -1250,8 +1250,8 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		}
 	}
 	/// <summary>
-	/// Each used material icon flies to the target icon over 0.4 s; every tween calls
-	/// ScrollUseAniFinish, so with several materials the finish step runs once per tween.
+	/// Each used material icon flies to the target icon over 0.4 s; every tween names
+	/// ScrollUseAniFinish, but the first to finish hides all the icons, which stops the rest.
 	/// </summary>
 	private void ScrollUseAniFunction()
 	{

@@ -1476,8 +1476,8 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         TweenPosition[] materialPos = new TweenPosition[mMaterialTypeNumber];
         for (int i = 0; i < mMaterialTypeNumber; i++)
         {
-            // One finish callback is attached per moving material, so ScrollUseAniFinish runs once
-            // for each of them. The shake and merge scene are therefore started once per material.
+            // Every moving material names ScrollUseAniFinish, but the first to finish hides them all
+            // (ScrollUseAniInit), which stops the others, so the shake and merge scene start once.
             materialPos[i] = TweenPosition.Begin(mMaterAniBase[i].gameObject, 0.4f, mCraftImg.transform.localPosition);
             materialPos[i].style = UITweener.Style.Once;
             materialPos[i].eventReceiver = this.gameObject;

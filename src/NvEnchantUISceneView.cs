@@ -1363,7 +1363,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
         for (int i = 0; i < mMaterialTypeNumber; i++)
         {
             // Each material image moves to the target icon over 0.4 s. Every tween names
-            // ScrollUseAniFinish, so that method runs once for each material tween.
+            // ScrollUseAniFinish; the first to finish hides all the images, which stops the rest.
             myTween[i] = TweenPosition.Begin(mMaterialAniImg[i].gameObject, 0.4f, mEquipImg.transform.localPosition);
             myTween[i].style = UITweener.Style.Once;
             myTween[i].eventReceiver = this.gameObject;
