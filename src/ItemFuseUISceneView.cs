@@ -491,7 +491,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			else if(mCharaScrollUseProxy != null)
 			{
 				// Dragging the list stays off until the forge animation finishes in
-				// OnForgeAniFinish.
+				// OnForgeAniFinish, or until the request fails.
 				mScrollBagList.DraggableCameraEnable(false);
 				IsinFush = true;
 				mCharaScrollUseProxy.RequestCharaScrollUse(mCurrentScrollData.scroll_id,mCurrentScrollData.scroll_type);
@@ -541,6 +541,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			else
 			{
 				IsinFush = false;
+				mScrollBagList.DraggableCameraEnable(true);
 				Unlock();
 			}
 			break;
@@ -652,6 +653,11 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	
 	public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, object userObj)
 	{
+		if(msgId == (uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_FUSE)
+		{
+			IsinFush = false;
+			mScrollBagList.DraggableCameraEnable(true);
+		}
 		Unlock();
 	}
 	
@@ -1244,8 +1250,8 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		}
 	}
 	/// <summary>
-	/// Each used material icon flies to the target icon over 0.4 s; every tween calls
-	/// ScrollUseAniFinish, so with several materials the finish step runs once per tween.
+	/// Each used material icon flies to the target icon over 0.4 s; every tween names
+	/// ScrollUseAniFinish, but the first to finish hides all the icons, which stops the rest.
 	/// </summary>
 	private void ScrollUseAniFunction()
 	{

@@ -176,7 +176,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
             ScrollUseAniInit();
 
             // The dialogs are created on every open and attached to the system UI camera. Their
-            // own UIPanel is removed, and OnDlgClose destroys them.
+            // own UIPanel is removed, and closing destroys them.
             GameObject itemSellDlgObject = Utility.Instantiate(mItemSellDlgPrefab) as GameObject;
             itemSellDlgObject.name = mItemSellDlgPrefab.name;
             if (itemSellDlgObject.GetComponent<UIPanel>() != null)
@@ -220,8 +220,8 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
         }
         else
         {
-            // Closing only hides the dialogs and empties the list. OnDlgClose is the path that
-            // destroys them and drops the list reference.
+            // Closing destroys the dialogs and empties the list. OnDlgClose also drops the list
+            // reference.
             unregisterProxy();
             if (mScrollBagList != null)
             {
@@ -233,11 +233,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
             }
             if (mItemSellDlg != null)
             {
-                mItemSellDlg.setVisible(false);
+                Destroy(mItemSellDlg.gameObject);
             }
             if (mEquipSmithDialog != null)
             {
-                mEquipSmithDialog.setVisible(false);
+                Destroy(mEquipSmithDialog.gameObject);
             }
             gameObject.SetActive(false);
         }
@@ -528,7 +528,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                 if (mCharaScrollUseProxy != null)
                 {
                     // Dragging stays disabled until the forge animation finishes; OnForgeAniFinish
-                    // turns it back on.
+                    // turns it back on, or a failed request does.
                     mScrollBagList.DraggableCameraEnable(false);
                     IsinEnchant = true;
                     mCharaScrollUseProxy.RequestCharaScrollUse(mCurrentScrollData.scroll_id, mCurrentScrollData.scroll_type);
@@ -583,6 +583,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                     else
                     {
                         IsinEnchant = false;
+                        mScrollBagList.DraggableCameraEnable(true);
                         Unlock();
                     }
                 }
@@ -698,6 +699,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
 
     public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, System.Object userObj)
     {
+        if ((NetworkUtils.ENetworkCmd)msgId == NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_EQUIP)
+        {
+            IsinEnchant = false;
+            mScrollBagList.DraggableCameraEnable(true);
+        }
         Unlock();
     }
     #endregion
@@ -1357,7 +1363,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
         for (int i = 0; i < mMaterialTypeNumber; i++)
         {
             // Each material image moves to the target icon over 0.4 s. Every tween names
-            // ScrollUseAniFinish, so that method runs once for each material tween.
+            // ScrollUseAniFinish; the first to finish hides all the images, which stops the rest.
             myTween[i] = TweenPosition.Begin(mMaterialAniImg[i].gameObject, 0.4f, mEquipImg.transform.localPosition);
             myTween[i].style = UITweener.Style.Once;
             myTween[i].eventReceiver = this.gameObject;

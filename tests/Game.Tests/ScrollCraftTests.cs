@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -160,6 +161,32 @@ public class ScrollCraftTests
             run.RunUntil(() => run.Find(Forge + "Material2/Num") != null);
             Assert.Equal("scroll_400001 2", Slot(run, Forge, 0));
             Assert.Equal("[ff0000]0[-]/1", run.Text(Forge + "Material2/Num"));
+            // Only the open forge's sell and result dialogs are left, none of the earlier opens.
+            Assert.Equal(2, run.Find("NvCommonUIManager/SystemUICamera").transform.Cast<Transform>().Count(t => t.name == "ItemSellDlg" || t.name == "EquipSmithDialog"));
+        }
+    }
+
+    [Fact]
+    public void ACraftThatFailedOnTheNetworkCanBeTriedAgain()
+    {
+        string[][] pages =
+        {
+            new[] { "ForgeTab", Forge, "EnchantButton", "EquipSmithDialog/Lines" },
+            new[] { "CompoundTab", Compound, "CompoundButton", "CraftCompoundDialog/Lines" },
+            new[] { "FuseTab", Fuse, "EnchantButton", "ItemUseMessage/ItemName" },
+        };
+        foreach (string[] page in pages)
+        {
+            using (GameRun run = OpenTab(page[0], page[1]))
+            {
+                string server = PlayerPrefs.GetString("ServerUrl");
+                PlayerPrefs.SetString("ServerUrl", "http://127.0.0.1:9/");
+                run.Click(page[1] + Buttons + page[2]);
+                Assert.Contains("failed", run.Log);
+                PlayerPrefs.SetString("ServerUrl", server);
+                run.Click(page[1] + Buttons + page[2]);
+                run.RunUntil(() => run.Find(System + page[3]) != null);
+            }
         }
     }
 }
