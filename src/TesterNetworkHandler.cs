@@ -19,7 +19,7 @@ public class TesterNetworkHandler : MonoBehaviour
         arg.addField("token_secret", "DUMMY");
 
         // Login-style request with fixed test values. OnOk chains the next call.
-        NvNetworkHandler.getInstance().postCommandSafe(10000u, arg, OnOk, OnError);
+        NvNetworkHandler.getInstance().postCommandSafe((uint)ENetworkCmd.eNC_MSG_CREATE_SESSION, arg, OnOk, OnError);
     }
 
     private void OnOk(uint msgId, System.Object obj, System.Object userObj)
@@ -29,17 +29,17 @@ public class TesterNetworkHandler : MonoBehaviour
         MsgBase resp = obj as MsgBase;
         Utility.DebugLog("msg.success = "+resp.success);
 
-        // Starts from the preset argument for command 20002. modifyField only logs an error if
+        // Starts from the preset argument for the explore-dungeon command. modifyField only logs an error if
         // dungeon_id is not already present there.
-        NetworkArgument arg  = NvNetworkHandler.getInstance().queryNetworkArgument(20002u);
+        NetworkArgument arg  = NvNetworkHandler.getInstance().queryNetworkArgument((uint)ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON);
         arg.modifyField("dungeon_id", "610102");
         // addField is a no-op if user_id already exists, so a preset value wins over "2007".
         arg.addField("user_id", "2007");
-        NvNetworkHandler.getInstance().postCommand(20002u, arg, OnOk1, OnError1);
+        NvNetworkHandler.getInstance().postCommand((uint)ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON, arg, OnDungeonOk, OnDungeonError);
 
     }
 
-    private void OnOk1(uint msgId, System.Object obj, System.Object userObj)
+    private void OnDungeonOk(uint msgId, System.Object obj, System.Object userObj)
     {
         Utility.DebugLog("TEST =======> SUCCESS!!!!!!!!!");
         MsgBase resp = obj as MsgBase;
@@ -56,7 +56,7 @@ public class TesterNetworkHandler : MonoBehaviour
     {
     }
 
-    private void OnError1(uint msgId, string strError, System.Object userObj)
+    private void OnDungeonError(uint msgId, string strError, System.Object userObj)
     {
     }
 }
