@@ -515,7 +515,7 @@ public class NvPlayer : MonoBehaviour {
             // Seconds until the next point, using the same example: 280 - (650 % 300) = 280 - 50 =
             // 230. The result is clamped to 0..recover_interval_pvp, so the +20 margin can never
             // push it below 0.
-            m_PvpLeftTime = Mathf.Clamp(CostSettings.recover_interval_pvp - (int.Parse(Utility.ConvertToUnixTimestamp(System.DateTime.Now).ToString()) - last_restore_time_pvp) % RecoverInterPvp, 0, CostSettings.recover_interval_pvp);;
+            m_PvpLeftTime = Mathf.Clamp(CostSettings.recover_interval_pvp - (int.Parse(Utility.ConvertToUnixTimestamp(System.DateTime.Now).ToString()) - last_restore_time_pvp) % RecoverInterPvp, 0, CostSettings.recover_interval_pvp);
 
             // Same rule as for PvP, using server_energy, last_pve and the PvE settings.
             if (this.energy <= MaxEnergyPve)
