@@ -5,17 +5,17 @@ public static class NvNGUIExtension{
 	/// <summary>
 	/// Depth is kept as local z divided by 300, so depth 2 gives z 600.
 	/// </summary>
-	private static readonly float DEPTH_FACTORY = 300.0f;
+	private static readonly float DEPTH_FACTOR = 300.0f;
 	
-	public static float DepthOffset(this UIAnchor achor)
+	public static float DepthOffset(this UIAnchor anchor)
 	{
-		return achor.transform.localPosition.z/DEPTH_FACTORY;
+		return anchor.transform.localPosition.z/DEPTH_FACTOR;
 	}
 	
-	public static void SetDepthOffset(this UIAnchor achor,float newDepth)
+	public static void SetDepthOffset(this UIAnchor anchor,float newDepth)
 	{
-		achor.transform.localPosition = new Vector3(achor.transform.localPosition.x,
-				achor.transform.localPosition.y,
-				newDepth*DEPTH_FACTORY);
+		anchor.transform.localPosition = new Vector3(anchor.transform.localPosition.x,
+				anchor.transform.localPosition.y,
+				newDepth*DEPTH_FACTOR);
 	}
 }
