@@ -31,16 +31,16 @@ public class NvImgNumber : NvUIBase
 
             // Splits the value into seven decimal digits, most significant first. Example: 4025
             // gives 0,0,0,4,0,2,5.
-            int[] t = new int[7];
+            int[] digits = new int[7];
             // Values of 10,000,000 or more leave a number above 9 here, so the first sprite name
             // gets two characters.
-            t[0] = (this._mNumber / 1000000); // le
-            t[1] = ((this._mNumber / 100000) % 10);
-            t[2] = ((this._mNumber / 10000) % 10);
-            t[3] = ((this._mNumber / 1000) % 10);
-            t[4] = ((this._mNumber / 100) % 10);
-            t[5] = ((this._mNumber / 10) % 10);
-            t[6] = (this._mNumber % 10); // ri
+            digits[0] = (this._mNumber / 1000000); // le
+            digits[1] = ((this._mNumber / 100000) % 10);
+            digits[2] = ((this._mNumber / 10000) % 10);
+            digits[3] = ((this._mNumber / 1000) % 10);
+            digits[4] = ((this._mNumber / 100) % 10);
+            digits[5] = ((this._mNumber / 10) % 10);
+            digits[6] = (this._mNumber % 10); // ri
             //Turn on all
             for (int i = 0; i < this.mImgNumber.Count; i++)
             {
@@ -51,69 +51,69 @@ public class NvImgNumber : NvUIBase
             // 4025 uses slots 0 to 3 and hides 4 to 6.
             if (this.pivot == ANCHOR.Left)
             {
-                if (t[0] > 0) // 1 _ _ _ _ _ _
+                if (digits[0] > 0) // 1 _ _ _ _ _ _
                 {
-                    this.mImgNumber[0].spriteName = "" + t[0]; // le
-                    this.mImgNumber[1].spriteName = "" + t[1];
-                    this.mImgNumber[2].spriteName = "" + t[2];
-                    this.mImgNumber[3].spriteName = "" + t[3];
-                    this.mImgNumber[4].spriteName = "" + t[4];
-                    this.mImgNumber[5].spriteName = "" + t[5];
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[0].spriteName = "" + digits[0]; // le
+                    this.mImgNumber[1].spriteName = "" + digits[1];
+                    this.mImgNumber[2].spriteName = "" + digits[2];
+                    this.mImgNumber[3].spriteName = "" + digits[3];
+                    this.mImgNumber[4].spriteName = "" + digits[4];
+                    this.mImgNumber[5].spriteName = "" + digits[5];
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
-                else if (t[0] == 0 && t[1] > 0) // 2 _ _ _ _ _
+                else if (digits[0] == 0 && digits[1] > 0) // 2 _ _ _ _ _
                 {
-                    this.mImgNumber[0].spriteName = "" + t[1]; // le
-                    this.mImgNumber[1].spriteName = "" + t[2];
-                    this.mImgNumber[2].spriteName = "" + t[3];
-                    this.mImgNumber[3].spriteName = "" + t[4];
-                    this.mImgNumber[4].spriteName = "" + t[5];
-                    this.mImgNumber[5].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[0].spriteName = "" + digits[1]; // le
+                    this.mImgNumber[1].spriteName = "" + digits[2];
+                    this.mImgNumber[2].spriteName = "" + digits[3];
+                    this.mImgNumber[3].spriteName = "" + digits[4];
+                    this.mImgNumber[4].spriteName = "" + digits[5];
+                    this.mImgNumber[5].spriteName = "" + digits[6]; // ri
                     this.mImgNumber[6].setVisible(false);
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] > 0) // 3 _ _ _ _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] > 0) // 3 _ _ _ _
                 {
-                    this.mImgNumber[0].spriteName = "" + t[2]; // le
-                    this.mImgNumber[1].spriteName = "" + t[3];
-                    this.mImgNumber[2].spriteName = "" + t[4];
-                    this.mImgNumber[3].spriteName = "" + t[5];
-                    this.mImgNumber[4].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[0].spriteName = "" + digits[2]; // le
+                    this.mImgNumber[1].spriteName = "" + digits[3];
+                    this.mImgNumber[2].spriteName = "" + digits[4];
+                    this.mImgNumber[3].spriteName = "" + digits[5];
+                    this.mImgNumber[4].spriteName = "" + digits[6]; // ri
                     this.mImgNumber[5].setVisible(false);
                     this.mImgNumber[6].setVisible(false);
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] > 0) // 4 _ _ _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] > 0) // 4 _ _ _
                 {
-                    this.mImgNumber[0].spriteName = "" + t[3]; // le
-                    this.mImgNumber[1].spriteName = "" + t[4];
-                    this.mImgNumber[2].spriteName = "" + t[5];
-                    this.mImgNumber[3].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[0].spriteName = "" + digits[3]; // le
+                    this.mImgNumber[1].spriteName = "" + digits[4];
+                    this.mImgNumber[2].spriteName = "" + digits[5];
+                    this.mImgNumber[3].spriteName = "" + digits[6]; // ri
                     this.mImgNumber[4].setVisible(false);
                     this.mImgNumber[5].setVisible(false);
                     this.mImgNumber[6].setVisible(false);
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] == 0 && t[4] > 0) // 5 _ _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] == 0 && digits[4] > 0) // 5 _ _
                 {
-                    this.mImgNumber[0].spriteName = "" + t[4]; // le
-                    this.mImgNumber[1].spriteName = "" + t[5];
-                    this.mImgNumber[2].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[0].spriteName = "" + digits[4]; // le
+                    this.mImgNumber[1].spriteName = "" + digits[5];
+                    this.mImgNumber[2].spriteName = "" + digits[6]; // ri
                     this.mImgNumber[3].setVisible(false);
                     this.mImgNumber[4].setVisible(false);
                     this.mImgNumber[5].setVisible(false);
                     this.mImgNumber[6].setVisible(false);
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] == 0 && t[4] == 0 && t[5] > 0) // 6 _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] == 0 && digits[4] == 0 && digits[5] > 0) // 6 _
                 {
-                    this.mImgNumber[0].spriteName = "" + t[5]; // le
-                    this.mImgNumber[1].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[0].spriteName = "" + digits[5]; // le
+                    this.mImgNumber[1].spriteName = "" + digits[6]; // ri
                     this.mImgNumber[2].setVisible(false);
                     this.mImgNumber[3].setVisible(false);
                     this.mImgNumber[4].setVisible(false);
                     this.mImgNumber[5].setVisible(false);
                     this.mImgNumber[6].setVisible(false);
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] == 0 && t[4] == 0 && t[5] == 0 && t[6] >= 0) // 7
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] == 0 && digits[4] == 0 && digits[5] == 0 && digits[6] >= 0) // 7
                 {
-                    this.mImgNumber[0].spriteName = "" + t[6]; // le
+                    this.mImgNumber[0].spriteName = "" + digits[6]; // le
                     this.mImgNumber[1].setVisible(false);
                     this.mImgNumber[2].setVisible(false);
                     this.mImgNumber[3].setVisible(false);
@@ -125,67 +125,67 @@ public class NvImgNumber : NvUIBase
             // go left
             else if (this.pivot == ANCHOR.Right)
             {
-                if (t[0] > 0 ) // 1 _ _ _ _ _ _
+                if (digits[0] > 0 ) // 1 _ _ _ _ _ _
                 {
-                    this.mImgNumber[0].spriteName = "" + t[0]; // le
-                    this.mImgNumber[1].spriteName = "" + t[1];
-                    this.mImgNumber[2].spriteName = "" + t[2];
-                    this.mImgNumber[3].spriteName = "" + t[3];
-                    this.mImgNumber[4].spriteName = "" + t[4];
-                    this.mImgNumber[5].spriteName = "" + t[5];
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[0].spriteName = "" + digits[0]; // le
+                    this.mImgNumber[1].spriteName = "" + digits[1];
+                    this.mImgNumber[2].spriteName = "" + digits[2];
+                    this.mImgNumber[3].spriteName = "" + digits[3];
+                    this.mImgNumber[4].spriteName = "" + digits[4];
+                    this.mImgNumber[5].spriteName = "" + digits[5];
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
-                else if (t[0] == 0 && t[1] > 0) // 2 _ _ _ _ _
+                else if (digits[0] == 0 && digits[1] > 0) // 2 _ _ _ _ _
                 {
                     this.mImgNumber[0].setVisible(false);
-                    this.mImgNumber[1].spriteName = "" + t[1]; // le
-                    this.mImgNumber[2].spriteName = "" + t[2];
-                    this.mImgNumber[3].spriteName = "" + t[3];
-                    this.mImgNumber[4].spriteName = "" + t[4];
-                    this.mImgNumber[5].spriteName = "" + t[5];
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[1].spriteName = "" + digits[1]; // le
+                    this.mImgNumber[2].spriteName = "" + digits[2];
+                    this.mImgNumber[3].spriteName = "" + digits[3];
+                    this.mImgNumber[4].spriteName = "" + digits[4];
+                    this.mImgNumber[5].spriteName = "" + digits[5];
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] > 0) // 3 _ _ _ _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] > 0) // 3 _ _ _ _
                 {
                     this.mImgNumber[0].setVisible(false);
                     this.mImgNumber[1].setVisible(false);
-                    this.mImgNumber[2].spriteName = "" + t[2]; // le
-                    this.mImgNumber[3].spriteName = "" + t[3];
-                    this.mImgNumber[4].spriteName = "" + t[4];
-                    this.mImgNumber[5].spriteName = "" + t[5];
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[2].spriteName = "" + digits[2]; // le
+                    this.mImgNumber[3].spriteName = "" + digits[3];
+                    this.mImgNumber[4].spriteName = "" + digits[4];
+                    this.mImgNumber[5].spriteName = "" + digits[5];
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] > 0) // 4 _ _ _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] > 0) // 4 _ _ _
                 {
                     this.mImgNumber[0].setVisible(false);
                     this.mImgNumber[1].setVisible(false);
                     this.mImgNumber[2].setVisible(false);
-                    this.mImgNumber[3].spriteName = "" + t[3]; // le
-                    this.mImgNumber[4].spriteName = "" + t[4];
-                    this.mImgNumber[5].spriteName = "" + t[5];
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[3].spriteName = "" + digits[3]; // le
+                    this.mImgNumber[4].spriteName = "" + digits[4];
+                    this.mImgNumber[5].spriteName = "" + digits[5];
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] == 0 && t[4] > 0) // 5 _ _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] == 0 && digits[4] > 0) // 5 _ _
                 {
                     this.mImgNumber[0].setVisible(false);
                     this.mImgNumber[1].setVisible(false);
                     this.mImgNumber[2].setVisible(false);
                     this.mImgNumber[3].setVisible(false);
-                    this.mImgNumber[4].spriteName = "" + t[4]; // le
-                    this.mImgNumber[5].spriteName = "" + t[5];
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[4].spriteName = "" + digits[4]; // le
+                    this.mImgNumber[5].spriteName = "" + digits[5];
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] == 0 && t[4] == 0 && t[5] > 0) // 6 _
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] == 0 && digits[4] == 0 && digits[5] > 0) // 6 _
                 {
                     this.mImgNumber[0].setVisible(false);
                     this.mImgNumber[1].setVisible(false);
                     this.mImgNumber[2].setVisible(false);
                     this.mImgNumber[3].setVisible(false);
                     this.mImgNumber[4].setVisible(false);
-                    this.mImgNumber[5].spriteName = "" + t[5]; // le
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[5].spriteName = "" + digits[5]; // le
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
-                else if (t[0] == 0 && t[1] == 0 && t[2] == 0 && t[3] == 0 && t[4] == 0 && t[5] == 0 && t[6] >= 0) // 7
+                else if (digits[0] == 0 && digits[1] == 0 && digits[2] == 0 && digits[3] == 0 && digits[4] == 0 && digits[5] == 0 && digits[6] >= 0) // 7
                 {
                     this.mImgNumber[0].setVisible(false);
                     this.mImgNumber[1].setVisible(false);
@@ -193,7 +193,7 @@ public class NvImgNumber : NvUIBase
                     this.mImgNumber[3].setVisible(false);
                     this.mImgNumber[4].setVisible(false);
                     this.mImgNumber[5].setVisible(false);
-                    this.mImgNumber[6].spriteName = "" + t[6]; // ri
+                    this.mImgNumber[6].spriteName = "" + digits[6]; // ri
                 }
             }
         }
