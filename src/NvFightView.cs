@@ -198,13 +198,13 @@ public class NvFightView : ViewBase {
 		
 		// step 1    处理 特效包含特效事件的情况。将 keylist 包含的特效id的效果加进来
 		List<int> keyList1 = new List<int>();
-		foreach (int id3 in efxKeyList.Keys)
+		foreach (int efxid in efxKeyList.Keys)
 		{
-			keyList1.Add(id3);
+			keyList1.Add(efxid);
 		}
-		foreach (int id2 in keyList1)
+		foreach (int efxid in keyList1)
 		{
-			EfxDesc efx = efxCtr.GetEfxDesc(id2);
+			EfxDesc efx = efxCtr.GetEfxDesc(efxid);
 			if (efx!=null)
 			{
 				foreach (NvEfxEvent eveEfx in efx.m_EventList)
@@ -1108,10 +1108,10 @@ public class NvFightView : ViewBase {
 			// entry.
 			if (item.Value.added > 0)
 			{
-				BuffDesc tmp = skillctr.GetBuffById(item.Value.added);
-				if (tmp != null)
+				BuffDesc buff = skillctr.GetBuffById(item.Value.added);
+				if (buff != null)
 				{
-					BuffInstance bufIns = new BuffInstance(result,tmp,BuffState.BF_NONE,null,null);
+					BuffInstance bufIns = new BuffInstance(result,buff,BuffState.BF_NONE,null,null);
 					
 					// buff 生效,每次确认设定buff是否生效
 					battle.ProcessBuff(bufIns);
@@ -1137,9 +1137,9 @@ public class NvFightView : ViewBase {
 		{
 			if (item.Value.removed > 0)
 			{
-				BuffDesc tmp = skillctr.GetBuffById(item.Value.removed);
+				BuffDesc buff = skillctr.GetBuffById(item.Value.removed);
 				// Unlike creation, a removal is sent on even when no descriptor matches the id.
-				BuffInstance bufIns = new BuffInstance(result,tmp,BuffState.BF_OVER,null,null);
+				BuffInstance bufIns = new BuffInstance(result,buff,BuffState.BF_OVER,null,null);
 				// 如果有的话 ,否则直接删除buff
 				// buff 生效,每次确认设定buff是否生效
 				battle.ProcessBuff(bufIns);
@@ -1271,16 +1271,16 @@ public class NvFightView : ViewBase {
 				m_BattleFirstAtkShowDlg.EventOnCloseAnimEnd -= this.BeginToDoOneAction;
 				m_BattleFirstAtkShowDlg.EventOnCloseAnimEnd += this.BeginToDoOneAction;
 				
-				bool a = m_FightController.IsMyFirstAttack();
-				m_BattleFirstAtkShowDlg.SetIsMyFirst(a);
+				bool isMyFirst = m_FightController.IsMyFirstAttack();
+				m_BattleFirstAtkShowDlg.SetIsMyFirst(isMyFirst);
 				
 				m_DialogMgr.OpenDialog("BattleFirstAttackShow",0,null);
 			});	
 		}
 		else
 		{
-			bool a = m_FightController.IsMyFirstAttack();
-			m_BattleFirstAtkShowDlg.SetIsMyFirst(a);
+			bool isMyFirst = m_FightController.IsMyFirstAttack();
+			m_BattleFirstAtkShowDlg.SetIsMyFirst(isMyFirst);
 			m_DialogMgr.OpenDialog("BattleFirstAttackShow",0,null);
 		}
 		
@@ -1809,8 +1809,8 @@ public class NvFightView : ViewBase {
 		
 		if (shake != null)
 		{
-			Vector2 tmp2 = new Vector2(dir.x,dir.y);
-			shake.Shake(tmp2,time,IsShakePhone);
+			Vector2 shakeDir = new Vector2(dir.x,dir.y);
+			shake.Shake(shakeDir,time,IsShakePhone);
 		}
 	}
 	
