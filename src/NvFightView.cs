@@ -64,10 +64,10 @@ public class NvFightView : ViewBase {
 		NvFightController fightCtr = Controller as NvFightController;
 		if (fightCtr!=null)
 		{
-			fightCtr.registerDataObserver(20000u,OnReceiveFightJson);
-			fightCtr.registerDataObserver(20002u,OnReceiveDungeonJson);
-			fightCtr.registerDataObserver(20003u,OnReceivePKJson);
-			fightCtr.registerDataObserver(20004u,OnReceiveTrainJson);
+			fightCtr.registerDataObserver((uint)NetworkUtils.ENetworkCmd.eNC_MSG_FIGHT_ROUND,OnReceiveFightJson);
+			fightCtr.registerDataObserver((uint)NetworkUtils.ENetworkCmd.eNC_MSG_EXPLORE_DUNGEON,OnReceiveDungeonJson);
+			fightCtr.registerDataObserver((uint)NetworkUtils.ENetworkCmd.eNC_MSG_PK_Battle,OnReceivePKJson);
+			fightCtr.registerDataObserver((uint)NetworkUtils.ENetworkCmd.eNC_MSG_TRAIN_BATTLE,OnReceiveTrainJson);
 		}
 		else
 		{
