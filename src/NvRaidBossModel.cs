@@ -117,9 +117,9 @@ public class NvRaidBossModel : ModelBase {
 		
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100001u, args, OnOk, OnError);
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_AREA, args, OnOk, OnError);
 		
-		AddListenDlg(100001u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_AREA,dlgbase,callback,IsListenOnce);
 	}	
 	
 		
@@ -132,9 +132,9 @@ public class NvRaidBossModel : ModelBase {
 		
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100002u, args, OnOk, OnError);
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_TRIG_RAID_BOSS, args, OnOk, OnError);
 		
-		AddListenDlg(100002u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_TRIG_RAID_BOSS,dlgbase,callback,IsListenOnce);
 	}
 	
 	//请求战场boss列表
@@ -146,9 +146,9 @@ public class NvRaidBossModel : ModelBase {
 		
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100003u,args, OnOk, OnError);
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSSLIST,args, OnOk, OnError);
 		
-		AddListenDlg(100003u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSSLIST,dlgbase,callback,IsListenOnce);
 
 	}
 	
@@ -162,9 +162,9 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("instance_id", BossId.ToString());
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100004u,args, OnOk, OnError);
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSSDETAIL,args, OnOk, OnError);
 		
-		AddListenDlg(100004u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSSDETAIL,dlgbase,callback,IsListenOnce);
 	}
 		
 	//请求放弃战场boss
@@ -177,9 +177,9 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("instance_id", BossId.ToString());
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100005u,args, OnOk, OnError);
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_GIVEUP,args, OnOk, OnError);
 		
-		AddListenDlg(100005u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_GIVEUP,dlgbase,callback,IsListenOnce);
 	}
 		
 	//请求战场boss战斗
@@ -194,9 +194,9 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("type", challengeBossType.ToString());
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100006u,args, OnOk, OnError);		
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_BATTLE,args, OnOk, OnError);		
 		
-		AddListenDlg(100006u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_BATTLE,dlgbase,callback,IsListenOnce);
 	}
 	
 	//请求使用好友类型 友情概率
@@ -209,10 +209,10 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("checksum", checksum);
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 
-		NvNetworkHandler.getInstance().postCommand(100007u,args, OnOk, OnError, false);		
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_TRIG_RAID_BOSS_FRIEND_GREET,args, OnOk, OnError, false);		
 
 		
-		AddListenDlg(100007u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_TRIG_RAID_BOSS_FRIEND_GREET,dlgbase,callback,IsListenOnce);
 	}
 	
 		
@@ -242,9 +242,9 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("instance_id", bossinstanceid.ToString());
 		args.addField("rb_type", ((int)curRaidBossType).ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100009u,args, OnOk, OnError, false);		
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_REWARD,args, OnOk, OnError, false);		
 		
-		AddListenDlg(100009u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_REWARD,dlgbase,callback,IsListenOnce);
 	}
 	
 	//公会伤害排行
@@ -260,9 +260,9 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("page", 	 page.ToString());
 		args.addField("get_info_flag", 	 flag.ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100010u,args, OnOk, OnError, false);		
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD,args, OnOk, OnError, false);		
 		
-		AddListenDlg(100010u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD,dlgbase,callback,IsListenOnce);
 	}
 	
 	//公会成员伤害排行
@@ -277,9 +277,9 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("page", 	 page.ToString());
 		args.addField("get_info_flag", 	 flag.ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100015u,args, OnOk, OnError, false);		
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD_MEMBER,args, OnOk, OnError, false);		
 		
-		AddListenDlg(100015u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_GUILD_MEMBER,dlgbase,callback,IsListenOnce);
 	}
 	
 	//个人伤害排行
@@ -295,9 +295,9 @@ public class NvRaidBossModel : ModelBase {
 		args.addField("page", 	 page.ToString());
 		args.addField("get_info_flag", 	 flag.ToString());
 		
-		NvNetworkHandler.getInstance().postCommand(100014u,args, OnOk, OnError, false);		
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_PLAYER,args, OnOk, OnError, false);		
 		
-		AddListenDlg(100014u,dlgbase,callback,IsListenOnce);
+		AddListenDlg((uint)NetworkUtils.ENetworkCmd.eNC_MSG_RAID_BOSS_RANK_PLAYER,dlgbase,callback,IsListenOnce);
 	}
 	
 	
