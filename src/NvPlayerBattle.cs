@@ -810,7 +810,7 @@ public class NvPlayerBattle : NvTimerListener
             // one of the targets. Otherwise the target loop below applies it.
             if (!IsOtherContainSelf(m_curSkill))
             {
-                NvCharacterModule module = (m_Character as NvCharacterView).gameObject.GetComponent<NvCharacterModule>();
+                NvCharacterModule module = m_Character.gameObject.GetComponent<NvCharacterModule>();
                 this.m_Character.OnHpMpUpdata(instance.m_myHurt.m_DeltaHp, instance.m_myHurt.m_DeltaMp);
 
                 if (instance.m_myHurt.m_DeltaHp != 0)
@@ -1621,7 +1621,7 @@ public class NvPlayerBattle : NvTimerListener
     {
         // This relies on integer division to drop the last three digits of the char id. For
         // example, char id 123456 gives 123 * 10000 = 1230000.
-        return 10000 * (int)(m_Character.m_CharId / 1000);
+        return 10000 * (m_Character.m_CharId / 1000);
     }
 
 
