@@ -342,7 +342,7 @@ public class NvRivalScenePetView : NvUIDialogTabPage
 				c.star_exp = 0;
 				c.star_exp_max = 0;
 				c.playerId = petAttrData.player_id;
-				c.school = (int)petAttrData.school;
+				c.school = petAttrData.school;
 				c.reg_date = petAttrData.reg_date;
 				c.position = petAttrData.position;
 
