@@ -75,12 +75,11 @@ public class NvBestRivalFrame : NvRivalFrame
         if (this.mIsShowingDetail == false)
         {
             this.mIsShowingDetail = true;
-            NvBestRivalFrame parentFrame = this.gameObject.GetComponent<NvBestRivalFrame>();
             SceneManager sceneMgr = Singlton.getInstance("SceneManager") as SceneManager;
             BattleHistoryRecord rival = new BattleHistoryRecord();
-            rival.player_id = parentFrame.data.player_id;
-            rival.nickname = parentFrame.data.nickname;
-            rival.lv = parentFrame.data.lv;
+            rival.player_id = this.data.player_id;
+            rival.nickname = this.data.nickname;
+            rival.lv = this.data.lv;
 
             // Both rival views read this static record, so it must be set before AddScene starts
             // loading.
