@@ -225,17 +225,17 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
                 {
                     NvScrollItem tmpItem = mItemBagList.createItem(mItemBagSlotPrefab) as NvScrollItem;
                     tmpItem.transform.localPosition = new Vector3(tmpItem.transform.localPosition.x, tmpItem.transform.localPosition.y, -100.0f);
-                    int index1 = i / mItemBagList.columns;
-                    int index2 = i % mItemBagList.columns;
+                    int row = i / mItemBagList.columns;
+                    int column = i % mItemBagList.columns;
                     // Slots are laid out row by row but filled column-first. With 3 rows and 4
                     // columns, slot 5 sits at row 1, column 1 and takes item 1 + 1*3 = 4, so each
                     // column holds consecutive items.
-                    int index3 = index1 + index2 * mItemListRow;
-                    if(index3 < mInventoryGroup.Count)
+                    int itemIndex = row + column * mItemListRow;
+                    if(itemIndex < mInventoryGroup.Count)
                     {
-                        tmpItem.SetItemSlot(itemIconAtlas, mInventoryGroup[index3].itemIcon, mInventoryGroup[index3].overlappedCount, itemIconScale, mInventoryGroup[index3].itemId);
-                        tmpItem.itemData = mInventoryGroup[index3];
-                        tmpItem.index = index3;
+                        tmpItem.SetItemSlot(itemIconAtlas, mInventoryGroup[itemIndex].itemIcon, mInventoryGroup[itemIndex].overlappedCount, itemIconScale, mInventoryGroup[itemIndex].itemId);
+                        tmpItem.itemData = mInventoryGroup[itemIndex];
+                        tmpItem.index = itemIndex;
 
                         tmpItem.mItemSelect.setVisible(false);
                     }
@@ -249,14 +249,14 @@ public class NvItemUISceneView : NvUIDialogTabPage, IPlayerDataListener
                     tmpItem.mItemNumber.setVisible(false);
 
                     tmpItem.transform.localPosition = new Vector3(tmpItem.transform.localPosition.x, tmpItem.transform.localPosition.y, -100.0f);
-                    int index1 = i / mItemBagList.columns;
-                    int index2 = i % mItemBagList.columns;
-                    int index3 = index1 + index2 * mItemListRow;
-                    if(index3 < mInventoryGroup.Count)
+                    int row = i / mItemBagList.columns;
+                    int column = i % mItemBagList.columns;
+                    int itemIndex = row + column * mItemListRow;
+                    if(itemIndex < mInventoryGroup.Count)
                     {
-                        tmpItem.SetItemSlot(itemIconAtlas, mInventoryGroup[index3].itemIcon, mInventoryGroup[index3].overlappedCount, itemIconScale, mInventoryGroup[index3].itemId);
-                        tmpItem.itemData = mInventoryGroup[index3];
-                        tmpItem.index = index3;
+                        tmpItem.SetItemSlot(itemIconAtlas, mInventoryGroup[itemIndex].itemIcon, mInventoryGroup[itemIndex].overlappedCount, itemIconScale, mInventoryGroup[itemIndex].itemId);
+                        tmpItem.itemData = mInventoryGroup[itemIndex];
+                        tmpItem.index = itemIndex;
 
                         tmpItem.mItemSelect.setVisible(false);
                     }
