@@ -18,7 +18,7 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
 
     private NvCommonUIManager mCommonUIManager;
 
-    public GameObject[] m_btnFunctionGroup = new GameObject[3];
+    public GameObject[] m_btnFunctionGroup = new GameObject[(int)EFunction._eFunc_Number_];
     public NvUIStoreList mStoreList;
 
     public int mStoreListItemNumber;
@@ -600,9 +600,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                 Lock();
                 mAvatarShow.CreateAvatar(mCharaAttrList[mCharaIndex].chara_id, 1, mCharaAttrList[mCharaIndex].rank);
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
                 SetEquipOnField(mCharaAttrList[mCharaIndex].equip);
                 SetStoreItemForbid(mCharaAttrList[mCharaIndex].school);
 
@@ -858,9 +858,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                 }
                 mEquipOnField[eqpData.equip_type - 1].SetFocusVisible(false);
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
                 if (mTutorial != null)
                 {
                     mTutorial.TutorialChkInside("EquipUI");
@@ -882,9 +882,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                 mEquipInBag[mDropSlot.index].mData = mDropSlot.mData.Clone();
                 mEquipOnField[mDropSlot.mData.equip_type - 1].SetFocusVisible(false);
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
                 isCache = false;
                 Unlock();
                 break;
@@ -906,9 +906,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     mCurrentPlayer.equip_in_bag -= 1;
                 }
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
                 mSelectedSlot.ImgItemIcon.setVisible(false);
                 mSelectedSlot.ShowHighLightBox(false);
                 mSelectedSlot.mData = null;
@@ -1577,9 +1577,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     private void ClearEquipDisplay()
     {
         mEquipDesc.ClearEquipDisplay();
-        m_btnFunctionGroup[0].SetActive(false);
-        m_btnFunctionGroup[2].SetActive(false);
-        m_btnFunctionGroup[1].SetActive(false);
+        m_btnFunctionGroup[(int)EFunction.eFunc_Sell].SetActive(false);
+        m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].SetActive(false);
+        m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].SetActive(false);
     }
 
     /// <summary>
@@ -1590,15 +1590,15 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     {
         if (mEnchantDisplayFlag)
         {
-            m_btnFunctionGroup[0].SetActive(true);
-            m_btnFunctionGroup[1].SetActive(true);
-            m_btnFunctionGroup[2].SetActive(false);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Sell].SetActive(true);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].SetActive(true);
+            m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].SetActive(false);
         }
         else
         {
-            m_btnFunctionGroup[0].gameObject.SetActive(false);
-            m_btnFunctionGroup[1].gameObject.SetActive(false);
-            m_btnFunctionGroup[2].gameObject.SetActive(true);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
+            m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(true);
         }
         mEquipDesc.DisplayEquipData(mLocalMgr, mEquipOnField[0].mCharaLv, mEquipOnField[0].mCharaSchool);
     }
@@ -1628,9 +1628,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
             if (storeListItem.status == NvUIStoreListItemBase.ITEM_STATUS.EMPTY && equip.mData == null)
             {
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].SetActive(false);
-                m_btnFunctionGroup[2].SetActive(false);
-                m_btnFunctionGroup[1].SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].SetActive(false);
                 if (mLastFocusDeployingSlot != null)
                 {
                     mLastFocusDeployingSlot.SetFocusVisible(false);
@@ -1660,9 +1660,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
             if (equip.mData == null)
             {
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
             }
             if (mLastFocusDeployingSlot != null)
             {
