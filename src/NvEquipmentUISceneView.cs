@@ -1472,7 +1472,7 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
         {
             if (EquipDict != null)
             {
-                if ((EquipDict as Dictionary<string, NvPlayerData.NvEquipAttrData>).ContainsKey(string.Empty + (i + 1)))
+                if (EquipDict.ContainsKey(string.Empty + (i + 1)))
                 {
                     NvPlayerData.NvEquipAttrData data = EquipDict[string.Empty + (i + 1)];
                     // A key that is present but holds null is only logged. The slot is then
@@ -1782,11 +1782,11 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     slotTarget = sender as NvEquipSlot;
                     if (slotTarget.mData == null)
                     {
-                        NvPlayerData.NvEquipAttrData data2 = (context as NvEquipDeployingSlot).mData;
-                        if (data2 != null)
+                        NvPlayerData.NvEquipAttrData dragData = (context as NvEquipDeployingSlot).mData;
+                        if (dragData != null)
                         {
                             // Move on-field gear to bag (take off)
-                            mCharaEquipTakeOffProxy.RequestCharaEquipTakeOff(data2.equip_id, data2.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
+                            mCharaEquipTakeOffProxy.RequestCharaEquipTakeOff(dragData.equip_id, dragData.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
                             Lock();
                             // This object is only a holder for the pending index and data. It is
                             // read back when the take-off reply arrives.
@@ -1798,8 +1798,8 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     else
                     {
                         // exchange on-field gear
-                        NvPlayerData.NvEquipAttrData data2 = slotTarget.mData;
-                        mCharaEquipPutOnProxy.RequestCharaEquipPutOn(data2.equip_id, data2.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
+                        NvPlayerData.NvEquipAttrData targetData = slotTarget.mData;
+                        mCharaEquipPutOnProxy.RequestCharaEquipPutOn(targetData.equip_id, targetData.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
                         Lock();
                     }
                 }
@@ -1809,21 +1809,21 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     {
                         mLastSelectedDeployingSlot.ShowHighLightBox(false);
                     }
-                    NvPlayerData.NvEquipAttrData data2 = (context as NvEquipSlot).mData;
-                    if (data2 != null)
+                    NvPlayerData.NvEquipAttrData dragData = (context as NvEquipSlot).mData;
+                    if (dragData != null)
                     {
                         mLastSelectedDeployingSlot = sender as NvEquipSlotBase;
                         mLastSelectedDeployingSlot.ShowHighLightBox(true);
-                        mEquipOnField[data2.equip_type - 1].SetFocusVisible(true);
+                        mEquipOnField[dragData.equip_type - 1].SetFocusVisible(true);
                         if (mLastFocusDeployingSlot != null)
                         {
-                            if (mLastFocusDeployingSlot.mEquipType != data2.equip_type)
+                            if (mLastFocusDeployingSlot.mEquipType != dragData.equip_type)
                             {
                                 mLastFocusDeployingSlot.SetFocusVisible(false);
                                 mLastFocusDeployingSlot = null;
                             }
                         }
-                        mLastFocusDeployingSlot = mEquipOnField[data2.equip_type - 1];
+                        mLastFocusDeployingSlot = mEquipOnField[dragData.equip_type - 1];
                     }
                 }
             }
@@ -2036,8 +2036,8 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     {
         int ret = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> inst = null;
-        NvPlayerBuildingProxy m_buildProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
-        m_buildProxy.GetAllBuildingInstance(600003, out inst); // smith
+        NvPlayerBuildingProxy buildProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
+        buildProxy.GetAllBuildingInstance(600003, out inst); // smith
         if (null == inst)
         {
             return 0;
@@ -2078,9 +2078,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     /// </summary>
     void AfterEnchantAniLoad(string name)
     {
-        AutoDestroyAfterAnim see = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
-        see.mOnFinsih -= OnEnchantAniFinish;
-        see.mOnFinsih += OnEnchantAniFinish;
+        AutoDestroyAfterAnim enchantAni = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
+        enchantAni.mOnFinsih -= OnEnchantAniFinish;
+        enchantAni.mOnFinsih += OnEnchantAniFinish;
     }
 
     /// <summary>
