@@ -635,8 +635,8 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
             charaItem.mMaskIcon.setVisible(false);
             if (mCharaheadList.lastSelectedItem != null && mCharaheadList.lastSelectedItem != charaItem)
             {
-                NvCharaHeadItem charaItem2 = mCharaheadList.lastSelectedItem as NvCharaHeadItem;
-                charaItem2.mMaskIcon.setVisible(true);
+                NvCharaHeadItem lastCharaItem = mCharaheadList.lastSelectedItem as NvCharaHeadItem;
+                lastCharaItem.mMaskIcon.setVisible(true);
             }
 
             // mCharaID on a head item is its position in mCharaAttrList, not a server character
@@ -812,16 +812,16 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
         if (mCurrentCraftID != 0)
         {
             NvPlayerData.NvCraftAttrData data = mSelectedSlot.mData;
-            NvPlayerData.NvCraftAttrData dataTemp = null;
+            NvPlayerData.NvCraftAttrData droppedData = null;
             if (mLastDroppedSlot != null)
             {
-                dataTemp = mLastDroppedSlot.mData;
+                droppedData = mLastDroppedSlot.mData;
             }
             // A cloned copy of the last dropped slot's data is used when the selected slot's own
             // data is null.
-            if (data == null && dataTemp != null)
+            if (data == null && droppedData != null)
             {
-                data = dataTemp.Clone();
+                data = droppedData.Clone();
             }
             NvItemInfo info = new NvItemInfo();
             info.itemId = data.craft_id;
@@ -852,14 +852,14 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
         if (mCurrentCraftID != 0)
         {
             NvPlayerData.NvCraftAttrData data = mSelectedSlot.mData;
-            NvPlayerData.NvCraftAttrData dataTemp = null;
+            NvPlayerData.NvCraftAttrData droppedData = null;
             if (mLastDroppedSlot != null)
             {
-                dataTemp = mLastDroppedSlot.mData;
+                droppedData = mLastDroppedSlot.mData;
             }
-            if (data == null && dataTemp != null)
+            if (data == null && droppedData != null)
             {
-                data = dataTemp.Clone();
+                data = droppedData.Clone();
             }
 
             // The gold check happens locally before any request is sent.
@@ -911,7 +911,7 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
 
         if (mCardProtrait != null)
         {
-            mCardProtrait.SetAttr(mCurrentPlayer, (NvPlayerData.NvCharaBaseData)data, mPetsOnField.ToArray(), guildInfo);
+            mCardProtrait.SetAttr(mCurrentPlayer, data, mPetsOnField.ToArray(), guildInfo);
             mCardProtrait.playerChatBt.SetActive(false);
         }
         //Card BG
@@ -1076,27 +1076,27 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
                             isGetCraftStrengthenResult = false;
 
                             NvPlayerData.NvCraftAttrData data = mSelectedSlot.mData;
-                            NvPlayerData.NvCraftAttrData dataTemp = null;
+                            NvPlayerData.NvCraftAttrData droppedData = null;
 
                             if (mLastDroppedSlot != null)
                             {
-                                dataTemp = mLastDroppedSlot.mData;
+                                droppedData = mLastDroppedSlot.mData;
                             }
-                            if (data == null && dataTemp != null)
+                            if (data == null && droppedData != null)
                             {
-                                data = dataTemp.Clone();
-                                mSelectedSlot.mData = dataTemp.Clone();
+                                data = droppedData.Clone();
+                                mSelectedSlot.mData = droppedData.Clone();
                             }
 
-                            NvPlayerData.NvCraftAttrData tempData = mCharaCraftStrengthenProxy.CraftData;
+                            NvPlayerData.NvCraftAttrData strengthenData = mCharaCraftStrengthenProxy.CraftData;
                             NvNinjutsuStrengthenInfo info = new NvNinjutsuStrengthenInfo();
-                            info.craftId = tempData.craft_id;
-                            info.craftName = craftDict[string.Empty + tempData.craft_id].name;
+                            info.craftId = strengthenData.craft_id;
+                            info.craftName = craftDict[string.Empty + strengthenData.craft_id].name;
                             // Current level comes from the local slot data and the new level from
                             // the server's preview data.
                             info.curLv = data.craft_lv;
-                            info.newLv = tempData.craft_lv;
-                            info.description = craftDict[string.Empty + tempData.craft_id].description;
+                            info.newLv = strengthenData.craft_lv;
+                            info.description = craftDict[string.Empty + strengthenData.craft_id].description;
 
                             info.coinName = mLocalMgr.GetValue("CostCoin") + mLocalMgr.GetValue("Colon");
                             string coin = string.Empty + data.cost;
@@ -1146,19 +1146,19 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
                         }
                         else if (!isGetCraftStrengthenResult)
                         {
-                            NvPlayerData.NvCraftAttrData tempData = mCharaCraftStrengthenProxy.CraftData;
+                            NvPlayerData.NvCraftAttrData strengthenData = mCharaCraftStrengthenProxy.CraftData;
 
                             NvPlayerData.NvCraftAttrData data = mSelectedSlot.mData;
-                            NvPlayerData.NvCraftAttrData dataTemp = null;
+                            NvPlayerData.NvCraftAttrData droppedData = null;
                             if (mLastDroppedSlot != null)
                             {
-                                dataTemp = mLastDroppedSlot.mData;
+                                droppedData = mLastDroppedSlot.mData;
                             }
-                            if (data == null && dataTemp != null)
+                            if (data == null && droppedData != null)
                             {
-                                data = dataTemp.Clone();
+                                data = droppedData.Clone();
                             }
-                            mSelectedSlot.mData = mSelectedSlot.SetSlotBaseData(data, tempData);
+                            mSelectedSlot.mData = mSelectedSlot.SetSlotBaseData(data, strengthenData);
                             if (mSelectedSlot is NvCraftDeployingSlot)
                             {
                                 mCharaAttrList[mCharaIndex].craft[string.Empty + mSelectedSlot.mData.chara_slot] = mSelectedSlot.mData.Clone();
@@ -1249,19 +1249,19 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
     {
         if (mSelectedSlot.mData.cost == 0)
         {
-            NvPlayerData.NvCraftAttrData tempData = mCharaCraftStrengthenProxy.CraftData;
+            NvPlayerData.NvCraftAttrData strengthenData = mCharaCraftStrengthenProxy.CraftData;
             NvPlayerData.NvCraftAttrData data = mSelectedSlot.mData;
 
             NvNinjutsuStrengthenInfo info = new NvNinjutsuStrengthenInfo();
-            info.craftId = tempData.craft_id;
-            info.craftName = craftDict[string.Empty + tempData.craft_id].name;
-            info.curLv = tempData.craft_lv;
-            info.newLv = tempData.craft_lv;
-            info.description = craftDict[string.Empty + tempData.craft_id].description;
+            info.craftId = strengthenData.craft_id;
+            info.craftName = craftDict[string.Empty + strengthenData.craft_id].name;
+            info.curLv = strengthenData.craft_lv;
+            info.newLv = strengthenData.craft_lv;
+            info.description = craftDict[string.Empty + strengthenData.craft_id].description;
 
             info.coinName = mLocalMgr.GetValue("CostCoin") + mLocalMgr.GetValue("Colon");
-            string coin = string.Empty + tempData.cost;
-            if (tempData.cost == 0)
+            string coin = string.Empty + strengthenData.cost;
+            if (strengthenData.cost == 0)
             {
                 info.isMax = true;
             }
@@ -1275,14 +1275,14 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
             info.iconScale = itemIconScale;
 
             info.baseLineTitle = mLocalMgr.GetValue("NinjutsuBuild") + mLocalMgr.GetValue("Colon");
-            if (GetBuildingLv() < tempData.req_bldg_lv)
+            if (GetBuildingLv() < strengthenData.req_bldg_lv)
             {
-                info.baseLineLv = "[ff0000]" + tempData.req_bldg_lv + "[-]" + mLocalMgr.GetValue("Simplelevel");
+                info.baseLineLv = "[ff0000]" + strengthenData.req_bldg_lv + "[-]" + mLocalMgr.GetValue("Simplelevel");
                 mNinjutsuStrengthDlg.mBtnOk.setEnable(false);
             }
             else
             {
-                info.baseLineLv = string.Empty + tempData.req_bldg_lv + mLocalMgr.GetValue("Simplelevel");
+                info.baseLineLv = string.Empty + strengthenData.req_bldg_lv + mLocalMgr.GetValue("Simplelevel");
                 mNinjutsuStrengthDlg.mBtnOk.setEnable(true);
             }
 
@@ -1292,7 +1292,7 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
             {
                 // This string is built but not assigned to info.coinNum, so the dialog still shows
                 // the single cost set above.
-                coin = string.Empty + data.cost + "\n          " + (int)(tempData.cost * mCharaCraftStrengthenProxy.CostRate);
+                coin = string.Empty + data.cost + "\n          " + (int)(strengthenData.cost * mCharaCraftStrengthenProxy.CostRate);
             }
             mNinjutsuStrengthDlg.Play(info);
             isPopUpStrengthenDlg = true;
@@ -1817,13 +1817,12 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
     /// </summary>
     private void SetCraftInBag(NvPlayerData.NvCraftAttrData[] srcList)
     {
-        NvPlayerData.NvCraftAttrData[] attr = srcList;
         int Num = 0;
-        for (int i = 0; i < attr.Length; i++)
+        for (int i = 0; i < srcList.Length; i++)
         {
-            if (attr[i] != null)
+            if (srcList[i] != null)
             {
-                NvPlayerData.NvCraftAttrData data = attr[i];
+                NvPlayerData.NvCraftAttrData data = srcList[i];
                 ApplyDeployingCraftInBag(data, mCraftInBag[i]);
                 Num++;
             }
@@ -2044,8 +2043,8 @@ public class NvNinjutsuUISceneView : NvUIDialogTabPage, IPlayerDataListener
                     {
                         mLastSelectedDeployingSlot.ShowHighLightBox(false);
                     }
-                    NvPlayerData.NvCraftAttrData dataTemp = (context as NvCraftSlotBase).mData;
-                    if (dataTemp != null)
+                    NvPlayerData.NvCraftAttrData dataDrag = (context as NvCraftSlotBase).mData;
+                    if (dataDrag != null)
                     {
                         mLastSelectedDeployingSlot = sender as NvCraftSlotBase;
                         mLastSelectedDeployingSlot.ShowHighLightBox(true);
