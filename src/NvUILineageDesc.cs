@@ -21,25 +21,25 @@ public class NvUILineageDesc : NvUIBase
         {
             string text = "[";
 
-            string t = System.Convert.ToString((int)(mTextColor.r*255), 16);
+            string redHex = System.Convert.ToString((int)(mTextColor.r*255), 16);
             // Convert.ToString in base 16 drops the leading zero, so values under 16 come out as
             // one digit; padding keeps the tag at six hex digits.
-            if (t.Length == 1)
+            if (redHex.Length == 1)
             {
-                t = "0" + t;
+                redHex = "0" + redHex;
             }
-            string t2 = System.Convert.ToString((int)(mTextColor.g*255), 16);
-            if (t2.Length == 1)
+            string greenHex = System.Convert.ToString((int)(mTextColor.g*255), 16);
+            if (greenHex.Length == 1)
             {
-                t2 = "0" + t2;
+                greenHex = "0" + greenHex;
             }
-            string t3 = System.Convert.ToString((int)(mTextColor.b*255), 16);
-            if (t3.Length == 1)
+            string blueHex = System.Convert.ToString((int)(mTextColor.b*255), 16);
+            if (blueHex.Length == 1)
             {
-                t3 = "0" + t3;
+                blueHex = "0" + blueHex;
             }
 
-            text = text + t + t2 + t3 + "]";
+            text = text + redHex + greenHex + blueHex + "]";
             return text;
         }
     }

@@ -22,23 +22,23 @@ public class NvUIPetDesc : NvUIBase
         {
             string text = "[";
 
-            string t = System.Convert.ToString((int)(mTextColor.r*255), 16);
-            if (t.Length == 1)
+            string redHex = System.Convert.ToString((int)(mTextColor.r*255), 16);
+            if (redHex.Length == 1)
             {
-                t = "0" + t;
+                redHex = "0" + redHex;
             }
-            string t2 = System.Convert.ToString((int)(mTextColor.g*255), 16);
-            if (t2.Length == 1)
+            string greenHex = System.Convert.ToString((int)(mTextColor.g*255), 16);
+            if (greenHex.Length == 1)
             {
-                t2 = "0" + t2;
+                greenHex = "0" + greenHex;
             }
-            string t3 = System.Convert.ToString((int)(mTextColor.b*255), 16);
-            if (t3.Length == 1)
+            string blueHex = System.Convert.ToString((int)(mTextColor.b*255), 16);
+            if (blueHex.Length == 1)
             {
-                t3 = "0" + t3;
+                blueHex = "0" + blueHex;
             }
 
-            text = text + t + t2 + t3 + "]";
+            text = text + redHex + greenHex + blueHex + "]";
             return text;
         }
     }
