@@ -158,7 +158,7 @@ public class NvUILottery : NvUIBase
         {
             (Singlton.getInstance("SceneManager") as SceneManager).AddScene("CongratulateScene", new SceneLoadItem.delegateCallBack(OnSceneloaded), false);
         }
-        else if(m_gachaChara != null && m_gachaChara.charaType  == 1 && m_gachaChara.rank == 1)
+        else if(m_gachaChara != null && m_gachaChara.charaType  == (int)NvPlayerData.NvCharaAttrData.ECharaType.ect_Pet && m_gachaChara.rank == 1)
         {
             (Singlton.getInstance("SceneManager") as SceneManager).AddScene("CongratulateScene", new SceneLoadItem.delegateCallBack(OnSceneloaded), false);
         }
@@ -201,7 +201,7 @@ public class NvUILottery : NvUIBase
             }
             else
             {
-                if (m_gachaChara.charaType == 0)//武将
+                if (m_gachaChara.charaType == (int)NvPlayerData.NvCharaAttrData.ECharaType.ect_Chara)//武将
                 {
                     switch (m_gachaChara.rank)
                     {
@@ -216,7 +216,7 @@ public class NvUILottery : NvUIBase
                             break;
                     }
                 }
-                else if (m_gachaChara.charaType == 1)//忍兽
+                else if (m_gachaChara.charaType == (int)NvPlayerData.NvCharaAttrData.ECharaType.ect_Pet)//忍兽
                 {
                     switch (m_gachaChara.rank)
                     {
