@@ -18,7 +18,7 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
 
     private NvCommonUIManager mCommonUIManager;
 
-    public GameObject[] m_btnFunctionGroup = new GameObject[3];
+    public GameObject[] m_btnFunctionGroup = new GameObject[(int)EFunction._eFunc_Number_];
     public NvUIStoreList mStoreList;
 
     public int mStoreListItemNumber;
@@ -600,9 +600,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                 Lock();
                 mAvatarShow.CreateAvatar(mCharaAttrList[mCharaIndex].chara_id, 1, mCharaAttrList[mCharaIndex].rank);
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
                 SetEquipOnField(mCharaAttrList[mCharaIndex].equip);
                 SetStoreItemForbid(mCharaAttrList[mCharaIndex].school);
 
@@ -858,9 +858,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                 }
                 mEquipOnField[eqpData.equip_type - 1].SetFocusVisible(false);
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
                 if (mTutorial != null)
                 {
                     mTutorial.TutorialChkInside("EquipUI");
@@ -882,9 +882,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                 mEquipInBag[mDropSlot.index].mData = mDropSlot.mData.Clone();
                 mEquipOnField[mDropSlot.mData.equip_type - 1].SetFocusVisible(false);
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
                 isCache = false;
                 Unlock();
                 break;
@@ -906,9 +906,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     mCurrentPlayer.equip_in_bag -= 1;
                 }
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
                 mSelectedSlot.ImgItemIcon.setVisible(false);
                 mSelectedSlot.ShowHighLightBox(false);
                 mSelectedSlot.mData = null;
@@ -1472,7 +1472,7 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
         {
             if (EquipDict != null)
             {
-                if ((EquipDict as Dictionary<string, NvPlayerData.NvEquipAttrData>).ContainsKey(string.Empty + (i + 1)))
+                if (EquipDict.ContainsKey(string.Empty + (i + 1)))
                 {
                     NvPlayerData.NvEquipAttrData data = EquipDict[string.Empty + (i + 1)];
                     // A key that is present but holds null is only logged. The slot is then
@@ -1577,9 +1577,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     private void ClearEquipDisplay()
     {
         mEquipDesc.ClearEquipDisplay();
-        m_btnFunctionGroup[0].SetActive(false);
-        m_btnFunctionGroup[2].SetActive(false);
-        m_btnFunctionGroup[1].SetActive(false);
+        m_btnFunctionGroup[(int)EFunction.eFunc_Sell].SetActive(false);
+        m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].SetActive(false);
+        m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].SetActive(false);
     }
 
     /// <summary>
@@ -1590,15 +1590,15 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     {
         if (mEnchantDisplayFlag)
         {
-            m_btnFunctionGroup[0].SetActive(true);
-            m_btnFunctionGroup[1].SetActive(true);
-            m_btnFunctionGroup[2].SetActive(false);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Sell].SetActive(true);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].SetActive(true);
+            m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].SetActive(false);
         }
         else
         {
-            m_btnFunctionGroup[0].gameObject.SetActive(false);
-            m_btnFunctionGroup[1].gameObject.SetActive(false);
-            m_btnFunctionGroup[2].gameObject.SetActive(true);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
+            m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(true);
         }
         mEquipDesc.DisplayEquipData(mLocalMgr, mEquipOnField[0].mCharaLv, mEquipOnField[0].mCharaSchool);
     }
@@ -1628,9 +1628,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
             if (storeListItem.status == NvUIStoreListItemBase.ITEM_STATUS.EMPTY && equip.mData == null)
             {
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].SetActive(false);
-                m_btnFunctionGroup[2].SetActive(false);
-                m_btnFunctionGroup[1].SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].SetActive(false);
                 if (mLastFocusDeployingSlot != null)
                 {
                     mLastFocusDeployingSlot.SetFocusVisible(false);
@@ -1660,9 +1660,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
             if (equip.mData == null)
             {
                 mEquipDesc.EquipDataVisible(false);
-                m_btnFunctionGroup[0].gameObject.SetActive(false);
-                m_btnFunctionGroup[2].gameObject.SetActive(false);
-                m_btnFunctionGroup[1].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Sell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_OnlySell].gameObject.SetActive(false);
+                m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].gameObject.SetActive(false);
             }
             if (mLastFocusDeployingSlot != null)
             {
@@ -1782,11 +1782,11 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     slotTarget = sender as NvEquipSlot;
                     if (slotTarget.mData == null)
                     {
-                        NvPlayerData.NvEquipAttrData data2 = (context as NvEquipDeployingSlot).mData;
-                        if (data2 != null)
+                        NvPlayerData.NvEquipAttrData dragData = (context as NvEquipDeployingSlot).mData;
+                        if (dragData != null)
                         {
                             // Move on-field gear to bag (take off)
-                            mCharaEquipTakeOffProxy.RequestCharaEquipTakeOff(data2.equip_id, data2.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
+                            mCharaEquipTakeOffProxy.RequestCharaEquipTakeOff(dragData.equip_id, dragData.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
                             Lock();
                             // This object is only a holder for the pending index and data. It is
                             // read back when the take-off reply arrives.
@@ -1798,8 +1798,8 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     else
                     {
                         // exchange on-field gear
-                        NvPlayerData.NvEquipAttrData data2 = slotTarget.mData;
-                        mCharaEquipPutOnProxy.RequestCharaEquipPutOn(data2.equip_id, data2.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
+                        NvPlayerData.NvEquipAttrData targetData = slotTarget.mData;
+                        mCharaEquipPutOnProxy.RequestCharaEquipPutOn(targetData.equip_id, targetData.reg_date, mCurrentCharaID, mCurrentCharaRegDate);
                         Lock();
                     }
                 }
@@ -1809,21 +1809,21 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
                     {
                         mLastSelectedDeployingSlot.ShowHighLightBox(false);
                     }
-                    NvPlayerData.NvEquipAttrData data2 = (context as NvEquipSlot).mData;
-                    if (data2 != null)
+                    NvPlayerData.NvEquipAttrData dragData = (context as NvEquipSlot).mData;
+                    if (dragData != null)
                     {
                         mLastSelectedDeployingSlot = sender as NvEquipSlotBase;
                         mLastSelectedDeployingSlot.ShowHighLightBox(true);
-                        mEquipOnField[data2.equip_type - 1].SetFocusVisible(true);
+                        mEquipOnField[dragData.equip_type - 1].SetFocusVisible(true);
                         if (mLastFocusDeployingSlot != null)
                         {
-                            if (mLastFocusDeployingSlot.mEquipType != data2.equip_type)
+                            if (mLastFocusDeployingSlot.mEquipType != dragData.equip_type)
                             {
                                 mLastFocusDeployingSlot.SetFocusVisible(false);
                                 mLastFocusDeployingSlot = null;
                             }
                         }
-                        mLastFocusDeployingSlot = mEquipOnField[data2.equip_type - 1];
+                        mLastFocusDeployingSlot = mEquipOnField[dragData.equip_type - 1];
                     }
                 }
             }
@@ -2036,8 +2036,8 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     {
         int ret = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> inst = null;
-        NvPlayerBuildingProxy m_buildProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
-        m_buildProxy.GetAllBuildingInstance(600003, out inst); // smith
+        NvPlayerBuildingProxy buildProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
+        buildProxy.GetAllBuildingInstance(600003, out inst); // smith
         if (null == inst)
         {
             return 0;
@@ -2078,9 +2078,9 @@ public class NvEquipmentUISceneView : NvTimerListener, IPlayerDataListener
     /// </summary>
     void AfterEnchantAniLoad(string name)
     {
-        AutoDestroyAfterAnim see = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
-        see.mOnFinsih -= OnEnchantAniFinish;
-        see.mOnFinsih += OnEnchantAniFinish;
+        AutoDestroyAfterAnim enchantAni = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
+        enchantAni.mOnFinsih -= OnEnchantAniFinish;
+        enchantAni.mOnFinsih += OnEnchantAniFinish;
     }
 
     /// <summary>
