@@ -534,27 +534,27 @@ public class NvSignDlg : NvUIBase
     #region *** 消息响应函数    
     private void _request_sign_data()
     {
-        NvNetworkHandler.getInstance().postCommand(110001u, _on_signdata_OK, _on_signdata_Failed);
+        NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SIGNDATA, _on_signdata_OK, _on_signdata_Failed);
     }
 
     private void _request_sign_daily()
     {
-        NvNetworkHandler.getInstance().postCommand(110002u, _on_signdaily_OK, _on_signdaily_Failed);
+        NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SIGNDAILY, _on_signdaily_OK, _on_signdaily_Failed);
     }
 
     private void _request_resign()
     {
-        NvNetworkHandler.getInstance().postCommand(110003u, _on_signagain_OK, _on_signagain_Failed);
+        NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SIGNAGAIN, _on_signagain_OK, _on_signagain_Failed);
     }
 
     private void _request_get_gift()
     {
-        NvNetworkHandler.getInstance().postCommand(110004u, _on_signgift_OK, _on_signgift_Failed);
+        NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SIGNGIFT, _on_signgift_OK, _on_signgift_Failed);
     }
 
 	private void _request_get_gift_week()
 	{
-		NvNetworkHandler.getInstance().postCommand(110005u, _on_signgift_OK, _on_signgift_Failed);
+		NvNetworkHandler.getInstance().postCommand((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SIGNGIFTWEEK, _on_signgift_OK, _on_signgift_Failed);
 	}
 
     private void _on_signdata_OK(uint msgId, System.Object obj, System.Object userObj)
