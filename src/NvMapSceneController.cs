@@ -32,7 +32,7 @@ public class NvMapSceneController : ControllerBase {
 	private void Awake() {
 		addModel(mModel); 
 		requestWorldMapData();
-		mTutorial = NvTutorialManager.getInstance().CurrentTutorial as NvTutorial;
+		mTutorial = NvTutorialManager.getInstance().CurrentTutorial;
 	}
 
 	private void Init(object _obj) {
@@ -139,8 +139,8 @@ public class NvMapSceneController : ControllerBase {
 	public void requestWorldMapData() {
 		// The observer is registered before the request goes out, so even an immediate reply
 		// reaches Init.
-		registerDataObserver (50000u, new dataObserver (Init));
-		mModel.requestNetworkMessage(50000u);
+		registerDataObserver ((uint)NetworkUtils.ENetworkCmd.eNC_MSG_GET_WORLD_MAP, new dataObserver (Init));
+		mModel.requestNetworkMessage((uint)NetworkUtils.ENetworkCmd.eNC_MSG_GET_WORLD_MAP);
 	}
 
 	private void Update() {
@@ -234,7 +234,7 @@ public class NvMapSceneController : ControllerBase {
 			// save currentRunningArea
 			PlayerPrefs.SetInt(msRegionId_key, mModel.GetCurrentRegionId());
 			
-			(NvPlayerManager.getInstance() as NvPlayerManager).SetCurrentArea(mModel.m_sCurrentArea);
+			NvPlayerManager.getInstance().SetCurrentArea(mModel.m_sCurrentArea);
 
 			(AreaSceneSingltonControler.getInstance("AreaSceneSingltonControler") as AreaSceneSingltonControler).Open(false, null, null);
 			(NvSoundController.getInstance("NvSoundController") as NvSoundController).PlaySe("se_click", false);
