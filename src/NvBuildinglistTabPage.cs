@@ -110,7 +110,7 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
             }
 			
 #region Tutorial
-			mTutorial = NvTutorialManager.getInstance().CurrentTutorial as NvTutorial;
+			mTutorial = NvTutorialManager.getInstance().CurrentTutorial;
 #endregion
         }
 
