@@ -576,8 +576,8 @@ public class NvBuildinglistTabPage : NvUIDialogBase, IPlayerDataListener
         // The owning dialog is looked up once by name and cached for later constructs.
         if (m_pageOwner == null)
         {
-            NvGameUISceneManager uiDlgMng1 = Singlton.getInstance("NvGameUISceneManager") as NvGameUISceneManager;
-            NvUIDialogManager dialogMng = uiDlgMng1.findUIDialogManager("MainMenuUIRoot");
+            NvGameUISceneManager uiMgr = Singlton.getInstance("NvGameUISceneManager") as NvGameUISceneManager;
+            NvUIDialogManager dialogMng = uiMgr.findUIDialogManager("MainMenuUIRoot");
             m_pageOwner = dialogMng.FindDialog("BuildingListDialog");
             Utility.DebugLog(m_pageOwner.ToString());
         }
