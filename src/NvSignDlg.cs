@@ -777,7 +777,7 @@ public class NvSignDlg : NvUIBase
     {
         for (int i = 0; i < 7; i++)
         {
-            GameObject newItem = CreateBonusItemObj(i);
+            CreateBonusItemObj(i);
         }
     }
 
