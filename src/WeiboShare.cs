@@ -116,8 +116,6 @@ public class WeiboShare {
     {
 		Utility.DebugLog("WeiboShareFacebook", null);
 		
-		WeiboShareKind kind = WeiboShareKind.FACEBOOK;
-		
 		this.m_send_when_auth_complete = true;
 		this.m_auth_when_send_error = true;
 		
