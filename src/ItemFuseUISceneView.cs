@@ -8,7 +8,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	private NvCommonUIManager mCommonUIManager;
 	private SceneManager mSceneMgr;
 	
-	private NvUIButton[] m_btnFunctionGroup = new NvUIButton[3];
+	private NvUIButton[] m_btnFunctionGroup = new NvUIButton[(int)EFunction._eFunc_Number_];
 	public NvUIList mScrollBagList;
 	
 	public GameObject mScrollBagSlotPrefab;
@@ -128,9 +128,9 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	
 	protected override void OnDlgCreate()
 	{
-		m_btnFunctionGroup[0] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/SellButton") as NvUIButton;
-		m_btnFunctionGroup[1] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/ForwardButton")  as NvUIButton;
-		m_btnFunctionGroup[2] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/EnchantButton") as NvUIButton;
+		m_btnFunctionGroup[(int)EFunction.eFunc_Sell] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/SellButton") as NvUIButton;
+		m_btnFunctionGroup[(int)EFunction.eFunc_Forward] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/ForwardButton")  as NvUIButton;
+		m_btnFunctionGroup[(int)EFunction.eFunc_Enchant] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/EnchantButton") as NvUIButton;
 		
 		foreach(NvUIButton btn in m_btnFunctionGroup)
 		{
@@ -439,7 +439,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		
 		NvUIButton btn = sender as NvUIButton;
 		// Sell only acts while a scroll, not a material, is the current selection.
-		if(btn == m_btnFunctionGroup[0] && mOnSlotStatus == EOnSlotStatus.eOn_Scroll)
+		if(btn == m_btnFunctionGroup[(int)EFunction.eFunc_Sell] && mOnSlotStatus == EOnSlotStatus.eOn_Scroll)
 		{
 			mItemSellNum = 1;
 			NvItemInfo info = new NvItemInfo();
@@ -456,7 +456,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			mItemSellDlg.Play(info);
 		}
 		
-		if(btn == m_btnFunctionGroup[1] && mOnSlotStatus == EOnSlotStatus.eOn_Material)
+		if(btn == m_btnFunctionGroup[(int)EFunction.eFunc_Forward] && mOnSlotStatus == EOnSlotStatus.eOn_Material)
 		{
 			// These two material IDs have no dungeon to jump to and show a fixed hint instead of
 			// making a dungeon request.
@@ -478,7 +478,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		}
 		// IsinFush blocks a second fuse request until the result dialog is dismissed or the server
 		// reports failure.
-		if(btn == m_btnFunctionGroup[2] && !IsinFush)
+		if(btn == m_btnFunctionGroup[(int)EFunction.eFunc_Enchant] && !IsinFush)
 		{
 			
 			// A fuse adds one equipment item, so it is refused while the equipment bag is full.
@@ -524,11 +524,11 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				
 				if(enchantFlag)
 				{
-					m_btnFunctionGroup[2].setEnable(true);
+					m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(true);
 				}
 				else 
 				{
-					m_btnFunctionGroup[2].setEnable(false);
+					m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(false);
 				}
 				
 				Unlock();
@@ -678,9 +678,9 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		mEquipBaseDisplayGroup[0].mGoldName.text = mLocalMgr.GetValue("Gold");
 		setEquipBaseDisplay(false);
 		mEquipImg.setVisible(false);
-		m_btnFunctionGroup[0].setVisible(false);
-		m_btnFunctionGroup[1].setVisible(false);
-		m_btnFunctionGroup[2].setEnable(false);
+		m_btnFunctionGroup[(int)EFunction.eFunc_Sell].setVisible(false);
+		m_btnFunctionGroup[(int)EFunction.eFunc_Forward].setVisible(false);
+		m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(false);
 	}
 	
 	private void setEquipBaseDisplay(bool flag)
@@ -765,8 +765,8 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				}
 				
 				mOnSlotStatus = EOnSlotStatus.eOn_Scroll;
-				m_btnFunctionGroup[1].setVisible(false);
-				m_btnFunctionGroup[0].setVisible(true);
+				m_btnFunctionGroup[(int)EFunction.eFunc_Forward].setVisible(false);
+				m_btnFunctionGroup[(int)EFunction.eFunc_Sell].setVisible(true);
 
 				
 				NvPlayerData.NvScrollAttrData tmpData = scrollItemSelected.itemData as NvPlayerData.NvScrollAttrData;
@@ -801,11 +801,11 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		
 		if(enchantFlag)
 		{
-			m_btnFunctionGroup[2].setEnable(true);
+			m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(true);
 		}
 		else 
 		{
-			m_btnFunctionGroup[2].setEnable(false);
+			m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(false);
 		}
 	}
 	
@@ -829,8 +829,8 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				mMaterialDisplayGroup[item.index].mMaterialItem.LockItem();
 				mMaterialDisplayGroup[item.index].mMaterialName2.setVisible(false);
 				mMaterialDisplayGroup[item.index].mMaterialDesc.setVisible(false);
-				m_btnFunctionGroup[1].setVisible(false);
-				m_btnFunctionGroup[0].setVisible(false);
+				m_btnFunctionGroup[(int)EFunction.eFunc_Forward].setVisible(false);
+				m_btnFunctionGroup[(int)EFunction.eFunc_Sell].setVisible(false);
 				return;
 			}
 			if(item.isEmpty)
@@ -844,10 +844,10 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			mMaterialDisplayGroup[item.index].mMaterialDesc.setVisible(true);
 			mMaterialDisplayGroup[item.index].mMaterialItem.SelectItem(true);
 			mOnSlotStatus = EOnSlotStatus.eOn_Material;
-			m_btnFunctionGroup[0].setVisible(false);
+			m_btnFunctionGroup[(int)EFunction.eFunc_Sell].setVisible(false);
 			// A dungeon ID of 0 means no source dungeon, so the forward button is hidden.
 			bool checkDungeon = mMaterialDisplayGroup[item.index].mMaterialDungeonID==0;
-			m_btnFunctionGroup[1].setVisible(!checkDungeon);
+			m_btnFunctionGroup[(int)EFunction.eFunc_Forward].setVisible(!checkDungeon);
 			mCurrentMaterialDungeon = mMaterialDisplayGroup[item.index].mMaterialDungeonID;
 			mCurrentMaterialID = mMaterialDisplayGroup[item.index].mMaterialID;
 			

@@ -197,9 +197,9 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     protected override void OnDlgCreate()
     {
         // This order must match EFunction, because buttons are indexed by those values.
-        m_btnFunctionGroup[0] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/SellButton") as NvUIButton;
-        m_btnFunctionGroup[1] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/ForwardButton") as NvUIButton;
-        m_btnFunctionGroup[2] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/CompoundButton") as NvUIButton;
+        m_btnFunctionGroup[(int)EFunction.eFunc_Sell] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/SellButton") as NvUIButton;
+        m_btnFunctionGroup[(int)EFunction.eFunc_Forward] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/ForwardButton") as NvUIButton;
+        m_btnFunctionGroup[(int)EFunction.eFunc_Compound] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/CompoundButton") as NvUIButton;
         foreach(NvUIButton button in m_btnFunctionGroup)
         {
             button.eventOnClick += OnFuncBtnClicked;

@@ -566,11 +566,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                         {
                             // Index 2 is eFunc_Enchant. The button state is recomputed because the
                             // forge cost has just been deducted.
-                            m_btnFunctionGroup[2].setEnable(true);
+                            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(true);
                         }
                         else
                         {
-                            m_btnFunctionGroup[2].setEnable(false);
+                            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(false);
                         }
                         Unlock();
                         isCache = false;
