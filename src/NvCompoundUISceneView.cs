@@ -430,7 +430,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
             // The listener ids match the network commands handled in OnPlayerDataOk. Each
             // registration here has a matching call in unregisterProxy, so that list must be kept
             // in step with this one.
-            mCharaScrollListProxy.RegisterPlayerDataListener(62001u, this);
+            mCharaScrollListProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_LIST, this);
             // With a warm static cache, no list request is sent. The data is read back two frames
             // later instead.
             if (!isCache)
@@ -445,11 +445,11 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         }
         if (mCharaScrollUseProxy != null)
         {
-            mCharaScrollUseProxy.RegisterPlayerDataListener(62004u, this);
+            mCharaScrollUseProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_CRAFT, this);
         }
         if (mInventoryProxy != null)
         {
-            mInventoryProxy.RegisterPlayerDataListener(40001u, this);
+            mInventoryProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_USER_MATERIAL_INVENTORY, this);
             // The inventory is requested only on a cold cache. With a warm cache, the static
             // mMaterialInventoryCache filled earlier is used instead.
             if (!isCache)
@@ -460,11 +460,11 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         }
         if (mDungeonAvailProxy != null)
         {
-            mDungeonAvailProxy.RegisterPlayerDataListener(50004u, this);
+            mDungeonAvailProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_DUNGEON_AVAIL, this);
         }
         if (mShopProxy != null)
         {
-            mShopProxy.RegisterPlayerDataListener(70002u, this);
+            mShopProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SHOP_SELL, this);
         }
     }
 
@@ -472,23 +472,23 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     {
         if (mCharaScrollListProxy != null)
         {
-            mCharaScrollListProxy.UnregisterPlayerDataListener(62001u, this);
+            mCharaScrollListProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_LIST, this);
         }
         if (mCharaScrollUseProxy != null)
         {
-            mCharaScrollUseProxy.UnregisterPlayerDataListener(62004u, this);
+            mCharaScrollUseProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_CRAFT, this);
         }
         if (mInventoryProxy != null)
         {
-            mInventoryProxy.UnregisterPlayerDataListener(40001u, this);
+            mInventoryProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_USER_MATERIAL_INVENTORY, this);
         }
         if (mDungeonAvailProxy != null)
         {
-            mDungeonAvailProxy.UnregisterPlayerDataListener(50004u, this);
+            mDungeonAvailProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_DUNGEON_AVAIL, this);
         }
         if (mShopProxy != null)
         {
-            mShopProxy.UnregisterPlayerDataListener(70002u, this);
+            mShopProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SHOP_SELL, this);
         }
     }
 
