@@ -648,7 +648,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		mMaterialInventoryCache = null;
 		mMaterialInventoryCache = new Dictionary<int, NvInventoryProxy.NvOverlappableItem>();
 		mMaterialInventoryCache.Clear();
-		mMaterialInventoryCache = mInventoryProxy.GetItemsCache(1);
+		mMaterialInventoryCache = mInventoryProxy.GetItemsCache((int)global::EItemType.EIT_MATERIAL);
 	}
 	
 	public void OnPlayerDataFailed(NvPlayer player, uint msgId, string errMessage, object userObj)

@@ -752,7 +752,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         // The static cache is replaced with the proxy's item cache for type 1.
         mMaterialInventoryCache = new Dictionary<int, NvInventoryProxy.NvOverlappableItem>();
         mMaterialInventoryCache.Clear();
-        mMaterialInventoryCache = mInventoryProxy.GetItemsCache(1);
+        mMaterialInventoryCache = mInventoryProxy.GetItemsCache((int)global::EItemType.EIT_MATERIAL);
     }
 
     /// <summary>
