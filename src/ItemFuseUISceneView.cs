@@ -236,7 +236,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 						// OnListItemSelected treats such a slot as empty.
 						if (finalIndex < mCharaFuseScrollList.Count) 
 						{
-       		    			tmpSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],0),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
+       		    			tmpSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],(int)EItemType.eType_Scroll),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
 							tmpSlot.itemData = mCharaFuseScrollList[finalIndex];
        		    			tmpSlot.mItemSelect.setVisible(false);
 						}
@@ -265,7 +265,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 					
 					if (finalIndex < mCharaFuseScrollList.Count) 
 					{
-       		    		tmpSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],0),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
+       		    		tmpSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],(int)EItemType.eType_Scroll),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
 						tmpSlot.itemData = mCharaFuseScrollList[finalIndex];
        		    		tmpSlot.mItemSelect.setVisible(false);
 					}
@@ -706,23 +706,23 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		
 		switch(type)
 		{
-		case 0:
+		case (int)EItemType.eType_Scroll:
 			if(resource.ContainsKey(""+data.scroll_id))
 				resourceName = resource[""+data.scroll_id]["0"].res_filename;
 			break;
-		case 1:
+		case (int)EItemType.eType_Target:
 			if(resource.ContainsKey(""+data.target_id))
 				resourceName = resource[""+data.target_id]["0"].res_filename;
 			break;
-		case 2:
+		case (int)EItemType.eType_Material_1:
 			if(resource.ContainsKey(""+data.m1_id))
 				resourceName = resource[""+data.m1_id]["0"].res_filename;
 			break;
-		case 3:
+		case (int)EItemType.eType_Material_2:
 			if(resource.ContainsKey(""+data.m2_id))
 				resourceName = resource[""+data.m2_id]["0"].res_filename;
 			break;
-		case 4:
+		case (int)EItemType.eType_Material_3:
 			if(resource.ContainsKey(""+data.m3_id))
 				resourceName = resource[""+data.m3_id]["0"].res_filename;
 			break;
@@ -771,7 +771,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				
 				NvPlayerData.NvScrollAttrData tmpData = scrollItemSelected.itemData as NvPlayerData.NvScrollAttrData;
 				mCurrentScrollData = tmpData;
-				mCurrentScrollData.iconName = setResourceName(tmpData,0);
+				mCurrentScrollData.iconName = setResourceName(tmpData,(int)EItemType.eType_Scroll);
 				
 				
 				mScrollDisplayGroup[0].mScrollName.text = equipDict[""+tmpData.scroll_id].name;
@@ -1072,7 +1072,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	{
 		bool enchantFlag = true;
 		mEquipImg.atlas = itemIconAtlas;
-		mEquipImg.spriteName = setResourceName(data,1);
+		mEquipImg.spriteName = setResourceName(data,(int)EItemType.eType_Target);
 		mEquipImg.transform.localScale = itemIconScale;
 		mEquipImg.setVisible(true);
 		
@@ -1174,7 +1174,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			
 			// -1 is passed as price for every material item.
 			int price = -1;
-			mMaterialDisplayGroup[i].mMaterialItem.SetMaterialItem(setResourceName(data,2+i),itemIconScale,materialAmount,materialName,price);
+			mMaterialDisplayGroup[i].mMaterialItem.SetMaterialItem(setResourceName(data,(int)EItemType.eType_Material_1+i),itemIconScale,materialAmount,materialName,price);
 		}
 		return enchantFlag;
 		

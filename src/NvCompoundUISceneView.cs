@@ -320,7 +320,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
                         if (mScrollDataChangeNum < mCharaCraftScrollList.Count)
                         {
-                            item.SetItemSlot(itemIconAtlas, setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], 0),
+                            item.SetItemSlot(itemIconAtlas, setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], (int)EItemType.eType_Scroll),
                                 mCharaCraftScrollList[mScrollDataChangeNum].amount, itemIconScale,
                                 mCharaCraftScrollList[mScrollDataChangeNum].scroll_id);
 
@@ -351,7 +351,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     if (mScrollDataChangeNum < mCharaCraftScrollList.Count)
                     {
                         item.SetItemSlot(itemIconAtlas,
-                            setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], 0),
+                            setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], (int)EItemType.eType_Scroll),
                             mCharaCraftScrollList[mScrollDataChangeNum].amount,
                             itemIconScale,
                             mCharaCraftScrollList[mScrollDataChangeNum].scroll_id);
@@ -855,31 +855,31 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         string resName = string.Empty;
         switch (type)
         {
-            case 0:
+            case (int)EItemType.eType_Scroll:
                 if(resource.ContainsKey( string.Empty + data.scroll_id ))
                 {
                     resName = resource[ string.Empty + data.scroll_id ]["0"].res_filename; // scroll
                 }
                 break;
-            case 1:
+            case (int)EItemType.eType_Target:
                 if (resource.ContainsKey(string.Empty + data.target_id))
                 {
                     resName = resource[string.Empty + data.target_id]["0"].res_filename; // target
                 }
                 break;
-            case 2:
+            case (int)EItemType.eType_Material_1:
                 if (resource.ContainsKey(string.Empty + data.m1_id))
                 {
                     resName = resource[string.Empty + data.m1_id]["0"].res_filename; // material
                 }
                 break;
-            case 3:
+            case (int)EItemType.eType_Material_2:
                 if (resource.ContainsKey(string.Empty + data.m2_id))
                 {
                     resName = resource[string.Empty + data.m2_id]["0"].res_filename; // material
                 }
                 break;
-            case 4:
+            case (int)EItemType.eType_Material_3:
                 if (resource.ContainsKey(string.Empty + data.m3_id))
                 {
                     resName = resource[string.Empty + data.m3_id]["0"].res_filename; // material
@@ -937,7 +937,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     m_btnFunctionGroup[(int)EFunction.eFunc_Sell].setVisible(true);
                     NvPlayerData.NvScrollAttrData curData = itemClick.itemData as NvPlayerData.NvScrollAttrData;
                     mCurrentScrollData = curData;
-                    mCurrentScrollData.iconName = setResourceName(curData, 0);
+                    mCurrentScrollData.iconName = setResourceName(curData, (int)EItemType.eType_Scroll);
 
                     mScrollDisplayGroup[0].mScrollName.text = craftDict[string.Empty + (int)curData.scroll_id].name;
                     mScrollDisplayGroup[0].mScrollDesc.text = craftDict[string.Empty + (int)curData.scroll_id].description;
@@ -1262,7 +1262,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
         // Set Target Icon
         mCraftImg.atlas = itemIconAtlas;
-        mCraftImg.spriteName = setResourceName(data, 1);
+        mCraftImg.spriteName = setResourceName(data, (int)EItemType.eType_Target);
         mCraftImg.transform.localScale = craftIconScale;
         mCraftImg.setVisible(true);
         // The tens digit of target_id gives the star count. Values 0 and 1 both show one star.
@@ -1380,7 +1380,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     itemId = data.m3_id;
                     break;
             }
-            mMaterialDisplayGroup[i].mMaterialItem.SetMaterialItem(setResourceName(data, 2 + i),
+            mMaterialDisplayGroup[i].mMaterialItem.SetMaterialItem(setResourceName(data, (int)EItemType.eType_Material_1 + i),
                                                                    itemIconScale, 
                                                                    mCraftMaterialNumber, 
                                                                    mCraftMaterialName, 

@@ -278,7 +278,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                         // slot.
                         if (index < mCharaEquipScrollList.Count)
                         {
-                            newSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], 0), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
+                            newSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], (int)EItemType.eType_Scroll), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
                             newSlot.itemData = mCharaEquipScrollList[index];
                             newSlot.mItemSelect.setVisible(false);
                         }
@@ -307,7 +307,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
 
                     if (index < mCharaEquipScrollList.Count)
                     {
-                        oldSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], 0), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
+                        oldSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], (int)EItemType.eType_Scroll), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
                         oldSlot.itemData = mCharaEquipScrollList[index];
                         oldSlot.mItemSelect.setVisible(false);
                     }
