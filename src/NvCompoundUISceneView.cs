@@ -939,8 +939,8 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     mCurrentScrollData = curData;
                     mCurrentScrollData.iconName = setResourceName(curData, (int)EItemType.eType_Scroll);
 
-                    mScrollDisplayGroup[0].mScrollName.text = craftDict[string.Empty + (int)curData.scroll_id].name;
-                    mScrollDisplayGroup[0].mScrollDesc.text = craftDict[string.Empty + (int)curData.scroll_id].description;
+                    mScrollDisplayGroup[0].mScrollName.text = craftDict[string.Empty + curData.scroll_id].name;
+                    mScrollDisplayGroup[0].mScrollDesc.text = craftDict[string.Empty + curData.scroll_id].description;
                     // Display Ok
                     setScrollDisplay(true);
 
@@ -1267,7 +1267,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         mCraftImg.setVisible(true);
         // The tens digit of target_id gives the star count. Values 0 and 1 both show one star.
         // Values over 3 hide all stars through the default case.
-        ShowRank(((int)data.target_id / 100) % 10);
+        ShowRank((data.target_id / 100) % 10);
 
         // Set Gold Cost
         string costStr = string.Empty + data.cost;
@@ -1325,7 +1325,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     mCraftMaterialName = craftDict[string.Empty + data.m1_id].name;
                     // A shortfall shows the held count in red, using NGUI colour markup, and
                     // disables crafting. For example, holding 2 of 5 shows "[ff0000]2[-]/5".
-                    if (mCurrentMaterialAmount[i] < (int)data.m1_amount)
+                    if (mCurrentMaterialAmount[i] < data.m1_amount)
                     {
                         mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m1_amount;
                         enchanFlag = false;
@@ -1339,7 +1339,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     break;
                 case 1:
                     mCraftMaterialName = craftDict[string.Empty + data.m2_id].name;
-                    if (mCurrentMaterialAmount[i] < (int)data.m2_amount)
+                    if (mCurrentMaterialAmount[i] < data.m2_amount)
                     {
                         mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m2_amount;
                         enchanFlag = false;
@@ -1353,7 +1353,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     break;
                 case 2:
                     mCraftMaterialName = craftDict[string.Empty + data.m3_id].name;
-                    if (mCurrentMaterialAmount[i] < (int)data.m3_amount)
+                    if (mCurrentMaterialAmount[i] < data.m3_amount)
                     {
                         mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m3_amount;
                         enchanFlag = false;
@@ -1402,7 +1402,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
             switch (i)
             {
                 case 0:
-                    mCurrentMaterialAmount[i] -= (int)data.m1_amount;
+                    mCurrentMaterialAmount[i] -= data.m1_amount;
                     // Items in bands 1 and 3 are not overlappable inventory, so only other
                     // materials are deducted locally. FindMaterial is assumed to find them,
                     // because the craft succeeded only if enough were held.
@@ -1412,31 +1412,31 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                         overlapItem = new MaterialAtom();
                         overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemId;
                         overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemType;
-                        overlapItem.amount = -(int)data.m1_amount;
+                        overlapItem.amount = -data.m1_amount;
                         mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem, string.Empty, string.Empty, string.Empty);
                     }
                     break;
                 case 1:
-                    mCurrentMaterialAmount[i] -= (int)data.m2_amount;
+                    mCurrentMaterialAmount[i] -= data.m2_amount;
                     if (mCurrentScrollData.m2_id / 100000 != 1 &&
                         mCurrentScrollData.m2_id / 100000 != 3)
                     {
                         overlapItem = new MaterialAtom();
                         overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemId;
                         overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemType;
-                        overlapItem.amount = -(int)data.m2_amount;
+                        overlapItem.amount = -data.m2_amount;
                         mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem, string.Empty, string.Empty, string.Empty);
                     }
                     break;
                 case 2:
-                    mCurrentMaterialAmount[i] -= (int)data.m3_amount;
+                    mCurrentMaterialAmount[i] -= data.m3_amount;
                     if (mCurrentScrollData.m3_id / 100000 != 1 &&
                         mCurrentScrollData.m3_id / 100000 != 3)
                     {
                         overlapItem = new MaterialAtom();
                         overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemId;
                         overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemType;
-                        overlapItem.amount = -(int)data.m3_amount;
+                        overlapItem.amount = -data.m3_amount;
                         mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem, string.Empty, string.Empty, string.Empty);
                     }
                     break;
