@@ -816,7 +816,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         {
             foreach (NvPlayerData.NvScrollAttrData data in msgCharaScrollList.slist)
             {
-                if (data.scroll_type == 1)
+                if (data.scroll_type == (int)EScrollType.EST_CRAFT)
                 {
                     mCharaCraftScrollList.Add(data);
                 }
