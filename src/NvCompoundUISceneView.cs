@@ -298,8 +298,8 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         {
             if (mScrollBagList.ItemCount <= 0)
             {
-                NvAtlasRecorder mAtlasRecorder = Singlton.getInstance("NvAtlasRecorder") as NvAtlasRecorder;
-                string[] needAtlas = mAtlasRecorder.GetUINeedAtlas(mScrollBagSlotPrefab.name);
+                NvAtlasRecorder atlasRecorder = Singlton.getInstance("NvAtlasRecorder") as NvAtlasRecorder;
+                string[] needAtlas = atlasRecorder.GetUINeedAtlas(mScrollBagSlotPrefab.name);
                 AtlasHoldTable atlasHolder = Singlton.getInstance(typeof(AtlasHoldTable).ToString()) as AtlasHoldTable;
                 atlasHolder.PreLoadAtlasTex(needAtlas, delegate()
                 {
@@ -310,21 +310,21 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
                         item.index = i;
 
-                        // Slot i is placed column-major, but the data is read row-major. With 3
+                        // Slot i is placed row-major, but the data is read column-major. With 3
                         // rows and 4 columns, slot i = 5 gives 5 / 4 = 1 and 5 % 4 = 1, so it
                         // shows data index 1 + 1 * 3 = 4. Slots whose index is at or past the list
                         // count stay empty, with null itemData.
-                        int columnNum = i / mScrollBagList.columns;
-                        int rowNum = i % mScrollBagList.columns;
-                        int mScrollDataChangeNum = columnNum + rowNum * mScrollListRow;
+                        int row = i / mScrollBagList.columns;
+                        int column = i % mScrollBagList.columns;
+                        int index = row + column * mScrollListRow;
 
-                        if (mScrollDataChangeNum < mCharaCraftScrollList.Count)
+                        if (index < mCharaCraftScrollList.Count)
                         {
-                            item.SetItemSlot(itemIconAtlas, setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], (int)EItemType.eType_Scroll),
-                                mCharaCraftScrollList[mScrollDataChangeNum].amount, itemIconScale,
-                                mCharaCraftScrollList[mScrollDataChangeNum].scroll_id);
+                            item.SetItemSlot(itemIconAtlas, setResourceName(mCharaCraftScrollList[index], (int)EItemType.eType_Scroll),
+                                mCharaCraftScrollList[index].amount, itemIconScale,
+                                mCharaCraftScrollList[index].scroll_id);
 
-                            item.itemData = mCharaCraftScrollList[mScrollDataChangeNum];
+                            item.itemData = mCharaCraftScrollList[index];
                             item.mItemSelect.setVisible(false);
                         }
                     }
@@ -344,19 +344,19 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
                     // This uses the same mapping as the first-build branch, so reopening the
                     // screen keeps each scroll in the same slot.
-                    int columnNum = i / mScrollBagList.columns;
-                    int rowNum = i % mScrollBagList.columns;
-                    int mScrollDataChangeNum = columnNum + rowNum * mScrollListRow;
+                    int row = i / mScrollBagList.columns;
+                    int column = i % mScrollBagList.columns;
+                    int index = row + column * mScrollListRow;
 
-                    if (mScrollDataChangeNum < mCharaCraftScrollList.Count)
+                    if (index < mCharaCraftScrollList.Count)
                     {
                         item.SetItemSlot(itemIconAtlas,
-                            setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], (int)EItemType.eType_Scroll),
-                            mCharaCraftScrollList[mScrollDataChangeNum].amount,
+                            setResourceName(mCharaCraftScrollList[index], (int)EItemType.eType_Scroll),
+                            mCharaCraftScrollList[index].amount,
                             itemIconScale,
-                            mCharaCraftScrollList[mScrollDataChangeNum].scroll_id);
+                            mCharaCraftScrollList[index].scroll_id);
 
-                        item.itemData = mCharaCraftScrollList[mScrollDataChangeNum];
+                        item.itemData = mCharaCraftScrollList[index];
                         item.mItemSelect.setVisible(false);
                     }
                 }
@@ -1316,51 +1316,51 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
         for (int i = 0; i < mMaterialTypeNumber; i++)
         {
-            string mCraftMaterialName = string.Empty;
-            string mCraftMaterialNumber = string.Empty;
+            string materialName = string.Empty;
+            string materialAmount = string.Empty;
 
             switch (i)
             {
                 case 0:
-                    mCraftMaterialName = craftDict[string.Empty + data.m1_id].name;
+                    materialName = craftDict[string.Empty + data.m1_id].name;
                     // A shortfall shows the held count in red, using NGUI colour markup, and
                     // disables crafting. For example, holding 2 of 5 shows "[ff0000]2[-]/5".
                     if (mCurrentMaterialAmount[i] < data.m1_amount)
                     {
-                        mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m1_amount;
+                        materialAmount = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m1_amount;
                         enchanFlag = false;
                     }
                     else
                     {
-                        mCraftMaterialNumber = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m1_amount;
+                        materialAmount = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m1_amount;
                     }
                     mMaterialDisplayGroup[i].mMaterialID = data.m1_id;
                     mMaterialDisplayGroup[i].mMaterialDungeonID = data.m1_dungeon;
                     break;
                 case 1:
-                    mCraftMaterialName = craftDict[string.Empty + data.m2_id].name;
+                    materialName = craftDict[string.Empty + data.m2_id].name;
                     if (mCurrentMaterialAmount[i] < data.m2_amount)
                     {
-                        mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m2_amount;
+                        materialAmount = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m2_amount;
                         enchanFlag = false;
                     }
                     else
                     {
-                        mCraftMaterialNumber = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m2_amount;
+                        materialAmount = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m2_amount;
                     }
                     mMaterialDisplayGroup[i].mMaterialID = data.m2_id;
                     mMaterialDisplayGroup[i].mMaterialDungeonID = data.m2_dungeon;
                     break;
                 case 2:
-                    mCraftMaterialName = craftDict[string.Empty + data.m3_id].name;
+                    materialName = craftDict[string.Empty + data.m3_id].name;
                     if (mCurrentMaterialAmount[i] < data.m3_amount)
                     {
-                        mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m3_amount;
+                        materialAmount = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m3_amount;
                         enchanFlag = false;
                     }
                     else
                     {
-                        mCraftMaterialNumber = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m3_amount;
+                        materialAmount = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m3_amount;
                     }
                     mMaterialDisplayGroup[i].mMaterialID = data.m3_id;
                     mMaterialDisplayGroup[i].mMaterialDungeonID = data.m3_dungeon;
@@ -1382,8 +1382,8 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
             }
             mMaterialDisplayGroup[i].mMaterialItem.SetMaterialItem(setResourceName(data, (int)EItemType.eType_Material_1 + i),
                                                                    itemIconScale, 
-                                                                   mCraftMaterialNumber, 
-                                                                   mCraftMaterialName, 
+                                                                   materialAmount, 
+                                                                   materialName, 
                                                                    itemId);
         }
         return enchanFlag;
@@ -1496,9 +1496,9 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     {
         // This picks a random direction in radians and a small random magnitude for the shake
         // offset.
-        float r = UnityEngine.Random.Range(0.0f, 360.0f);
+        float radian = UnityEngine.Random.Range(0.0f, 360.0f);
         float amountScope = UnityEngine.Random.Range(0.02f, 0.05f);
-        Vector3 shakeAmount = new Vector3(amountScope * Mathf.Cos(r), amountScope * Mathf.Sin(r), 0);
+        Vector3 shakeAmount = new Vector3(amountScope * Mathf.Cos(radian), amountScope * Mathf.Sin(radian), 0);
         Hashtable ht = iTween.Hash("oncompletetarget", this.gameObject,
         "oncomplete", "MergeAni",
         "amount", shakeAmount,
