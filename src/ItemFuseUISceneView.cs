@@ -154,9 +154,9 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			mLocalMgr = Singlton.getInstance("NvLocalizationManager") as NvLocalizationManager;
 			mPlayerMgr = Singlton.getInstance("NvPlayerManager") as NvPlayerManager;
 			
-			foreach (NvMaterialDisplayGroup i in mMaterialDisplayGroup)
+			foreach (NvMaterialDisplayGroup group in mMaterialDisplayGroup)
 			{
-				i.mMaterialItem.dlgControllr = gameObject;
+				group.mMaterialItem.dlgControllr = gameObject;
 			}
 		}
 		//init Scroll Bag
@@ -165,13 +165,13 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		// initialize animation material
 		ScrollUseAniInit();
 		
-		GameObject tmpSlotObj = Utility.Instantiate(mItemSellDlgPrefab) as GameObject;
-		tmpSlotObj.name = mItemSellDlgPrefab.name;
-		if(tmpSlotObj.GetComponent<UIPanel>() != null){
-			Destroy(tmpSlotObj.GetComponent<UIPanel>());
+		GameObject dlgObject = Utility.Instantiate(mItemSellDlgPrefab) as GameObject;
+		dlgObject.name = mItemSellDlgPrefab.name;
+		if(dlgObject.GetComponent<UIPanel>() != null){
+			Destroy(dlgObject.GetComponent<UIPanel>());
 		}
-		tmpSlotObj.transform.parent = mCommonUIManager.SystemUICameraTransform;
-		mItemSellDlg = tmpSlotObj.GetComponent<NvItemSellDlg>();
+		dlgObject.transform.parent = mCommonUIManager.SystemUICameraTransform;
+		mItemSellDlg = dlgObject.GetComponent<NvItemSellDlg>();
 		mItemSellDlg.init(mCommonUIManager);
 		mItemSellDlg.mBtnOk.eventOnClick += new OnElementTriggered(OnSellOk);
 		mItemSellDlg.mBtnCancel.eventOnClick += new OnElementTriggered(OnSellCancel);
@@ -182,13 +182,13 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		
 		mItemSellDlg.setVisible(false);
 		
-		tmpSlotObj = Utility.Instantiate(mFuseItemDialogPrefab) as GameObject;
-		tmpSlotObj.name = mFuseItemDialogPrefab.name;
-		if(tmpSlotObj.GetComponent<UIPanel>() != null){
-			Destroy(tmpSlotObj.GetComponent<UIPanel>());
+		dlgObject = Utility.Instantiate(mFuseItemDialogPrefab) as GameObject;
+		dlgObject.name = mFuseItemDialogPrefab.name;
+		if(dlgObject.GetComponent<UIPanel>() != null){
+			Destroy(dlgObject.GetComponent<UIPanel>());
 		}
-		tmpSlotObj.transform.parent = mCommonUIManager.SystemUICameraTransform;
-		mFuseItemDialog = tmpSlotObj.GetComponent<NvItemUseMessage>();
+		dlgObject.transform.parent = mCommonUIManager.SystemUICameraTransform;
+		mFuseItemDialog = dlgObject.GetComponent<NvItemUseMessage>();
 		mFuseItemDialog.init(mCommonUIManager);
 		mFuseItemDialog.mBtnOk.eventOnClick += new OnElementTriggered(OnScrollUseResultOk);
 		mFuseItemDialog.setVisible(false);
@@ -220,9 +220,9 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				atlasHoldTable.PreLoadAtlasTex(uiAtlasNeed,()=>{
 					for(int i =0;i<mScrollSlotNumber;i++)
 					{
-       		    		NvScrollItem tmpSlot = mScrollBagList.createItem(mScrollBagSlotPrefab) as NvScrollItem;
-						tmpSlot.transform.localPosition = new Vector3(tmpSlot.transform.localPosition.x,tmpSlot.transform.localPosition.y,-100);
-       		    		tmpSlot.index = i;
+       		    		NvScrollItem newSlot = mScrollBagList.createItem(mScrollBagSlotPrefab) as NvScrollItem;
+						newSlot.transform.localPosition = new Vector3(newSlot.transform.localPosition.x,newSlot.transform.localPosition.y,-100);
+       		    		newSlot.index = i;
 						
 						// The bag list fills column by column: slot i at row i/columns, column
 						// i%columns maps to data index row + col*rows. With 3 rows and 4 columns,
@@ -236,9 +236,9 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 						// OnListItemSelected treats such a slot as empty.
 						if (finalIndex < mCharaFuseScrollList.Count) 
 						{
-       		    			tmpSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],(int)EItemType.eType_Scroll),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
-							tmpSlot.itemData = mCharaFuseScrollList[finalIndex];
-       		    			tmpSlot.mItemSelect.setVisible(false);
+       		    			newSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],(int)EItemType.eType_Scroll),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
+							newSlot.itemData = mCharaFuseScrollList[finalIndex];
+       		    			newSlot.mItemSelect.setVisible(false);
 						}
 					}
 					// The first slot is selected on the next lazyUpdateImpl pass rather than here,
@@ -253,10 +253,10 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				NvUIListItemBase[] items = mScrollBagList.ItemList;
 				for(int i =0;i<mScrollSlotNumber;i++)
 				{
-       		    	NvScrollItem tmpSlot =  items[i] as NvScrollItem;
-					tmpSlot.mItemNumber.setVisible(false);
-					tmpSlot.transform.localPosition = new Vector3(tmpSlot.transform.localPosition.x,tmpSlot.transform.localPosition.y,-100);
-       		    	tmpSlot.index = i;
+       		    	NvScrollItem oldSlot =  items[i] as NvScrollItem;
+					oldSlot.mItemNumber.setVisible(false);
+					oldSlot.transform.localPosition = new Vector3(oldSlot.transform.localPosition.x,oldSlot.transform.localPosition.y,-100);
+       		    	oldSlot.index = i;
 					
 					int row = i/mScrollBagList.columns;
 					int col = i%mScrollBagList.columns;
@@ -265,9 +265,9 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 					
 					if (finalIndex < mCharaFuseScrollList.Count) 
 					{
-       		    		tmpSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],(int)EItemType.eType_Scroll),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
-						tmpSlot.itemData = mCharaFuseScrollList[finalIndex];
-       		    		tmpSlot.mItemSelect.setVisible(false);
+       		    		oldSlot.SetItemSlot(itemIconAtlas,setResourceName(mCharaFuseScrollList[finalIndex],(int)EItemType.eType_Scroll),mCharaFuseScrollList[finalIndex].amount,itemIconScale,mCharaFuseScrollList[finalIndex].scroll_id);
+						oldSlot.itemData = mCharaFuseScrollList[finalIndex];
+       		    		oldSlot.mItemSelect.setVisible(false);
 					}
 					
 				}
@@ -426,8 +426,8 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	
 	private void OnFuncBtnClickedWhileDisabled(System.Object sender, System.Object context)
 	{
-		NvSoundController mSoundController = Singlton.getInstance("NvSoundController") as NvSoundController;
-		mSoundController.PlaySeAndFadeBgm("se_unable");
+		NvSoundController soundController = Singlton.getInstance("NvSoundController") as NvSoundController;
+		soundController.PlaySeAndFadeBgm("se_unable");
 	}
 	
 	private void OnFuncBtnClicked(System.Object sender , System.Object context)
@@ -484,8 +484,8 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			// A fuse adds one equipment item, so it is refused while the equipment bag is full.
 			if(mCurrentPlayer.isBagFull(E_SLOT_TYPE.E_EQUIPMENT))
 			{
-					string equipIsFullative = mLocalMgr.GetValue("Equip") + mLocalMgr.GetValue("BagisFull");
-					mCommonUIManager.showMessageBox(equipIsFullative, "", NvMessageBox.EMessageBoxStyle.eStyle_OkayOnly, null, false, true, null, null, false);
+					string bagFullNotice = mLocalMgr.GetValue("Equip") + mLocalMgr.GetValue("BagisFull");
+					mCommonUIManager.showMessageBox(bagFullNotice, "", NvMessageBox.EMessageBoxStyle.eStyle_OkayOnly, null, false, true, null, null, false);
 					IsinFush = false;
 			}
 			else if(mCharaScrollUseProxy != null)
@@ -670,9 +670,9 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 	private void OnPanelInit()
 	{
 		
-		foreach(NvMaterialDisplayGroup i in mMaterialDisplayGroup)
+		foreach(NvMaterialDisplayGroup group in mMaterialDisplayGroup)
 		{
-			i.mMaterialItem.LockItem();
+			group.mMaterialItem.LockItem();
 		}		
 		setScrollDisplay(false);	
 		mEquipBaseDisplayGroup[0].mGoldName.text = mLocalMgr.GetValue("Gold");
@@ -769,13 +769,13 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 				m_btnFunctionGroup[(int)EFunction.eFunc_Sell].setVisible(true);
 
 				
-				NvPlayerData.NvScrollAttrData tmpData = scrollItemSelected.itemData as NvPlayerData.NvScrollAttrData;
-				mCurrentScrollData = tmpData;
-				mCurrentScrollData.iconName = setResourceName(tmpData,(int)EItemType.eType_Scroll);
+				NvPlayerData.NvScrollAttrData scrollData = scrollItemSelected.itemData as NvPlayerData.NvScrollAttrData;
+				mCurrentScrollData = scrollData;
+				mCurrentScrollData.iconName = setResourceName(scrollData,(int)EItemType.eType_Scroll);
 				
 				
-				mScrollDisplayGroup[0].mScrollName.text = equipDict[""+tmpData.scroll_id].name;
-				mScrollDisplayGroup[0].mScrollDesc.text = equipDict[""+tmpData.scroll_id].description;
+				mScrollDisplayGroup[0].mScrollName.text = equipDict[""+scrollData.scroll_id].name;
+				mScrollDisplayGroup[0].mScrollDesc.text = equipDict[""+scrollData.scroll_id].description;
 				setScrollDisplay(true);
 				// Material counts depend on inventory data that may still be loading, so they are
 				// filled in by a coroutine.
@@ -1187,7 +1187,7 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		// inventory proxy.
 		for(int i = 0 ;i<mMaterialTypeNumber;i++)
 		{
-			MaterialAtom tmpData = new MaterialAtom ();
+			MaterialAtom overlapItem = new MaterialAtom ();
 			switch(i)
 			{
 			case 0:
@@ -1199,11 +1199,11 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 					// do nothing equip or prop update with equipui or propui
 					break;
 				}
-				tmpData = new MaterialAtom ();
-				tmpData.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemId;
-				tmpData.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemType;
-				tmpData.amount = -data.m1_amount;
-				mInventoryProxy.AddOrUpdateOverlappedItem(tmpData,string.Empty,string.Empty,string.Empty);
+				overlapItem = new MaterialAtom ();
+				overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemId;
+				overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemType;
+				overlapItem.amount = -data.m1_amount;
+				mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem,string.Empty,string.Empty,string.Empty);
 				
 				break;
 			case 1:
@@ -1213,11 +1213,11 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 					// do nothing equip or prop update with equipui or propui
 					break;
 				}
-				tmpData = new MaterialAtom ();
-				tmpData.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemId;
-				tmpData.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemType;
-				tmpData.amount = -data.m2_amount;
-				mInventoryProxy.AddOrUpdateOverlappedItem(tmpData,string.Empty,string.Empty,string.Empty);
+				overlapItem = new MaterialAtom ();
+				overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemId;
+				overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemType;
+				overlapItem.amount = -data.m2_amount;
+				mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem,string.Empty,string.Empty,string.Empty);
 				break;
 			case 2:
 				mCurrentMaterialAmount[i] -= data.m3_amount;
@@ -1226,11 +1226,11 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 					// do nothing equip or prop update with equipui or propui
 					break;
 				}
-				tmpData = new MaterialAtom ();
-				tmpData.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemId;
-				tmpData.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemType;
-				tmpData.amount = -data.m3_amount;
-				mInventoryProxy.AddOrUpdateOverlappedItem(tmpData,string.Empty,string.Empty,string.Empty);
+				overlapItem = new MaterialAtom ();
+				overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemId;
+				overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemType;
+				overlapItem.amount = -data.m3_amount;
+				mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem,string.Empty,string.Empty,string.Empty);
 				break;
 			}
 		}
@@ -1266,13 +1266,13 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 			mMaterialAniImg[i].transform.localScale = mMaterialDisplayGroup[i].mMaterialItem.mMaterialImg.transform.localScale;
 		}
 		
-		TweenPosition[] mTween = new TweenPosition[3];
+		TweenPosition[] tweens = new TweenPosition[3];
 		for(int i = 0 ;i<mMaterialTypeNumber;i++)
 		{
-			mTween[i] = TweenPosition.Begin(mMaterialAniImg[i].gameObject,0.4f,mEquipImg.transform.localPosition);
-			mTween[i].style = UITweener.Style.Once;
-			mTween[i].eventReceiver = this.gameObject;
-			mTween[i].callWhenFinished = "ScrollUseAniFinish";
+			tweens[i] = TweenPosition.Begin(mMaterialAniImg[i].gameObject,0.4f,mEquipImg.transform.localPosition);
+			tweens[i].style = UITweener.Style.Once;
+			tweens[i].eventReceiver = this.gameObject;
+			tweens[i].callWhenFinished = "ScrollUseAniFinish";
 		}
 		//play SE
 		mSoundController.PlaySe("se_forging", false);
@@ -1291,8 +1291,8 @@ public class ItemFuseUISceneView :NvUIDialogTabPage,IPlayerDataListener
 		float radian = Random.Range(0,360.0f);
 		float fDist = Random.Range(0.02f,0.05f);
 		Vector3 vShakeAmt = new Vector3(fDist*Mathf.Cos(radian),fDist*Mathf.Sin(radian),0);
-		Hashtable mHashtableArgs = iTween.Hash("oncompletetarget", this.gameObject,"oncomplete", "ForgeAni","amount", vShakeAmt,"time", 0.5f);
-		iTween.ShakePosition(mEquipImg.gameObject, mHashtableArgs);
+		Hashtable args = iTween.Hash("oncompletetarget", this.gameObject,"oncomplete", "ForgeAni","amount", vShakeAmt,"time", 0.5f);
+		iTween.ShakePosition(mEquipImg.gameObject, args);
 		
 	}
 	
