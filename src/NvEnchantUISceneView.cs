@@ -1399,9 +1399,9 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
     {
         // The forge scene is expected to contain an AutoDestroyAfterAnim. Removing the handler
         // before adding it keeps it to a single subscription.
-        AutoDestroyAfterAnim obj = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
-        obj.mOnFinsih -= OnForgeAniFinish;
-        obj.mOnFinsih += OnForgeAniFinish;
+        AutoDestroyAfterAnim forgeAnim = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
+        forgeAnim.mOnFinsih -= OnForgeAniFinish;
+        forgeAnim.mOnFinsih += OnForgeAniFinish;
     }
 
     private void OnForgeAniFinish()
@@ -1422,11 +1422,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
     {
         int buildingLv = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> list = null;
-        NvPlayerBuildingProxy m_BuildingProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
+        NvPlayerBuildingProxy buildingProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
 
         // The level comes from the first instance in the returned list. A null list gives 0; an
         // empty list gives -1, which is below any non-negative required level.
-        m_BuildingProxy.GetAllBuildingInstance(600003, out list);
+        buildingProxy.GetAllBuildingInstance(600003, out list);
         if (list == null)
             return 0;
         foreach (NvPlayerBuildingProxy.NvBuildingInstance data in list)
