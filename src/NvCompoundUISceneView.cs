@@ -197,9 +197,9 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     protected override void OnDlgCreate()
     {
         // This order must match EFunction, because buttons are indexed by those values.
-        m_btnFunctionGroup[0] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/SellButton") as NvUIButton;
-        m_btnFunctionGroup[1] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/ForwardButton") as NvUIButton;
-        m_btnFunctionGroup[2] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/CompoundButton") as NvUIButton;
+        m_btnFunctionGroup[(int)EFunction.eFunc_Sell] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/SellButton") as NvUIButton;
+        m_btnFunctionGroup[(int)EFunction.eFunc_Forward] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/ForwardButton") as NvUIButton;
+        m_btnFunctionGroup[(int)EFunction.eFunc_Compound] = findChild("ButtonPanel/Anchor-Center/ButtonOffset/ButtonGroup/CompoundButton") as NvUIButton;
         foreach(NvUIButton button in m_btnFunctionGroup)
         {
             button.eventOnClick += OnFuncBtnClicked;
@@ -298,8 +298,8 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         {
             if (mScrollBagList.ItemCount <= 0)
             {
-                NvAtlasRecorder mAtlasRecorder = Singlton.getInstance("NvAtlasRecorder") as NvAtlasRecorder;
-                string[] needAtlas = mAtlasRecorder.GetUINeedAtlas(mScrollBagSlotPrefab.name);
+                NvAtlasRecorder atlasRecorder = Singlton.getInstance("NvAtlasRecorder") as NvAtlasRecorder;
+                string[] needAtlas = atlasRecorder.GetUINeedAtlas(mScrollBagSlotPrefab.name);
                 AtlasHoldTable atlasHolder = Singlton.getInstance(typeof(AtlasHoldTable).ToString()) as AtlasHoldTable;
                 atlasHolder.PreLoadAtlasTex(needAtlas, delegate()
                 {
@@ -310,21 +310,21 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
                         item.index = i;
 
-                        // Slot i is placed column-major, but the data is read row-major. With 3
+                        // Slot i is placed row-major, but the data is read column-major. With 3
                         // rows and 4 columns, slot i = 5 gives 5 / 4 = 1 and 5 % 4 = 1, so it
                         // shows data index 1 + 1 * 3 = 4. Slots whose index is at or past the list
                         // count stay empty, with null itemData.
-                        int columnNum = i / mScrollBagList.columns;
-                        int rowNum = i % mScrollBagList.columns;
-                        int mScrollDataChangeNum = columnNum + rowNum * mScrollListRow;
+                        int row = i / mScrollBagList.columns;
+                        int column = i % mScrollBagList.columns;
+                        int index = row + column * mScrollListRow;
 
-                        if (mScrollDataChangeNum < mCharaCraftScrollList.Count)
+                        if (index < mCharaCraftScrollList.Count)
                         {
-                            item.SetItemSlot(itemIconAtlas, setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], 0),
-                                mCharaCraftScrollList[mScrollDataChangeNum].amount, itemIconScale,
-                                mCharaCraftScrollList[mScrollDataChangeNum].scroll_id);
+                            item.SetItemSlot(itemIconAtlas, setResourceName(mCharaCraftScrollList[index], (int)EItemType.eType_Scroll),
+                                mCharaCraftScrollList[index].amount, itemIconScale,
+                                mCharaCraftScrollList[index].scroll_id);
 
-                            item.itemData = mCharaCraftScrollList[mScrollDataChangeNum];
+                            item.itemData = mCharaCraftScrollList[index];
                             item.mItemSelect.setVisible(false);
                         }
                     }
@@ -344,19 +344,19 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
                     // This uses the same mapping as the first-build branch, so reopening the
                     // screen keeps each scroll in the same slot.
-                    int columnNum = i / mScrollBagList.columns;
-                    int rowNum = i % mScrollBagList.columns;
-                    int mScrollDataChangeNum = columnNum + rowNum * mScrollListRow;
+                    int row = i / mScrollBagList.columns;
+                    int column = i % mScrollBagList.columns;
+                    int index = row + column * mScrollListRow;
 
-                    if (mScrollDataChangeNum < mCharaCraftScrollList.Count)
+                    if (index < mCharaCraftScrollList.Count)
                     {
                         item.SetItemSlot(itemIconAtlas,
-                            setResourceName(mCharaCraftScrollList[mScrollDataChangeNum], 0),
-                            mCharaCraftScrollList[mScrollDataChangeNum].amount,
+                            setResourceName(mCharaCraftScrollList[index], (int)EItemType.eType_Scroll),
+                            mCharaCraftScrollList[index].amount,
                             itemIconScale,
-                            mCharaCraftScrollList[mScrollDataChangeNum].scroll_id);
+                            mCharaCraftScrollList[index].scroll_id);
 
-                        item.itemData = mCharaCraftScrollList[mScrollDataChangeNum];
+                        item.itemData = mCharaCraftScrollList[index];
                         item.mItemSelect.setVisible(false);
                     }
                 }
@@ -430,7 +430,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
             // The listener ids match the network commands handled in OnPlayerDataOk. Each
             // registration here has a matching call in unregisterProxy, so that list must be kept
             // in step with this one.
-            mCharaScrollListProxy.RegisterPlayerDataListener(62001u, this);
+            mCharaScrollListProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_LIST, this);
             // With a warm static cache, no list request is sent. The data is read back two frames
             // later instead.
             if (!isCache)
@@ -445,11 +445,11 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         }
         if (mCharaScrollUseProxy != null)
         {
-            mCharaScrollUseProxy.RegisterPlayerDataListener(62004u, this);
+            mCharaScrollUseProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_CRAFT, this);
         }
         if (mInventoryProxy != null)
         {
-            mInventoryProxy.RegisterPlayerDataListener(40001u, this);
+            mInventoryProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_USER_MATERIAL_INVENTORY, this);
             // The inventory is requested only on a cold cache. With a warm cache, the static
             // mMaterialInventoryCache filled earlier is used instead.
             if (!isCache)
@@ -460,11 +460,11 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         }
         if (mDungeonAvailProxy != null)
         {
-            mDungeonAvailProxy.RegisterPlayerDataListener(50004u, this);
+            mDungeonAvailProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_DUNGEON_AVAIL, this);
         }
         if (mShopProxy != null)
         {
-            mShopProxy.RegisterPlayerDataListener(70002u, this);
+            mShopProxy.RegisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SHOP_SELL, this);
         }
     }
 
@@ -472,23 +472,23 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     {
         if (mCharaScrollListProxy != null)
         {
-            mCharaScrollListProxy.UnregisterPlayerDataListener(62001u, this);
+            mCharaScrollListProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_LIST, this);
         }
         if (mCharaScrollUseProxy != null)
         {
-            mCharaScrollUseProxy.UnregisterPlayerDataListener(62004u, this);
+            mCharaScrollUseProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_CHARA_SCROLL_USE_CRAFT, this);
         }
         if (mInventoryProxy != null)
         {
-            mInventoryProxy.UnregisterPlayerDataListener(40001u, this);
+            mInventoryProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_USER_MATERIAL_INVENTORY, this);
         }
         if (mDungeonAvailProxy != null)
         {
-            mDungeonAvailProxy.UnregisterPlayerDataListener(50004u, this);
+            mDungeonAvailProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_DUNGEON_AVAIL, this);
         }
         if (mShopProxy != null)
         {
-            mShopProxy.UnregisterPlayerDataListener(70002u, this);
+            mShopProxy.UnregisterPlayerDataListener((uint)NetworkUtils.ENetworkCmd.eNC_MSG_SHOP_SELL, this);
         }
     }
 
@@ -752,7 +752,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         // The static cache is replaced with the proxy's item cache for type 1.
         mMaterialInventoryCache = new Dictionary<int, NvInventoryProxy.NvOverlappableItem>();
         mMaterialInventoryCache.Clear();
-        mMaterialInventoryCache = mInventoryProxy.GetItemsCache(1);
+        mMaterialInventoryCache = mInventoryProxy.GetItemsCache((int)global::EItemType.EIT_MATERIAL);
     }
 
     /// <summary>
@@ -816,7 +816,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         {
             foreach (NvPlayerData.NvScrollAttrData data in msgCharaScrollList.slist)
             {
-                if (data.scroll_type == 1)
+                if (data.scroll_type == (int)EScrollType.EST_CRAFT)
                 {
                     mCharaCraftScrollList.Add(data);
                 }
@@ -855,31 +855,31 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
         string resName = string.Empty;
         switch (type)
         {
-            case 0:
+            case (int)EItemType.eType_Scroll:
                 if(resource.ContainsKey( string.Empty + data.scroll_id ))
                 {
                     resName = resource[ string.Empty + data.scroll_id ]["0"].res_filename; // scroll
                 }
                 break;
-            case 1:
+            case (int)EItemType.eType_Target:
                 if (resource.ContainsKey(string.Empty + data.target_id))
                 {
                     resName = resource[string.Empty + data.target_id]["0"].res_filename; // target
                 }
                 break;
-            case 2:
+            case (int)EItemType.eType_Material_1:
                 if (resource.ContainsKey(string.Empty + data.m1_id))
                 {
                     resName = resource[string.Empty + data.m1_id]["0"].res_filename; // material
                 }
                 break;
-            case 3:
+            case (int)EItemType.eType_Material_2:
                 if (resource.ContainsKey(string.Empty + data.m2_id))
                 {
                     resName = resource[string.Empty + data.m2_id]["0"].res_filename; // material
                 }
                 break;
-            case 4:
+            case (int)EItemType.eType_Material_3:
                 if (resource.ContainsKey(string.Empty + data.m3_id))
                 {
                     resName = resource[string.Empty + data.m3_id]["0"].res_filename; // material
@@ -937,10 +937,10 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     m_btnFunctionGroup[(int)EFunction.eFunc_Sell].setVisible(true);
                     NvPlayerData.NvScrollAttrData curData = itemClick.itemData as NvPlayerData.NvScrollAttrData;
                     mCurrentScrollData = curData;
-                    mCurrentScrollData.iconName = setResourceName(curData, 0);
+                    mCurrentScrollData.iconName = setResourceName(curData, (int)EItemType.eType_Scroll);
 
-                    mScrollDisplayGroup[0].mScrollName.text = craftDict[string.Empty + (int)curData.scroll_id].name;
-                    mScrollDisplayGroup[0].mScrollDesc.text = craftDict[string.Empty + (int)curData.scroll_id].description;
+                    mScrollDisplayGroup[0].mScrollName.text = craftDict[string.Empty + curData.scroll_id].name;
+                    mScrollDisplayGroup[0].mScrollDesc.text = craftDict[string.Empty + curData.scroll_id].description;
                     // Display Ok
                     setScrollDisplay(true);
 
@@ -1262,12 +1262,12 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
         // Set Target Icon
         mCraftImg.atlas = itemIconAtlas;
-        mCraftImg.spriteName = setResourceName(data, 1);
+        mCraftImg.spriteName = setResourceName(data, (int)EItemType.eType_Target);
         mCraftImg.transform.localScale = craftIconScale;
         mCraftImg.setVisible(true);
         // The tens digit of target_id gives the star count. Values 0 and 1 both show one star.
         // Values over 3 hide all stars through the default case.
-        ShowRank(((int)data.target_id / 100) % 10);
+        ShowRank((data.target_id / 100) % 10);
 
         // Set Gold Cost
         string costStr = string.Empty + data.cost;
@@ -1316,51 +1316,51 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
 
         for (int i = 0; i < mMaterialTypeNumber; i++)
         {
-            string mCraftMaterialName = string.Empty;
-            string mCraftMaterialNumber = string.Empty;
+            string materialName = string.Empty;
+            string materialAmount = string.Empty;
 
             switch (i)
             {
                 case 0:
-                    mCraftMaterialName = craftDict[string.Empty + data.m1_id].name;
+                    materialName = craftDict[string.Empty + data.m1_id].name;
                     // A shortfall shows the held count in red, using NGUI colour markup, and
                     // disables crafting. For example, holding 2 of 5 shows "[ff0000]2[-]/5".
-                    if (mCurrentMaterialAmount[i] < (int)data.m1_amount)
+                    if (mCurrentMaterialAmount[i] < data.m1_amount)
                     {
-                        mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m1_amount;
+                        materialAmount = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m1_amount;
                         enchanFlag = false;
                     }
                     else
                     {
-                        mCraftMaterialNumber = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m1_amount;
+                        materialAmount = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m1_amount;
                     }
                     mMaterialDisplayGroup[i].mMaterialID = data.m1_id;
                     mMaterialDisplayGroup[i].mMaterialDungeonID = data.m1_dungeon;
                     break;
                 case 1:
-                    mCraftMaterialName = craftDict[string.Empty + data.m2_id].name;
-                    if (mCurrentMaterialAmount[i] < (int)data.m2_amount)
+                    materialName = craftDict[string.Empty + data.m2_id].name;
+                    if (mCurrentMaterialAmount[i] < data.m2_amount)
                     {
-                        mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m2_amount;
+                        materialAmount = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m2_amount;
                         enchanFlag = false;
                     }
                     else
                     {
-                        mCraftMaterialNumber = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m2_amount;
+                        materialAmount = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m2_amount;
                     }
                     mMaterialDisplayGroup[i].mMaterialID = data.m2_id;
                     mMaterialDisplayGroup[i].mMaterialDungeonID = data.m2_dungeon;
                     break;
                 case 2:
-                    mCraftMaterialName = craftDict[string.Empty + data.m3_id].name;
-                    if (mCurrentMaterialAmount[i] < (int)data.m3_amount)
+                    materialName = craftDict[string.Empty + data.m3_id].name;
+                    if (mCurrentMaterialAmount[i] < data.m3_amount)
                     {
-                        mCraftMaterialNumber = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m3_amount;
+                        materialAmount = "[ff0000]" + mCurrentMaterialAmount[i] + "[-]/" + data.m3_amount;
                         enchanFlag = false;
                     }
                     else
                     {
-                        mCraftMaterialNumber = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m3_amount;
+                        materialAmount = string.Empty + mCurrentMaterialAmount[i] + "/" + data.m3_amount;
                     }
                     mMaterialDisplayGroup[i].mMaterialID = data.m3_id;
                     mMaterialDisplayGroup[i].mMaterialDungeonID = data.m3_dungeon;
@@ -1380,10 +1380,10 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                     itemId = data.m3_id;
                     break;
             }
-            mMaterialDisplayGroup[i].mMaterialItem.SetMaterialItem(setResourceName(data, 2 + i),
+            mMaterialDisplayGroup[i].mMaterialItem.SetMaterialItem(setResourceName(data, (int)EItemType.eType_Material_1 + i),
                                                                    itemIconScale, 
-                                                                   mCraftMaterialNumber, 
-                                                                   mCraftMaterialName, 
+                                                                   materialAmount, 
+                                                                   materialName, 
                                                                    itemId);
         }
         return enchanFlag;
@@ -1402,7 +1402,7 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
             switch (i)
             {
                 case 0:
-                    mCurrentMaterialAmount[i] -= (int)data.m1_amount;
+                    mCurrentMaterialAmount[i] -= data.m1_amount;
                     // Items in bands 1 and 3 are not overlappable inventory, so only other
                     // materials are deducted locally. FindMaterial is assumed to find them,
                     // because the craft succeeded only if enough were held.
@@ -1412,31 +1412,31 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
                         overlapItem = new MaterialAtom();
                         overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemId;
                         overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m1_id).itemType;
-                        overlapItem.amount = -(int)data.m1_amount;
+                        overlapItem.amount = -data.m1_amount;
                         mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem, string.Empty, string.Empty, string.Empty);
                     }
                     break;
                 case 1:
-                    mCurrentMaterialAmount[i] -= (int)data.m2_amount;
+                    mCurrentMaterialAmount[i] -= data.m2_amount;
                     if (mCurrentScrollData.m2_id / 100000 != 1 &&
                         mCurrentScrollData.m2_id / 100000 != 3)
                     {
                         overlapItem = new MaterialAtom();
                         overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemId;
                         overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m2_id).itemType;
-                        overlapItem.amount = -(int)data.m2_amount;
+                        overlapItem.amount = -data.m2_amount;
                         mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem, string.Empty, string.Empty, string.Empty);
                     }
                     break;
                 case 2:
-                    mCurrentMaterialAmount[i] -= (int)data.m3_amount;
+                    mCurrentMaterialAmount[i] -= data.m3_amount;
                     if (mCurrentScrollData.m3_id / 100000 != 1 &&
                         mCurrentScrollData.m3_id / 100000 != 3)
                     {
                         overlapItem = new MaterialAtom();
                         overlapItem.material_id = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemId;
                         overlapItem.material_type = mInventoryProxy.FindMaterial(mCurrentScrollData.m3_id).itemType;
-                        overlapItem.amount = -(int)data.m3_amount;
+                        overlapItem.amount = -data.m3_amount;
                         mInventoryProxy.AddOrUpdateOverlappedItem(overlapItem, string.Empty, string.Empty, string.Empty);
                     }
                     break;
@@ -1496,9 +1496,9 @@ public class NvCompoundUISceneView : NvUIDialogTabPage,
     {
         // This picks a random direction in radians and a small random magnitude for the shake
         // offset.
-        float r = UnityEngine.Random.Range(0.0f, 360.0f);
+        float radian = UnityEngine.Random.Range(0.0f, 360.0f);
         float amountScope = UnityEngine.Random.Range(0.02f, 0.05f);
-        Vector3 shakeAmount = new Vector3(amountScope * Mathf.Cos(r), amountScope * Mathf.Sin(r), 0);
+        Vector3 shakeAmount = new Vector3(amountScope * Mathf.Cos(radian), amountScope * Mathf.Sin(radian), 0);
         Hashtable ht = iTween.Hash("oncompletetarget", this.gameObject,
         "oncomplete", "MergeAni",
         "amount", shakeAmount,

@@ -278,7 +278,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                         // slot.
                         if (index < mCharaEquipScrollList.Count)
                         {
-                            newSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], 0), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
+                            newSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], (int)EItemType.eType_Scroll), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
                             newSlot.itemData = mCharaEquipScrollList[index];
                             newSlot.mItemSelect.setVisible(false);
                         }
@@ -307,7 +307,7 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
 
                     if (index < mCharaEquipScrollList.Count)
                     {
-                        oldSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], 0), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
+                        oldSlot.SetItemSlot(itemIconAtlas, setResourceName(mCharaEquipScrollList[index], (int)EItemType.eType_Scroll), mCharaEquipScrollList[index].amount, itemIconScale, mCharaEquipScrollList[index].scroll_id);
                         oldSlot.itemData = mCharaEquipScrollList[index];
                         oldSlot.mItemSelect.setVisible(false);
                     }
@@ -566,11 +566,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
                         {
                             // Index 2 is eFunc_Enchant. The button state is recomputed because the
                             // forge cost has just been deducted.
-                            m_btnFunctionGroup[2].setEnable(true);
+                            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(true);
                         }
                         else
                         {
-                            m_btnFunctionGroup[2].setEnable(false);
+                            m_btnFunctionGroup[(int)EFunction.eFunc_Enchant].setEnable(false);
                         }
                         Unlock();
                         isCache = false;
@@ -1399,9 +1399,9 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
     {
         // The forge scene is expected to contain an AutoDestroyAfterAnim. Removing the handler
         // before adding it keeps it to a single subscription.
-        AutoDestroyAfterAnim obj = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
-        obj.mOnFinsih -= OnForgeAniFinish;
-        obj.mOnFinsih += OnForgeAniFinish;
+        AutoDestroyAfterAnim forgeAnim = FindObjectOfType(typeof(AutoDestroyAfterAnim)) as AutoDestroyAfterAnim;
+        forgeAnim.mOnFinsih -= OnForgeAniFinish;
+        forgeAnim.mOnFinsih += OnForgeAniFinish;
     }
 
     private void OnForgeAniFinish()
@@ -1422,11 +1422,11 @@ public class NvEnchantUISceneView : MonoBehaviour, IPlayerDataListener
     {
         int buildingLv = -1;
         List<NvPlayerBuildingProxy.NvBuildingInstance> list = null;
-        NvPlayerBuildingProxy m_BuildingProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
+        NvPlayerBuildingProxy buildingProxy = mCurrentPlayer.GetProxy((int)NvProxy.EProxyType.ePT_Building) as NvPlayerBuildingProxy;
 
         // The level comes from the first instance in the returned list. A null list gives 0; an
         // empty list gives -1, which is below any non-negative required level.
-        m_BuildingProxy.GetAllBuildingInstance(600003, out list);
+        buildingProxy.GetAllBuildingInstance(600003, out list);
         if (list == null)
             return 0;
         foreach (NvPlayerBuildingProxy.NvBuildingInstance data in list)
